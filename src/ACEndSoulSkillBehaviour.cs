@@ -1,0 +1,3 @@
+using UnityEngine;
+
+public class ACEndSoulSkillBehaviour : ACEndSkillBehaviour {}

@@ -1,0 +1,37 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ACShowClickHereSkillBehaviour : StateMachineBehaviour {
+
+	public SkillCode skillCode;
+	public Vector2 size = new Vector2(100f,100f);
+	
+	private Button selectedButton = null;
+	private Animator thisAnimator;
+
+	override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+	{
+		thisAnimator = animator;
+		Button[] buttonGameObjects = GameObject.FindObjectsOfType(typeof(Button)) as Button[];
+		
+		selectedButton = null;
+		
+		string name = "SkillScrollPane(Clone)";
+		
+		//Disable GUI objects
+		BDisabledButtonGroup disabledButtons = new BDisabledButtonGroup();
+		disabledButtons.DisabledAll();
+		
+		if (selectedButton != null)
+		{
+			selectedButton.interactable = true;
+		}
+	}
+	
+	void OnClick() {
+
+		selectedButton.onClick.RemoveListener(OnClick);
+		thisAnimator.SetTrigger(BUnitAnimationHashID.nextStateTrigger);
+		selectedButton = null;
+	}
+}

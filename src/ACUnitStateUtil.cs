@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ACUnitStateUtil {
+
+    public static void SetState(Animator animator, BUnitState state) {
+        BUnitView unitView = animator.gameObject.GetComponent<BUnitView>();
+        unitView.state = state;
+    }
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+
+public class ACWaitForCraftBtnClickBehaviour : StateMachineBehaviour 
+{
+
+	private UnityEngine.UI.Button btn;
+
+	private Animator animator = null;
+
+	public Transform clickHerePrefab;
+	private Transform instance = null;
+
+	public override void OnStateEnter( Animator animator, AnimatorStateInfo stateInfo, int layerIndex )
+	{
+		this.animator = animator;
+
+		btn = Menus.Instance.recipeDialog.craftRecipeDisplay.craftBtn;
+		btn.onClick.AddListener (OnClick);
+        instance = (Transform)GameObject.Instantiate (clickHerePrefab);
+
+        instance.transform.SetParent (btn.transform, false);
+        instance.transform.localPosition = new Vector3(0,50,0);
+        BNewTutorialManager.Instance.clickBlocker.Block(btn, btn.transform, true);
+    }
+
+	private void OnClick()
+	{
+		btn.onClick.RemoveListener (OnClick);
+
+		if( instance != null )
+		{
+			GameObject.Destroy( instance.gameObject );
+			instance = null;
+		}
+        animator.SetTrigger(BUnitAnimationHashID.nextStateTrigger);
+
+		animator = null;
+	}
+
+}

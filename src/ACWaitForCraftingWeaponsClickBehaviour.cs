@@ -1,0 +1,47 @@
+using UnityEngine;
+
+public class ACWaitForCraftingWeaponsClickBehaviour : StateMachineBehaviour 
+{
+
+	private UnityEngine.UI.Button btn;
+
+	private Animator animator = null;
+
+	public Transform clickHerePrefab;
+	private Transform instance = null;
+
+	public override void OnStateEnter( Animator animator, AnimatorStateInfo stateInfo, int layerIndex )
+	{
+		this.animator = animator;
+
+	}
+
+	public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+	{
+		if( btn != null )
+			return;
+
+        btn = Menus.Instance.craftingMenu.craftWeaponsBtn.regularBtn;
+		btn.onClick.AddListener (OnClick);
+        instance = (Transform)GameObject.Instantiate (clickHerePrefab);
+        instance.transform.SetParent (btn.transform, false);
+        instance.transform.localPosition = new Vector3(0,0,0);
+        BNewTutorialManager.Instance.clickBlocker.Block(btn, btn.transform, true);
+	}
+
+	private void OnClick()
+	{
+		btn.onClick.RemoveListener (OnClick);
+
+		if( instance != null )
+		{
+			GameObject.Destroy( instance.gameObject );
+			instance = null;
+		}
+
+        animator.SetTrigger(BUnitAnimationHashID.nextStateTrigger);
+
+		animator = null;
+	}
+
+}

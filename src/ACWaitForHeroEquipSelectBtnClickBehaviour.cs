@@ -1,0 +1,41 @@
+using UnityEngine;
+
+public class ACWaitForHeroEquipSelectBtnClickBehaviour : StateMachineBehaviour 
+{
+
+	private UnityEngine.UI.Button btn;
+
+	private Animator animator = null;
+
+	public Transform clickHerePrefab;
+	public UnitCode unitCode;
+	private Transform instance = null;
+
+	public override void OnStateEnter( Animator animator, AnimatorStateInfo stateInfo, int layerIndex )
+	{
+		this.animator = animator;
+
+		btn = Menus.Instance.chooseUnitDialog.GetSpecificHeroPane(unitCode).GetComponent<UnityEngine.UI.Button> ();
+		btn.onClick.AddListener (OnClick);
+        instance = (Transform)GameObject.Instantiate (clickHerePrefab);
+        instance.transform.SetParent (btn.transform, false);
+        instance.transform.localPosition = new Vector3(0,-50,0);
+        BNewTutorialManager.Instance.clickBlocker.Block(btn, btn.transform, true);
+    }
+
+	private void OnClick()
+	{
+		btn.onClick.RemoveListener (OnClick);
+
+		if( instance != null )
+		{
+			GameObject.Destroy( instance.gameObject );
+			instance = null;
+		}
+      
+		animator.SetTrigger(BUnitAnimationHashID.nextStateTrigger);
+
+		animator = null;
+	}
+
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class ACWaitForPortalClickedBehaviour : StateMachineBehaviour {
+
+    private bool prevState;
+	public override void OnStateEnter( Animator animator, AnimatorStateInfo stateInfo, int layerIndex )
+	{
+		prevState = BNewTutorialManager.Instance.processingTutorial;
+		BNewTutorialManager.Instance.processingTutorial = false;
+		BNewTutorialManager.Instance.btnBlockClicks.gameObject.SetActive (false);
+	}
+
+	public override void OnStateExit( Animator animator, AnimatorStateInfo stateInfo, int layerIndex )
+	{
+		BNewTutorialManager.Instance.processingTutorial = prevState;
+	}
+
+	public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+	{
+		if( !Menus.Instance.IsMenuInStack("HeroPortalDialog") )
+		{
+			animator.SetTrigger(BUnitAnimationHashID.nextStateTrigger);
+			animator = null;
+		}
+	}
+
+    
+
+}

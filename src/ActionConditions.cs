@@ -1,0 +1,8 @@
+public class ActionConditions
+{
+	#region init
+	public ActionConditions()
+	{
+	}
+	#endregion
+}

@@ -1,0 +1,4 @@
+public class BAIModel
+{
+    public BCombatModel combat;
+}

@@ -1,0 +1,9 @@
+public class BCommandConverter
+{
+    private BCombatModel fromCombat;
+    private BCombatModel toCombat;
+
+    public BCommandConverter(BCombatModel fromCombat, BCombatModel toCombat)
+    {
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using System.Xml.Serialization;
+using Newtonsoft.Json;
+
+public class BCommandSerializer
+{
+}

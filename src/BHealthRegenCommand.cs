@@ -1,0 +1,61 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class BHealthRegenCommand : BRepeatTurnsCommand {
+	public List<int> healAmounts = new List<int>();
+	
+	public BHealthRegenCommand() {
+	}
+
+	public override BBaseCommand Clone(BCombatModel cloneCombat) {
+		BHealthRegenCommand cmd = new BHealthRegenCommand();
+		CloneInto(cmd, cloneCombat);
+		
+		cmd.healAmounts = new List<int>();
+		cmd.healAmounts.AddRange(healAmounts);
+		
+		return cmd;
+	}
+
+	public int GetCurrentHealAmount() {
+		return healAmounts[readIndex];
+	}
+
+	public override void OnTurnApply(BUnitModel target) {
+		float healPercent = CalcFieldValue(skill, effect.mainSkillSetting);
+
+		int healAmount = Mathf.CeilToInt(healPercent);
+
+		float finalHealAmount = healAmount;
+
+		finalHealAmount += skill.owner.stats.extraHealHP;
+		finalHealAmount *= (1f + skill.owner.stats.extraHealPercent);
+		
+		int healAmount2 = Mathf.CeilToInt(finalHealAmount);
+
+		healAmount = target.Heal(skill.owner, healAmount2);
+		healAmounts.Add(healAmount2);
+
+		target.TriggerProcessCommand(this);
+
+		target.CombatModel.DebugCmdMessage(this, target, "Health Regen " + healAmount2 + " hp", true);
+	}
+
+	public override void Undo(BUnitModel target) {
+		target.TriggerUndoCommand(this);
+		
+		target.CombatModel.DebugCmdMessage(this, target, "End Health Regen", false);
+	}
+	
+	public override bool IsBuff {
+		get {
+			return true;
+		}
+	}
+	
+	public override CommandBuffType BuffType {
+		get {
+			return CommandBuffType.Health;
+		}
+	}
+}

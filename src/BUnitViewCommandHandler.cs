@@ -1,0 +1,5 @@
+public class BUnitViewCommandHandler  {
+
+	public BUnitView unitView;
+
+}

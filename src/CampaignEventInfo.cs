@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class CampaignEventInfo
+{
+    public string eventID;
+    public int campaignID;
+}

@@ -1,0 +1,6 @@
+using System.Xml.XPath;
+using UnityEngine;
+
+public class DebugLootRewardSet
+{
+}

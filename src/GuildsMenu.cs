@@ -1,0 +1,270 @@
+using Renromex.LiNK.DataModels;
+using Secure;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public class GuildsMenu : Menu
+{
+	public UnityEngine.UI.Button backBtn;
+
+	public UnityEngine.UI.Button closeBtn;
+
+	public UnityEngine.UI.Button createGuildBtn;
+
+	public UnityEngine.UI.Button sortBtn;
+
+	public TMPro.TextMeshProUGUI sortBtnTxt;
+
+	public UnityEngine.UI.InputField searchInput;
+
+	public UnityEngine.UI.Button goBtn;
+
+	public GameObject content;
+
+	public GameObject guildPanePrefab;
+
+	public GameObject guildListSpinner;
+
+	public GameObject noGuildsObj;
+
+	public TMPro.TextMeshProUGUI lblTitle;
+
+	public TMPro.TextMeshProUGUI lblSearchGuilds;
+
+	public TMPro.TextMeshProUGUI lblGoBtn;
+
+	public TMPro.TextMeshProUGUI lblCreateGuildBtn;
+
+	public TMPro.TextMeshProUGUI lblEnterSearchPlaceholder;
+
+	public TMPro.TextMeshProUGUI noGuildsTxt;
+
+	private GuildSortOption currSortOption;
+
+	private List<DateTime> lastSyncTimeForSortOption = new List<DateTime>();
+
+	private static int minsUntilNextSync = 1;
+
+	private void Awake()
+	{
+		Localization instance = Localization.Instance;
+		lblTitle.text = instance.GetText("GuildsDlg.Title");
+		lblSearchGuilds.text = instance.GetText("GuildsDlg.SearchGuilds");
+		lblGoBtn.text = instance.GetText("GuildsDlg.GoBtn");
+		lblCreateGuildBtn.text = instance.GetText("GuildsDlg.CreateGuildBtn");
+		lblEnterSearchPlaceholder.text = instance.GetText("GuildsDlg.EnterSearch");
+		noGuildsTxt.text = instance.GetText("GuildShop.Loading");
+		backBtn.onClick.AddListener(BackClicked);
+		closeBtn.onClick.AddListener(BackClicked);
+		sortBtn.onClick.AddListener(SortClicked);
+		goBtn.onClick.AddListener(SearchClicked);
+		createGuildBtn.onClick.AddListener(CreateGuildClicked);
+		for (int i = 0; i < 3; i++)
+		{
+			lastSyncTimeForSortOption.Add(default(DateTime));
+		}
+		foreach (Transform item in content.transform)
+		{
+			UnityEngine.Object.Destroy(item.gameObject);
+		}
+	}
+
+	public override void BackClicked()
+	{
+		Close();
+	}
+
+	public void Close()
+	{
+		Hide();
+	}
+
+	public void Open()
+	{
+		Show();
+		SetUserView();
+		DisplayGuilds();
+	}
+
+	private void SetUserView()
+	{
+		if (PlayerProfile.Instance.guildData.guildID == null)
+		{
+			createGuildBtn.gameObject.SetActive(value: true);
+			backBtn.gameObject.SetActive(value: false);
+			closeBtn.gameObject.SetActive(value: true);
+			currSortOption = GuildSortOption.OpenToJoin;
+		}
+		else
+		{
+			createGuildBtn.gameObject.SetActive(value: false);
+			backBtn.gameObject.SetActive(value: true);
+			closeBtn.gameObject.SetActive(value: false);
+		}
+	}
+
+	private void SortClicked()
+	{
+		currSortOption++;
+		if (currSortOption == GuildSortOption.Max)
+		{
+			currSortOption = GuildSortOption.TopRanking;
+		}
+		DisplayGuilds();
+	}
+
+	private void DisplayGuilds()
+	{
+		guildListSpinner.SetActive(value: true);
+		sortBtnTxt.text = getSortDescription();
+		bool forceUpdate = true;
+		if (lastSyncTimeForSortOption[(int)currSortOption] + TimeSpan.FromMinutes(minsUntilNextSync) < TimeUtils.ServerTimeUTC)
+		{
+			forceUpdate = false;
+			lastSyncTimeForSortOption[(int)currSortOption] = TimeUtils.ServerTimeUTC;
+		}
+		if (currSortOption == GuildSortOption.TopRanking)
+		{
+			GuildController.guildSystem.GetTop100Guilds(delegate(List<Guild> guilds)
+			{
+				if (guildListSpinner != null)
+				{
+					guildListSpinner.SetActive(value: false);
+				}
+				if (guilds != null)
+				{
+					guilds = guilds.OrderByDescending((Guild o) => o.prestige).ToList();
+				}
+				ListGuilds(guilds);
+			});
+			return;
+		}
+		GuildStatus guildStatus = ((currSortOption != GuildSortOption.ApplyToJoin) ? GuildStatus.Open : GuildStatus.OpenWithApproval);
+		GuildController.guildSystem.ListGuilds(forceUpdate, new List<GuildStatus>
+		{
+			guildStatus
+		}, orderDescending: false, delegate(List<Guild> guilds)
+		{
+			if (guildListSpinner != null)
+			{
+				guildListSpinner.SetActive(value: false);
+			}
+			ListGuilds(guilds);
+		});
+	}
+
+	private string getSortDescription()
+	{
+		string text = Localization.Instance.GetText("GuildsDlg.SortBy");
+		return currSortOption switch
+		{
+			GuildSortOption.TopRanking => text + "\n" + Localization.Instance.GetText("GuildsDlg.SortByTopRanking"), 
+			GuildSortOption.OpenToJoin => text + "\n" + Localization.Instance.GetText("GuildsDlg.SortByOpenToJoin"), 
+			GuildSortOption.ApplyToJoin => text + "\n" + Localization.Instance.GetText("GuildsDlg.SortByApplyToJoin"), 
+			_ => text + "\nundefined method", 
+		};
+	}
+
+	public void ListGuilds(List<Guild> guilds)
+	{
+		ClearGuildList();
+		if (guilds == null || guilds.Count == 0)
+		{
+			noGuildsTxt.text = Localization.Instance.GetText("GuildsDlg.NoGuildFound");
+			return;
+		}
+		int num = 0;
+		foreach (Guild guild in guilds)
+		{
+			if (currSortOption == GuildSortOption.ApplyToJoin && guild.numMembersPending >= Guild.maxPendingMembers)
+			{
+				num++;
+				continue;
+			}
+			GuildPane guildPane;
+			if (num < content.transform.childCount)
+			{
+				guildPane = content.transform.GetChild(num).gameObject.GetComponent<GuildPane>();
+				guildPane.gameObject.SetActive(value: true);
+			}
+			else
+			{
+				guildPane = CreatePane();
+			}
+			guildPane.Init(guild, (currSortOption == GuildSortOption.TopRanking) ? (num + 1) : 0);
+			num++;
+		}
+		noGuildsObj.SetActive(value: false);
+	}
+
+	private GuildPane CreatePane()
+	{
+		GameObject obj = UnityEngine.Object.Instantiate(guildPanePrefab);
+		obj.transform.SetParent(content.transform, worldPositionStays: false);
+		GuildPane component = obj.GetComponent<GuildPane>();
+		component.GuildPaneClickedEvent += GuildPaneClicked;
+		return component;
+	}
+
+	public void ClearGuildList()
+	{
+		foreach (Transform item in content.transform)
+		{
+			item.gameObject.SetActive(value: false);
+		}
+		noGuildsObj.SetActive(value: true);
+		noGuildsTxt.text = Localization.Instance.GetText("GuildShop.Loading");
+	}
+
+	private void GuildPaneClicked(GuildPane pane, Guild guild)
+	{
+		if ((object)GuildController.guildSystem.GetGuildForID(PlayerProfile.Instance.guildData.guildID) == guild)
+		{
+			Close();
+		}
+		else
+		{
+			Menus.Instance.otherGuildMenu.Open(guild);
+		}
+	}
+
+	private void SearchClicked()
+	{
+		string text = searchInput.text.Trim();
+		if (text.Length == 0)
+		{
+			return;
+		}
+		string[] array = text.Split();
+		string text2 = string.Empty;
+		string[] array2 = array;
+		foreach (string text3 in array2)
+		{
+			text2 = text2 + "name:" + text3 + "~ ";
+		}
+		if (guildListSpinner != null)
+		{
+			guildListSpinner.SetActive(value: true);
+		}
+		GuildController.guildSystem.SearchGuilds(text2, delegate(List<Guild> guilds)
+		{
+			guildListSpinner.SetActive(value: false);
+			ListGuilds(guilds);
+		});
+	}
+
+	private void CreateGuildClicked()
+	{
+		Menus.Instance.createGuildDialog.Open();
+	}
+
+	private enum GuildSortOption
+	{
+		TopRanking = 0,
+		OpenToJoin = 1,
+		ApplyToJoin = 2,
+		Max = 3
+	}
+}

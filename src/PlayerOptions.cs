@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class PlayerOptions
+{
+    public bool showCombatActions = true;
+}

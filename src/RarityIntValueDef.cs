@@ -1,0 +1,11 @@
+using UnityEngine;
+
+[System.Serializable]
+public class RarityIntValueDef
+{
+    public Rarity rarity;
+    public int value;
+    public RarityIntValueDef()
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class RecipeDropChanceDef
+{
+    public TreasureChestType type;
+    public float chance;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Renromex.EldeRix.Transfer
+{
+    public class Tail
+    {
+        public Tail()
+        {
+        }
+    }
+}

@@ -1,0 +1,5 @@
+public enum SkillScrollRollType
+{
+    AnyHeroesPlayerOwns,
+    AnyHero
+}

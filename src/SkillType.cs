@@ -1,0 +1,7 @@
+public enum SkillType
+{
+    Active = 0, // active skill
+    Passive = 1, // passive skill
+    Soul = 2, // soul skill
+    Star = 3 // star skill
+};

@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class SkinEvent
+{
+	private string skuEventID;
+	private UnitSkin skinType;
+}

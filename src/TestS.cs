@@ -1,0 +1,5 @@
+public struct TestS
+{
+	public int a;
+	public int b;
+}

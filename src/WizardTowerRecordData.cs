@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class WizardTowerRecordData
+{
+    public SKUEventRewardBracket rewardBracket;
+    public bool isClaimable;
+}
