@@ -81,8 +81,8 @@ public class DragonBonesManager
     {
         if (factory.HasTextureAtlas(armatureName))
         {
-            var textureAtlas = factory.GetTextureAtlas(armatureName);
-            return textureAtlas;
+            var cachedAtlas = factory.GetTextureAtlas(armatureName);
+            return cachedAtlas;
         }
         // The texture is read from path/name/name and its layout from texture.json in the same
         // folder.
