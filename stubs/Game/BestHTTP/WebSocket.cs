@@ -23,8 +23,6 @@ namespace BestHTTP.WebSocket
         readonly ClientWebSocket client = new ClientWebSocket();
         Task sending = Task.CompletedTask;
 
-        public bool IsOpen { get; private set; }
-
         public WebSocket(Uri uri, string origin, string protocol)
         {
             this.uri = uri;
@@ -39,7 +37,7 @@ namespace BestHTTP.WebSocket
             try
             {
                 await client.ConnectAsync(uri, CancellationToken.None);
-                EngineLoop.Post(() => { IsOpen = true; if (OnOpen != null) OnOpen(this); });
+                EngineLoop.Post(() => { if (OnOpen != null) OnOpen(this); });
                 var buffer = new byte[8192];
                 var message = new MemoryStream();
                 while (true)
@@ -51,7 +49,7 @@ namespace BestHTTP.WebSocket
                             await client.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None);
                         ushort code = (ushort)(r.CloseStatus ?? WebSocketCloseStatus.NormalClosure);
                         string reason = r.CloseStatusDescription;
-                        EngineLoop.Post(() => { IsOpen = false; if (OnClosed != null) OnClosed(this, code, reason); });
+                        EngineLoop.Post(() => { if (OnClosed != null) OnClosed(this, code, reason); });
                         return;
                     }
                     message.Write(buffer, 0, r.Count);
@@ -67,7 +65,7 @@ namespace BestHTTP.WebSocket
             catch (Exception ex)
             {
                 string reason = ex.Message;
-                EngineLoop.Post(() => { IsOpen = false; if (OnErrorDesc != null) OnErrorDesc(this, reason); });
+                EngineLoop.Post(() => { if (OnErrorDesc != null) OnErrorDesc(this, reason); });
             }
         }
 

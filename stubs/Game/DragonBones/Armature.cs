@@ -14,14 +14,12 @@ namespace DragonBones
 {
     public class Armature : DBEventDispatcher, IAnimatable
     {
-        public string Name;
         public object Display;
         public DBAnimation Animation;
         internal readonly List<Bone> bones = new List<Bone>();
 
         internal Armature(ArmatureData data, object display)
         {
-            Name = data.Name;
             Display = display;
             Animation = new DBAnimation(this, data.AnimationDataList);
         }
@@ -63,7 +61,6 @@ namespace DragonBones
 
     public class Slot
     {
-        public string Name;
         public IDisplayBridge DisplayBridge = new UnityDisplayBridge();
         /// <summary>An armature shown in this slot instead of its texture.</summary>
         public Armature ChildArmature;

@@ -3,7 +3,6 @@
 // its GameObject (given, or made) with a MeshRenderer, each slot gets a display bridge holding a texture display
 // from the atlas. Nothing is drawn: the displays only say which texture they would show.
 using System.Collections.Generic;
-using System.Linq;
 using DragonBones.Objects;
 using DragonBones.Textures;
 using UnityEngine;
@@ -105,9 +104,9 @@ namespace DragonBones.Factorys
             }
             SkinData skin = data.GetSkinData(skinName) ?? data.GetSkinData(null);
             if (skin != null)
-                foreach (SlotData slotData in skin.SlotDataList.OrderBy(s => s.ZOrder))
+                foreach (SlotData slotData in skin.SlotDataList)
                 {
-                    var slot = new Slot { Name = slotData.Name };
+                    var slot = new Slot();
                     if (slotData.DisplayNames.Count > 0 && slotData.DisplayNames[0] != null)
                         slot.DisplayBridge.Display = GetTextureDisplay(slotData.DisplayNames[0], textureAtlasName);
                     slot.DisplayBridge.AddDisplay(display.Display, slotData.ZOrder);
