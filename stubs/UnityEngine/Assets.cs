@@ -372,15 +372,20 @@ namespace UnityEngine
     /// <summary>Blank placeholders for missing prefabs and art, and the copying that Instantiate does.</summary>
     public static class Placeholders
     {
-        /// <summary>Makes a scene object holding a component of the given type, its inspector fields filled, then wakes it.</summary>
-        public static T Create<T>(string name, Transform parent = null) where T : Component { return (T)Create(typeof(T), name, parent); }
-        public static Component Create(Type type, string name, Transform parent = null)
+        /// <summary>Makes a scene object holding a component of the given type; setup wires what the scene sets in
+        /// the inspector, the other inspector fields get blank placeholders; then it wakes.</summary>
+        public static T Create<T>(string name, Transform parent = null, Action<T> setup = null) where T : Component
+        {
+            return (T)Create(typeof(T), name, parent, setup == null ? null : (Action<Component>)(c => setup((T)c)));
+        }
+        public static Component Create(Type type, string name, Transform parent = null, Action<Component> setup = null)
         {
             var go = new GameObject(name);
             go.isPlaceholder = true;
             go.activeSelfFlag = false;
             if (parent != null) go.transform.SetParent(parent, false);
             var c = go.AddComponent(type);
+            if (setup != null) setup(c);
             Fill(c, 0, new List<Component>());
             go.SetActive(true);
             return c;
