@@ -144,9 +144,9 @@ public class GuildOptionsPanel : Menu {
 	}
 
 	void ChangeStatusClicked() {
-		UnityEngine.Events.UnityAction openOpenAction = () => { StatusOptionChosen(GuildStatus.OPEN);};
+		UnityEngine.Events.UnityAction openOpenAction = () => { StatusOptionChosen(GuildStatus.Open);};
 		UnityEngine.Events.UnityAction closedOpenAction = () => { StatusOptionChosen(GuildStatus.CLOSED);};
-		UnityEngine.Events.UnityAction requestJoinOpenAction = () => { StatusOptionChosen(GuildStatus.REQUEST_JOIN);};
+		UnityEngine.Events.UnityAction requestJoinOpenAction = () => { StatusOptionChosen(GuildStatus.OpenWithApproval);};
 
 		var multiOptions = new System.Collections.Generic.List<MultiOption>();
 		multiOptions.Add (new MultiOption(Localization.Instance.GetText("GuildOptionsDlg.GuildStatus.Open"), openOpenAction));

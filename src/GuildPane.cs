@@ -54,10 +54,10 @@ public class GuildPane : MonoBehaviour {
 		applyBtn.gameObject.SetActive(false);
 		joinBtn.gameObject.SetActive(false);
 		if (PlayerProfile.Instance.guildData.guildID == null && !guild.IsFull()) {
-			if (guild.status == GuildStatus.OPEN) {
+			if (guild.status == GuildStatus.Open) {
 				joinBtn.gameObject.SetActive(true);
 			}
-			else if (guild.status == GuildStatus.REQUEST_JOIN) {
+			else if (guild.status == GuildStatus.OpenWithApproval) {
 				applyBtn.gameObject.SetActive(true);
 			}
 		}

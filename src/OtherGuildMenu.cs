@@ -112,11 +112,11 @@ public class OtherGuildMenu : Menu
         if (Secure.PlayerProfile.Instance.guildData.guildID == null && 
             !guild.IsFull())
         {
-            if (guild.status == GuildStatus.InviteOnly)
+            if (guild.status == GuildStatus.Open)
             {
                 joinBtn.gameObject.SetActive(true);
             }
-            else if (guild.status == GuildStatus.InviteOrApply)
+            else if (guild.status == GuildStatus.OpenWithApproval)
             {
                 applyBtn.gameObject.SetActive(true);
             }
