@@ -19,6 +19,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static ObscuredInt operator --(ObscuredInt input) { return new ObscuredInt(input.value - 1); }
 
         public override string ToString() { return value.ToString(); }
+        public string ToString(string format) { return value.ToString(format); }
         public override bool Equals(object obj) { return obj is ObscuredInt other && other.value == value; }
         public override int GetHashCode() { return value.GetHashCode(); }
     }
