@@ -67,7 +67,7 @@ namespace Renromex.Chat.Test
 						EvtRegister evts;
 						if (c.listenters.TryGetValue(evt, out evts))
 						{
-							evts.Invoke(new object[] { id, addr, msg });
+							evts.Invoke(new object[] { id, Util.Date.Now().ToString(), socket.id, addr, msg });
 						}
 						else
 						{

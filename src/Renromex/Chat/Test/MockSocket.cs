@@ -34,6 +34,10 @@ namespace Renromex.Chat.Test
 
         public string sessionID { get { return id; } }
 
+        public bool IsOpen { get; private set; } = true;
+
+        public void Close() { IsOpen = false; listenters.Clear(); }
+
         public string Emit(string name, string to, string message)
         {
             string id = Yeast.Instance.next();
