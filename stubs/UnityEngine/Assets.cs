@@ -86,6 +86,8 @@ namespace UnityEngine
     {
         public static Shader Find(string name) { return new Shader { name = name }; }
         public static int PropertyToID(string name) { return name.GetHashCode(); }
+        public static void EnableKeyword(string keyword) { }
+        public static void DisableKeyword(string keyword) { }
     }
     public class Material : Object
     {
