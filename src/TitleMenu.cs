@@ -15,7 +15,7 @@ public class TitleMenu : MonoBehaviour
 	public TextMeshProUGUI errorTitleText;
 	public TextMeshProUGUI errorMessageText;
 
-	private bool menusRequested;
+	private bool menusRequested, errorShown;
 
 	void Update()
 	{
@@ -27,8 +27,9 @@ public class TitleMenu : MonoBehaviour
 		}
 		progressBar.value = main.initialiseProgress;
 
-		if (main.initialiseSucceeded == false && !errorPanel.activeSelf)
+		if (main.initialiseSucceeded == false && !errorShown)
 		{
+			errorShown = true;
 			errorTitleText.text = main.initialiseErrorTitle;
 			errorMessageText.text = main.initialiseErrorMessage;
 			errorPanel.SetActive(true);
