@@ -100,7 +100,7 @@ public class Guild
 	/// <summary>
 	/// Reads the guild's info, its members and its prestige again.
 	/// </summary>
-	public void LoadInfo(Action<bool> callback)
+	public void LoadInfo(System.Action<bool> callback)
 	{
 		GuildController.guildSystem.LoadGuildInfo(this, delegate(string error) {
 			if (error != null)
@@ -118,7 +118,7 @@ public class Guild
 	/// Reads the members from the guild's channel, unless they were read before and forceUpdate
 	/// is false.
 	/// </summary>
-	public void LoadMembers(Action<string> callback, bool forceUpdate)
+	public void LoadMembers(System.Action<string> callback, bool forceUpdate)
 	{
 		if (membersLoaded && !forceUpdate)
 		{
@@ -155,7 +155,7 @@ public class Guild
 	/// Joins an open guild, or applies to one that approves its members. The callback gets
 	/// (error, guildFull).
 	/// </summary>
-	public void JoinGuild(Action<bool, bool> callback)
+	public void JoinGuild(System.Action<bool, bool> callback)
 	{
 		LiNKAccount account = TKProfileService.getSingleton().Player.LiNKAccount;
 		if (account == null || status == GuildStatus.CLOSED)
@@ -200,7 +200,7 @@ public class Guild
 	/// <summary>
 	/// Leaves the guild, or withdraws the application. The callback gets true on an error.
 	/// </summary>
-	public void LeaveGuild(Action<bool> callback)
+	public void LeaveGuild(System.Action<bool> callback)
 	{
 		LiNKAccount account = TKProfileService.getSingleton().Player.LiNKAccount;
 		if (account == null)
@@ -224,7 +224,7 @@ public class Guild
 	/// <summary>
 	/// Changes who may join and the guild's message. The callback gets the error, or null.
 	/// </summary>
-	public void ChangeInfo(GuildStatus status, string tagline, Action<string> callback)
+	public void ChangeInfo(GuildStatus status, string tagline, System.Action<string> callback)
 	{
 		GuildController.guildSystem.Publish(GuildSystem.GuildsChannel, InfoRecord(status, tagline), delegate(string error) {
 			if (error == null)

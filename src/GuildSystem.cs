@@ -57,7 +57,7 @@ public class GuildSystem
 	/// <summary>
 	/// All records of a channel, oldest first. The callback gets (error, records).
 	/// </summary>
-	public void Read(string channel, Action<string, List<JObject>> callback)
+	public void Read(string channel, System.Action<string, List<JObject>> callback)
 	{
 		if (Account == null)
 		{
@@ -89,7 +89,7 @@ public class GuildSystem
 	/// <summary>
 	/// Adds a record to a channel. The callback gets the error, or null.
 	/// </summary>
-	public void Publish(string channel, JObject record, Action<string> callback)
+	public void Publish(string channel, JObject record, System.Action<string> callback)
 	{
 		if (Account == null)
 		{
@@ -101,7 +101,7 @@ public class GuildSystem
 		}, keepUntilReplaced, noMessageLimit);
 	}
 
-	void LoadGuilds(bool forceUpdate, Action<string> callback)
+	void LoadGuilds(bool forceUpdate, System.Action<string> callback)
 	{
 		if (guildsLoaded && !forceUpdate)
 		{
@@ -126,7 +126,7 @@ public class GuildSystem
 	/// <summary>
 	/// Reads the guild's info and prestige again.
 	/// </summary>
-	public void LoadGuildInfo(Guild guild, Action<string> callback)
+	public void LoadGuildInfo(Guild guild, System.Action<string> callback)
 	{
 		LoadGuilds(true, delegate(string error) {
 			if (error != null)
@@ -143,7 +143,7 @@ public class GuildSystem
 	/// <summary>
 	/// Members and prestige of each guild, then the callback.
 	/// </summary>
-	void LoadDetails(List<Guild> list, Action<List<Guild>> callback)
+	void LoadDetails(List<Guild> list, System.Action<List<Guild>> callback)
 	{
 		int remaining = list.Count;
 		Action done = delegate() {
@@ -202,7 +202,7 @@ public class GuildSystem
 	/// <summary>
 	/// Guilds with one of the statuses, ordered by prestige. The callback gets null on an error.
 	/// </summary>
-	public void ListGuilds(bool forceUpdate, List<GuildStatus> statuses, bool orderDescending, Action<List<Guild>> callback)
+	public void ListGuilds(bool forceUpdate, List<GuildStatus> statuses, bool orderDescending, System.Action<List<Guild>> callback)
 	{
 		LoadGuilds(forceUpdate, delegate(string error) {
 			if (error != null)
@@ -221,7 +221,7 @@ public class GuildSystem
 	/// The 100 guilds with the most prestige on the active prestige event, or every guild when
 	/// no such event runs. The callback gets null on an error.
 	/// </summary>
-	public void GetTop100Guilds(Action<List<Guild>> callback)
+	public void GetTop100Guilds(System.Action<List<Guild>> callback)
 	{
 		LoadGuilds(true, delegate(string error) {
 			if (error != null)
@@ -259,7 +259,7 @@ public class GuildSystem
 	/// Guilds whose name holds one of the query's words; the query is written as
 	/// "name:word~ name:other~". The callback gets null on an error.
 	/// </summary>
-	public void SearchGuilds(string query, Action<List<Guild>> callback)
+	public void SearchGuilds(string query, System.Action<List<Guild>> callback)
 	{
 		List<string> words = new List<string>();
 		foreach (string term in query.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
@@ -285,7 +285,7 @@ public class GuildSystem
 	/// Makes a guild led by the player, who joins it. The callback gets (guild, error); the error
 	/// is "name taken" when another guild has the name.
 	/// </summary>
-	public void CreateGuild(string name, string tagline, GuildStatus status, Action<Guild, string> callback)
+	public void CreateGuild(string name, string tagline, GuildStatus status, System.Action<Guild, string> callback)
 	{
 		LiNKAccount account = Account;
 		if (account == null)
