@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Konversi;
+using Konversi.Routers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Renromex.Chat;
@@ -10,11 +11,13 @@ using UnityEngine;
 
 /// <summary>
 /// The guild chat: one connection to the chat server (host, port, path and namespace from the
-/// game settings), through the chat client's ConnectionManager and a ClanRoomRouter that
-/// tells the server the player's LiNK id and guild. The player's guild room gets the chat lines
-/// and the guild's event messages (joined, left, spent marks...); each message's text is a
-/// small JSON object with its type, the sender's LiNK id and name, and the text. Messages
-/// received after lastViewedChatMessagesTime count as unread.
+/// game settings) through the chat client's ConnectionManager, with a ClanRoomRouter that tells
+/// the server the player's LiNK id and guild. The chat prefab may hold both, its connection
+/// naming the connection factory; without them the BestHTTP socket connection is used. The
+/// player's guild room gets the chat lines and the guild's event messages (joined, left, spent
+/// marks...); each message's text is a small JSON object with its type, the guild, the sender's
+/// LiNK id and name, and the text, and lines of other guilds are ignored. Messages received
+/// from others after lastViewedChatMessagesTime count as unread.
 /// </summary>
 public class GuildChatController : MonoBehaviour
 {
@@ -25,13 +28,9 @@ public class GuildChatController : MonoBehaviour
 		get { return _instance; }
 	}
 
-	string host;
-	string port;
-	string path;
-	string chatNamespace;
-
 	ConnectionManager connectionManager;
 	ClanRoomRouter router;
+	bool opened;
 
 	public List<Message<string>> messages = new List<Message<string>>();
 
@@ -47,11 +46,34 @@ public class GuildChatController : MonoBehaviour
 		{
 			controller = go.AddComponent<GuildChatController>();
 		}
-		controller.host = host;
-		controller.port = port;
-		controller.path = path;
-		controller.chatNamespace = chatNamespace;
 		_instance = controller;
+
+		controller.router = go.GetComponent<ClanRoomRouter>();
+		if (controller.router == null)
+		{
+			controller.router = go.AddComponent<ClanRoomRouter>();
+		}
+		controller.router.targetNamespace = chatNamespace;
+		controller.router.onMessage.AddListener(controller.MessageReceived);
+
+		controller.connectionManager = go.GetComponent<ConnectionManager>();
+		if (controller.connectionManager == null)
+		{
+			controller.connectionManager = go.AddComponent<ConnectionManager>();
+		}
+		ConnectionManager manager = controller.connectionManager;
+		if (manager.connection == null)
+		{
+			manager.connection = new Connection();
+		}
+		if (manager.connection.implementation == null && string.IsNullOrEmpty(manager.connection.factoryName))
+		{
+			manager.connection.factoryName = typeof(BestHttpFactory).Name;
+		}
+		manager.connection.host = host;
+		manager.connection.port = port;
+		manager.connection.path = path;
+		manager.routers = new AbstractNamespaceRouter[] { controller.router };
 	}
 
 	void OnDestroy()
@@ -63,16 +85,18 @@ public class GuildChatController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Joins the room of the player's guild, or leaves chat while the player is in none or not
-	/// allowed to chat.
+	/// Joins the room of the player's guild (opening the connection the first time), or leaves
+	/// it while the player is in no guild or not allowed to chat.
 	/// </summary>
 	public void PlayerLinkIDOrGuildChanged()
 	{
 		LiNKAccount account = TKProfileService.getSingleton().Player.LiNKAccount;
 		GuildData guildData = PlayerProfile.Instance.guildData;
-		bool chatting = account != null && guildData.IsPlayerAllowedToChat() && !string.IsNullOrEmpty(host);
+		bool chatting = account != null && guildData.IsPlayerAllowedToChat();
+		string linkID = chatting ? account.ID : null;
+		string guildID = chatting ? guildData.guildID : null;
 
-		if (router != null && (!chatting || router.linkUserID != account.ID || router.linkClanID != guildData.guildID))
+		if (router.linkUserID != linkID || router.linkClanID != guildID)
 		{
 			messages.Clear();
 			router.Reset();
@@ -81,45 +105,26 @@ public class GuildChatController : MonoBehaviour
 				MessagesChangedEvent();
 			}
 		}
-		if (!chatting)
+		router.linkUserID = linkID;
+		router.linkClanID = guildID;
+
+		if (!opened)
 		{
-			if (router != null)
+			if (chatting)
 			{
-				router.linkClanID = null;
-				if (RouterOpen)
-				{
-					router.Handshake();
-				}
+				opened = true;
+				connectionManager.OpenConnection();
+				// after the router's own handshake listener, which opening adds
+				router.onConnect.AddListener(Connected);
 			}
-			return;
-		}
-
-		if (router == null)
-		{
-			router = gameObject.AddComponent<ClanRoomRouter>();
-			router.targetNamespace = chatNamespace;
-			router.onMessage.AddListener(MessageReceived);
-		}
-		router.linkUserID = account.ID;
-		router.linkClanID = guildData.guildID;
-
-		if (connectionManager == null)
-		{
-			connectionManager = gameObject.AddComponent<ConnectionManager>();
-			connectionManager.connection = new Connection();
-			connectionManager.connection.host = host;
-			connectionManager.connection.port = port;
-			connectionManager.connection.path = path;
-			connectionManager.connection.factoryName = typeof(BestHttpFactory).Name;
-			connectionManager.routers = new AbstractNamespaceRouter[] { router };
-			connectionManager.OpenConnection();
-			// after the router's own handshake listener, which opening adds
-			router.onConnect.AddListener(Connected);
 		}
 		else if (RouterOpen)
 		{
 			router.Handshake();
-			router.FetchNextHistoryBatch();
+			if (chatting)
+			{
+				router.FetchNextHistoryBatch();
+			}
 		}
 	}
 
@@ -135,10 +140,26 @@ public class GuildChatController : MonoBehaviour
 
 	void MessageReceived(string evt, Message<string> msg)
 	{
-		if (msg == null || messages.Exists(m => m.id == msg.id))
+		if (msg == null || router.linkClanID == null || messages.Exists(m => m.id == msg.id))
 		{
 			return;
 		}
+		try
+		{
+			if ((string)JObject.Parse(msg.body)["guildID"] != router.linkClanID)
+			{
+				return;
+			}
+		}
+		catch (JsonException)
+		{
+			return;
+		}
+		AddMessage(msg);
+	}
+
+	void AddMessage(Message<string> msg)
+	{
 		messages.Add(msg);
 		messages.Sort((a, b) => double.Parse(a.time).CompareTo(double.Parse(b.time)));
 		PlayerProfile.Instance.CollectableChanged();
@@ -154,21 +175,30 @@ public class GuildChatController : MonoBehaviour
 		{
 			return;
 		}
-		SendEventMessage(GuildEventMessageType.None, TKProfileService.getSingleton().Player.LiNKAccount.ID, text);
+		SendEventMessage(GuildEventMessageType.None, router.linkUserID, text);
 	}
 
+	/// <summary>
+	/// Sends a line to the player's guild room; it shows in the player's own chat too.
+	/// </summary>
 	public void SendEventMessage(GuildEventMessageType type, string linkID, string text)
 	{
-		if (!RouterOpen)
+		if (!RouterOpen || router.linkClanID == null)
 		{
 			return;
 		}
 		JObject content = new JObject();
 		content["type"] = (int)type;
+		content["guildID"] = router.linkClanID;
 		content["linkID"] = linkID;
 		content["name"] = TKProfileService.getSingleton().Player.LiNKAccount.DisplayName;
 		content["text"] = text;
-		router.SendMessageToRoom(content.ToString(Formatting.None));
+		string body = content.ToString(Formatting.None);
+		string id = router.SendMessageToRoom(body);
+		if (id != null)
+		{
+			AddMessage(new Message<string>(ChatRoomRouter.EVENT_MESSAGE, new object[] { id, Renromex.Util.Date.Now().ToString(), router.sessionID, ChatRoomRouter.DEFAULT_ROOM_ID, body }));
+		}
 	}
 
 	/// <summary>
@@ -194,7 +224,7 @@ public class GuildChatController : MonoBehaviour
 	public bool HasUnreadMessages()
 	{
 		double lastViewed = PlayerProfile.Instance.lastViewedChatMessagesTime;
-		return messages.Exists(m => double.Parse(m.time) > lastViewed);
+		return messages.Exists(m => double.Parse(m.time) > lastViewed && (string)JObject.Parse(m.body)["linkID"] != router.linkUserID);
 	}
 
 	public void MarkMessagesRead()

@@ -12,7 +12,7 @@ using Secure;
 public class GuildMemberPanel : MonoBehaviour
 {
 	public GameObject content;
-	public GameObject memberRowPrefab;
+	public TextMeshProUGUI memberRowPrefab;
 	public TextMeshProUGUI membersCountTxt;
 	public Button sortBtn;
 	public TextMeshProUGUI sortBtnTxt;
@@ -45,10 +45,10 @@ public class GuildMemberPanel : MonoBehaviour
 		members.Sort(Compare);
 		foreach (GuildMember member in members)
 		{
-			GameObject row = Instantiate(memberRowPrefab);
+			TextMeshProUGUI row = Instantiate(memberRowPrefab);
 			row.transform.SetParent(content.transform, false);
-			row.SetActive(true);
-			row.GetComponentInChildren<TextMeshProUGUI>().text = RowText(member);
+			row.gameObject.SetActive(true);
+			row.text = RowText(member);
 		}
 	}
 

@@ -24,17 +24,26 @@ public class HeroicMissionsMenu : Menu
 	public Image silverBar;
 	public Image goldBar;
 
-	// one entry per mission, in the order of HeroicMissions.missions
-	public Button[] missionBtns;
-	public Button[] missionInfoBtns;
-	public TextMeshProUGUI[] missionNameTxts;
-	public TextMeshProUGUI[] missionStateTxts;
+	// the bronze, silver and gold missions, in the order of HeroicMissions.missions
+	public Button bronzeMissionBtn, silverMissionBtn, goldMissionBtn;
+	public Button bronzeInfoBtn, silverInfoBtn, goldInfoBtn;
+	public TextMeshProUGUI bronzeNameTxt, silverNameTxt, goldNameTxt;
+	public TextMeshProUGUI bronzeStateTxt, silverStateTxt, goldStateTxt;
+
+	Button[] missionBtns;
+	TextMeshProUGUI[] missionNameTxts;
+	TextMeshProUGUI[] missionStateTxts;
 
 	HeroicMissions heroicMissions;
 	HeroicMission missionToSend;
 
 	void Awake()
 	{
+		missionBtns = new Button[] { bronzeMissionBtn, silverMissionBtn, goldMissionBtn };
+		Button[] missionInfoBtns = new Button[] { bronzeInfoBtn, silverInfoBtn, goldInfoBtn };
+		missionNameTxts = new TextMeshProUGUI[] { bronzeNameTxt, silverNameTxt, goldNameTxt };
+		missionStateTxts = new TextMeshProUGUI[] { bronzeStateTxt, silverStateTxt, goldStateTxt };
+
 		titleTxt.text = Localization.Instance.GetText("HeroicMissionsDlg.Title");
 		backBtn.onClick.AddListener(BackClicked);
 		megaRewardBtn.onClick.AddListener(MegaRewardClicked);
