@@ -14,7 +14,7 @@ public class ACProcessSingleActionBehaviour : StateMachineBehaviour {
         BSkillApplyToUnitModel target = ACBehaviourUtil.GetApplyToToUnit(animator, targetSetIndex);
 
         if (actionIndex < target.actions.Count) {
-            BSkillActionModel action = target.actions[actionIndex];
+            BBaseCommand action = target.actions[actionIndex];
             action.Apply(target.unitModel);
         } else {
             Debug.LogError("Missing actions at index? " + actionIndex + " count:" + target.actions.Count);

@@ -337,7 +337,7 @@ public class ACSpawnCasterPrefabBehaviour : StateMachineBehaviour
     public int targetSetIndex = 0;
     public Transform prefab;
     public Vector3 offset;
-    public UnitAttachTo attachTo = UnitAttachTo.HPBar;
+    public UnitAttachTo attachTo = UnitAttachTo.MaxHeight;
     override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
         if (prefab == null)

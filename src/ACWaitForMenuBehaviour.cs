@@ -6,7 +6,7 @@ public class ACWaitForMenuBehaviour : StateMachineBehaviour
 
 	public override void OnStateUpdate( Animator animator, AnimatorStateInfo stateInfo, int layerIndex )
 	{
-		if (waitForScreen == WaitForScreen.PARTY_MENU && Menus.Instance.IsMenuOnTop("PartyMenu"))
+		if (waitForScreen == WaitForScreen.PartyMenu && Menus.Instance.IsMenuOnTop("PartyMenu"))
         {
             animator.SetTrigger(BUnitAnimationHashID.nextStateTrigger);
         }

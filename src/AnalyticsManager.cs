@@ -849,7 +849,7 @@ public class AnalyticsManager : Singleton<AnalyticsManager>
         if (units != null) {
             for (int ii = 0; ii < units.Count; ii++) {
                 report.addProperty ("hero" + (ii + 1), units [ii].unitCode.ToString ());
-                if (units [ii].unitCode == UnitCode.Unknown) {
+                if (units [ii].unitCode == UnitCode.None) {
                     continue;
                 }
                 Hero t = profile.GetHero(units[ii].unitCode);

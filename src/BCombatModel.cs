@@ -568,7 +568,7 @@ public class BCombatModel
             skill.owner.usedSoulSkillCount++;
             
             // use potion in future combat
-            if (skill.skillAsset.potionType != PotionType.Undefined && !isFutureCombat && !isReplay)
+            if (skill.skillAsset.potionType != PotionType.None && !isFutureCombat && !isReplay)
             {
                 // quests
                 Secure.PlayerProfile.Instance.quests.UsedPotion();

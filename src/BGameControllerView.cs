@@ -593,7 +593,7 @@ public class BGameControllerView : MonoBehaviour
 
 		//load the correct skin for the weapon
 		var armatureWeaponThemeView = unit.armature.GetComponent<DragonBoneArmatureWeaponThemeView>();
-		if (unit.unitAsset.weaponClassType != WeaponClassType.Unarmed)
+		if (unit.unitAsset.weaponClassType != WeaponClassType.None)
 			armatureWeaponThemeView.skinThemeAtlas = unit.unitAsset.GetWeaponSkinAtlasTheme();
 		if (unitModel.teamMember.HasWeapon())
 			armatureWeaponThemeView.theme = unitModel.teamMember.weapon.weaponCode.ToString();
@@ -2139,7 +2139,7 @@ public class BGameControllerView : MonoBehaviour
 
         SessionData.Instance.EndCombat(status);
         
-        if (combatLoot.heroLootForMode != HeroLootMode.None)
+        if (combatLoot.heroLootForMode != UnitCode.None)
         {
             Singleton<AnalyticsManager>.singleton.FindLootCompleted(combatLoot.heroLootForMode);
         }
@@ -2719,7 +2719,7 @@ public class BGameControllerView : MonoBehaviour
 		List<int> l=new List<int>();
 		l.AddRange(new int[]{2,1,3,0});
 		p.dudes=l;
-        SessionData.Instance.StartAdventure(1, Difficulty.Normal, p, SceneEntry.Campaign);
+        SessionData.Instance.StartAdventure(1, Difficulty.Normal, p, 0);
 	}
     public Vector3 GetCenterSpawnPos()
     {

@@ -83,11 +83,11 @@ public class BGameOverPanelView : MonoBehaviour
 
 		SoundManager.PlayMusic(AudioEffectType.BGM_DEFEAT, 1.0f);
 		
-		btnRetry.gameObject.SetActive(SessionData.Instance.gameMode == GameMode.Campaign && !gc.isMultiplayer && !gc.battleModel.replay.recording);
+		btnRetry.gameObject.SetActive(SessionData.Instance.gameMode == GameMode.Adventure && !gc.isMultiplayer && !gc.battleModel.replay.recording);
 		btnLevelUpSkills.gameObject.SetActive(false);
 		btnLevelUpHeroes.gameObject.SetActive(false);
 		
-		if (SessionData.Instance.gameMode == GameMode.Campaign)
+		if (SessionData.Instance.gameMode == GameMode.Adventure)
 		{
 			if( CanLevelUpHero( gc ) )
 			{

@@ -269,12 +269,12 @@ public class BHitTextFloatManagerView : MonoBehaviour
 		//vertical offset base on damage, important for mage
 		float inc = unit.unitAsset.bounds.height * 0.5f;
 		HitTextFloatType type = damageType == DamageType.TrueDamage ? 
-			HitTextFloatType.TrueDamage : HitTextFloatType.Damage;
+			HitTextFloatType.TrueDamage : HitTextFloatType.StandardHit;
 
 		if(isCrit && isBonusDamage)
 		{
 			type = damageType == DamageType.TrueDamage ?
-				HitTextFloatType.CritBonusTrueDamage : HitTextFloatType.CritBonusDamage;
+				HitTextFloatType.SubCritTrueDamage : HitTextFloatType.SubCrit;
 		}
 		DisplayText(type, unit, pre + damage.ToString("n0"), damageType, isCrit, highResistance, isBonusDamage, inc);
 	}

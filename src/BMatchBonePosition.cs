@@ -8,10 +8,10 @@ using UnityEngine;
 public class BMatchBonePosition : MonoBehaviour 
 {
 	public string boneName;
-	public DragonBonesArmature armature;
+	public DragonBonesArmatureView armature;
 	public Vector3 offset;
 
-	public static void GetTransform(out Vector3 outPos, out Quaternion outRot, string boneName, DragonBonesArmature armature, Vector3 offset)
+	public static void GetTransform(out Vector3 outPos, out Quaternion outRot, string boneName, DragonBonesArmatureView armature, Vector3 offset)
 	{
 		// The multiplier converts radians to degrees, and the angle is negated before it becomes a
 		// Z rotation.

@@ -677,7 +677,7 @@ public class BPassiveSkillModelBuilder
                     }
                     else
                     {
-                        if (skill.skillAsset.skillTrigger == SkillTriggerType.Default)
+                        if (skill.skillAsset.skillTrigger == SkillTrigger.None)
                         {
                             cmd.Apply(target);
                         }

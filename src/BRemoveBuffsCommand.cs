@@ -29,7 +29,7 @@ public class BRemoveBuffsCommand : BBaseCommand
 	{
 		int removedCount = target.RemoveBuffs ();
 		
-		if (applyDamagePerBuffRemoved != SkillSettingType.none)
+		if (applyDamagePerBuffRemoved != SkillSettingType.None)
 		{
 			float damage = skill.CalcFieldValue  (applyDamagePerBuffRemoved);
 			bool crit;

@@ -24,7 +24,7 @@ public class BRepeatTurnsCommand : BBaseCommand
 	public float CalcFieldParamValue (BSkillModel skill, EffectModelDef effect, EffectModelParamType paramType, float defaultValue = 0.0f)
 	{
 		SkillSettingType settingType = effect.GetParam (paramType);
-		if (settingType == SkillSettingType.none)
+		if (settingType == SkillSettingType.None)
 		{
 			return defaultValue;
 		}

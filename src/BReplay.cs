@@ -230,7 +230,7 @@ public class BReplay
         List<int> heroLevels = new List<int>();
         for (var stageIndex = 0; stageIndex < teamData.stages.Count; ++stageIndex)
         {                                                                                    
-            BReplayStageData stageData = teamData.stages[stageIndex];
+            StageDef stageData = teamData.stages[stageIndex];
             List<TeamMemberDef> membersDef = stageData.units;
             foreach (TeamMemberDef memberDef in membersDef)
             {

@@ -104,7 +104,7 @@ public class BTeamView : MonoBehaviour {
         //show the back row tutorial if it is not complete
         if(Secure.PlayerProfile.Instance.IsTutorialStateCompleted( TutorialState.TapBackRowEnemyFirstTime  ) == false)
         {
-            if (SessionData.Instance.gameMode == BMatchMode.Adventure)
+            if (SessionData.Instance.gameMode == GameMode.Adventure)
             {
                 int advID = SessionData.Instance.adventureID;
                 if(advID > 1)
@@ -454,7 +454,7 @@ public class BTeamView : MonoBehaviour {
     {
         foreach (BUnitView unit in units)
         {
-            if (unit.IsAlive() && unit.unitAsset.unitType == BUnitType.Standard )
+            if (unit.IsAlive() && unit.unitAsset.unitType != UnitType.Defense )
             {
                 unit.animator.SetTrigger("Victory");
             }

@@ -453,7 +453,7 @@ public class CombineMenu : Menu
 				EquippableItem equippableItem = (EquippableItem)pane.item;
 				// Equipped or tower-defending items wait in itemToAdd for the dialog's yes action
 				// to add them, so answering no changes nothing.
-				if(equippableItem.equippedOn != UnitCode.Unknown)
+				if(equippableItem.equippedOn != UnitCode.None)
 				{
 					//confirm
 					itemToAdd = pane.item;

@@ -213,7 +213,7 @@ public class DECampaign
 		if(localized)
 		{
 			string unitName = string.Empty;
-			if(localizedUnitCode != UnitCode.HEALER)
+			if(localizedUnitCode != UnitCode.None)
 			{
 				UnitAsset unitAsset = DataAsset.Instance.def.GetUnit(localizedUnitCode);
 				unitName = unitAsset.UnitName;

@@ -478,7 +478,7 @@ public class DataDefAsset : ScriptableObject
 
 	public UnitAsset GetUnit(UnitCode unitCode)
 	{
-		if (unitCode == UnitCode.UNSET) { return null; }
+		if (unitCode == UnitCode.None) { return null; }
 
 		if (Units.ContainsKey(unitCode) == false)
 		{

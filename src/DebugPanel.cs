@@ -1,4 +1,4 @@
-using Renromex.Secure;
+using Secure;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;

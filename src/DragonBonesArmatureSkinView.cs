@@ -7,7 +7,7 @@
 using DragonBones;
 using UnityEngine;
 
-public class DragonBonesArmatureSkinView : DragonBonesArmature
+public class DragonBonesArmatureSkinView : DragonBonesArmatureView
 {
     public DragonBonesArmatureView parentArmature;
     public string parentBoneName;

@@ -51,7 +51,7 @@ public class EquipmentPickPane : MonoBehaviour
 		this.item = item;
 		equipDisplay.SetEquipment(item);
 		
-		if(item.equippedOn == UnitCode.Empty)
+		if(item.equippedOn == UnitCode.None)
 		{
 			heroEquippedOnImg.gameObject.SetActive(false);
 			heroEquippedHolderImg.gameObject.SetActive(false);

@@ -261,7 +261,7 @@ public class GameController : MonoBehaviour
 		if (SessionData.Instance.sceneCameFrom == SceneID.BattleScene)
 		{
 			//Check to see if there is a hero who needs to remind a player of an available loot that couldn't be collect at the time they finished the battle
-			if (SessionData.Instance.cameFromHeroLoot != UnitCode.Empty)
+			if (SessionData.Instance.cameFromHeroLoot != UnitCode.None)
 			{
 				Menus.Instance.barracksMenu.OpenForCharacter(SessionData.Instance.cameFromHeroLoot);
 			}
@@ -514,12 +514,12 @@ public class GiftUnitQtyModel
 				continue;
 			}
 			
-			if (unitCode != UnitCode.Empty && qty > 0)
+			if (unitCode != UnitCode.None && qty > 0)
 			{
 				UnitAsset unitAsset = DataAsset.Instance.def.GetUnit(unitCode);
 
 				//Ignore troll gifting.
-				if (unitAsset.unitType == UnitType.Player)
+				if (unitAsset.unitType == UnitType.Hero)
 				{
 					models.Add(new GiftUnitQtyModel(unitCode, qty));
 				}
@@ -563,7 +563,7 @@ public class GiftUnitSkinModel
 
 			UnitSkin skinCode = UnitSkinUtil.Parse(map["skin"]);
 
-			if (unitCode != UnitCode.Empty && skinCode != UnitSkin.None && skinCode != UnitSkin.Normal)
+			if (unitCode != UnitCode.None && skinCode != UnitSkin.None && skinCode != UnitSkin.Normal)
 			{
 				models.Add(new GiftUnitSkinModel(unitCode, skinCode));
 			}
@@ -610,7 +610,7 @@ public class GiftUnitLevelModel
 				continue;
 			}
 
-			if (unitCode != UnitCode.Empty)
+			if (unitCode != UnitCode.None)
 			{
 				models.Add(new GiftUnitLevelModel(unitCode, level));
 			}
@@ -657,7 +657,7 @@ public class GiftWeaponModel
 				continue;
 			}
 
-			if (weaponCode != WeaponCode.Empty)
+			if (weaponCode != WeaponCode.None)
 			{
 				models.Add(new GiftWeaponModel(weaponCode, level));
 			}
@@ -816,7 +816,7 @@ public class GiftPotionModel
 			}
 			
 			//NOTE: Must be > 0 or the item will not be added to inventory.
-			if (rarity != Rarity.None && potionType != PotionType.Empty && qty > 0)
+			if (rarity != Rarity.None && potionType != PotionType.None && qty > 0)
 			{
 				models.Add(new GiftPotionModel(potionType, rarity, qty));
 			}

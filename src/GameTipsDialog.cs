@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Renromex.Adonis;
-using Renromex.Secure;
+using Secure;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;

@@ -123,5 +123,6 @@ public enum LootType
 	RandomWeapon = 50,
 	RandomArmor = 51,
 	RandomDefense = 52,
-	RandomMonster = 53
+	RandomMonster = 53,
+	None = -1 // no loot
 }

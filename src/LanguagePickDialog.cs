@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System;
 using Renromex.Adonis;
-using Renromex.Secure;
+using Secure;
 using UnityEngine;
 using UnityEngine.UI;
 using SmartLocalization;

@@ -85,7 +85,7 @@ public class LootFixedSkillScroll : ILoot
     {
         if(PlayerProfile.Instance.CanAddSkillScroll(this.skillCode) == false)
         {
-            if (config.onUnableToAddSkillScrolls == OnUnableToAddSkillScrolls.ConvertToArtisanPoints)
+            if (config.onUnableToAddSkillScrolls == LootSetConvertConfig.UnableToAddSkillScrollsAction.ConvertToSkillPoints)
             {
                 int pts = DataAsset.Instance.def.formulas.GetConvertSkillScrollSkillPoints(this.skillScrollType);
                 newRS.AddSkillPoints(pts);
@@ -135,7 +135,7 @@ public class LootFixedSkillScroll : ILoot
     public LootItemSpriteLayout[] GetLayouts()
     {
         LootItemSpriteLayout[] layout = new LootItemSpriteLayout[4];
-        layout[0] = (this.skillScrollType == SkillScrollType.Ancient) ? LootItemSpriteLayout.BigSkillScrollBg : LootItemSpriteLayout.SmallSkillScrollBg;        
+        layout[0] = (this.skillScrollType == SkillScrollType.Ancient) ? LootItemSpriteLayout.AncientSkillScrollBG : LootItemSpriteLayout.StandardSkillScrollBG;        
         layout[1] = LootItemSpriteLayout.SkillScrollIcon;
         layout[2] = LootItemSpriteLayout.HeroIconBg;
         layout[3] = LootItemSpriteLayout.HeroIcon;

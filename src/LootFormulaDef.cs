@@ -56,7 +56,7 @@ public class LootFormulaDef
 
 	public SkillScrollType RollSkillScrollType (int adventureLevel)
 	{
-		return IsSkillScrollAncient(adventureLevel) ? SkillScrollType.Ancient : SkillScrollType.Basic;
+		return IsSkillScrollAncient(adventureLevel) ? SkillScrollType.Ancient : SkillScrollType.Standard;
 	}
 
 	public float GetMonsterChance (Rarity rarity)

@@ -106,7 +106,7 @@ public class LootTrainingPointsMultiplier : ILoot
     {
         return new LootItemSpriteLayout[]
         {
-            LootItemSpriteLayout.Quantity
+            LootItemSpriteLayout.Icon
         };
     }
 

@@ -80,7 +80,7 @@ public class LootValor : ILoot
     {
         return new LootItemSpriteLayout[]
         {
-            LootItemSpriteLayout.Quantity
+            LootItemSpriteLayout.Icon
         };
     }
 

@@ -83,7 +83,7 @@ public class LootWizardTowerTickets : ILoot
     {
         return new LootItemSpriteLayout[]
         {
-            LootItemSpriteLayout.Quantity
+            LootItemSpriteLayout.Icon
         };
     }
 

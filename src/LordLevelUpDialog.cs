@@ -1,6 +1,6 @@
 using System;
 using Renromex.Adonis;
-using Renromex.Secure;
+using Secure;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;

@@ -112,7 +112,7 @@ public class SkillInfoDialog : Menu
 		orderList = hero.GetSkillsOfType( skillType );
 		index = orderList.IndexOf( skill );
 
-		if(skillType == SkillType.SkillType_Active)
+		if(skillType == SkillType.Active)
 		{
 			titleTypeTxt.text = Localization.Instance.GetText("SkillsInfoDlg.ActiveSkill");
 		}

@@ -1,5 +1,5 @@
 using Renromex.Adonis;
-using Renromex.Secure;
+using Secure;
 using SmartLocalization;
 using UnityEngine;
 using UnityEngine.UI;

@@ -99,7 +99,7 @@ public class StageDef
 
 			// Set skill levels
 			UnitAsset unitAsset = newUnitDef.unitAsset;
-			if (unitDef.unitAsset.unitType == UnitType.Human)
+			if (unitDef.unitAsset.unitType == UnitType.Hero)
 			{
 				// Use skill levels defined in stageDef
 				foreach (SkillLevelDef skillLevelDef in unitDef.skills)
@@ -193,7 +193,7 @@ public class StageDef
 		// initialize from our profile
 		foreach (TeamMemberDef unit in units)
 		{
-            if (unit.weapon != null && unit.weapon.weaponCode != WeaponCode.NONE)
+            if (unit.weapon != null && unit.weapon.weaponCode != WeaponCode.None)
             {
                 unit.weapon.InitDataDef(Secure.PlayerProfile.Instance.data.def.GetWeapon(unit.weapon.weaponCode));
             }

@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using Renromex.Framework.Utils;
 using UnityEngine.Events;
 using TMPro;
+using Secure;
 
 public class TowerAttackMenu : Menu
 {
@@ -107,7 +108,7 @@ public class TowerAttackMenu : Menu
                 if (icon == null) {
                     icon = unit.unitAsset.icon;
                 }
-                if (unit.unitAsset.unitType == UnitType.Leader) {
+                if (unit.unitAsset.unitType == UnitType.Hero) {
                     icon = unit.unitAsset.GetIcon(unit.skin);
                     found = true;
                     break;

@@ -1,6 +1,6 @@
 /// <summary>
 /// Numeric identifiers for units, with explicit values grouped in bands: 1–36, 5000–5004, 6000
-/// alone, 10001–10108 and 20001–20024. Inside the first band, 17 and 24–26 are unnamed, so casting
+/// alone, 10001–10108, 20001–20024 and 30001–30003. Inside the first band, 17 and 24–26 are unnamed, so casting
 /// them gives a value that Enum.IsDefined rejects. From 10086 the wizard boss codes cycle Fire,
 /// Cold, Shadow within each tier, so WizardBossCold3 is 10086 + 3×2 + 1 = 10093, and ZalussN is
 /// 10098 + N, so Zaluss10 is 10108. None = 0 is the default. Changing a member's number changes
@@ -179,4 +179,9 @@ public enum UnitCode
     IronDefender = 20022,
     RunicConstruct = 20023,
     SorceressMirrorImage = 20024,
+    // Named by UnitAsset.IsMainBoss (from BossShikar to BossSatmagarnash) and BossPortalRewardsManager
+    // (Star12Boss2 and up); no unit listed above has one of these codes.
+    BossShikar = 30001,
+    BossSatmagarnash = 30002,
+    Star12Boss2 = 30003,
 }

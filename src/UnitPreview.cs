@@ -24,8 +24,8 @@ public class UnitPreview : MonoBehaviour {
     public bool triggerVictoryPose;
     private bool playingVictory = false;
 
-    public List<DragonBonesArmatureSkin> weaponSkins = null;
-    private DragonBoneArmatureWeaponTheme weaponTheme;
+    public List<DragonBonesArmatureSkinView> weaponSkins = null;
+    private DragonBoneArmatureWeaponThemeView weaponTheme;
 
     private Vector3 initScale = Vector3.one;
 
@@ -70,7 +70,7 @@ public class UnitPreview : MonoBehaviour {
             weaponTheme = null;
         }
         if (weaponSkins != null) {
-            foreach (DragonBonesArmatureSkin w in weaponSkins)
+            foreach (DragonBonesArmatureSkinView w in weaponSkins)
             {
                 w.Dispose();
                 Destroy(w.gameObject);
@@ -217,7 +217,7 @@ public class UnitPreview : MonoBehaviour {
 
     void AddWeapon()
     {
-        weaponTheme = armatureDisplay.gameObject.AddComponent<DragonBoneArmatureWeaponTheme>();
+        weaponTheme = armatureDisplay.gameObject.AddComponent<DragonBoneArmatureWeaponThemeView>();
         weaponTheme.path = "BattleWeapons_HD";
         UnitAsset u = DataAsset.Instance.def.GetUnit(unitCode);
         weaponTheme.skinThemeAtlas = u.GetWeaponSkinAtlasTheme();

@@ -3433,7 +3433,7 @@ namespace Secure
         /// </summary>
         public bool IsInHeroBattleParty(int unitUID, GameMode excludeParty = GameMode.None)
         {
-            for (int i = (int) GameMode.HeroBattle1; i <= (int) GameMode.HeroBattle3; i++)
+            for (int i = (int) GameMode.HeroBattleParty1; i <= (int) GameMode.HeroBattleParty3; i++)
             {
                 if (i == (int) excludeParty) continue;
                 Party party = gameModeParty[i];

@@ -228,7 +228,7 @@ namespace Secure
 				history.buildName = string.Empty; 
 			}
 
-			history.type = Secure.BattleHistoryType.AttackTower;
+			history.type = BattleHistoryType.AttackTower;
 			history.won = won;
 			history.otherPlayerLinkID = otherPlayerLinkID;
 			history.otherPlayerName = otherPlayerName;
@@ -258,7 +258,7 @@ namespace Secure
 				history.buildName = string.Empty; 
 			}
 
-			history.type = Secure.BattleHistoryType.DefendTower;
+			history.type = BattleHistoryType.DefendTower;
 			history.won = won;
 			history.otherPlayerLinkID = otherPlayerLinkID;
 			history.otherPlayerName = otherPlayerName;

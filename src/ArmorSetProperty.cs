@@ -1,0 +1,7 @@
+public enum ArmorSetProperty
+{
+    PierceResist,
+    DamageAndHealth,
+    ChanceReduceCooldowns,
+    SlashResist,
+}

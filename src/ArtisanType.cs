@@ -1,0 +1,8 @@
+public enum ArtisanType
+{
+    alchemist,
+    blacksmith,
+    engineer,
+    cook,
+    enchanter,
+}

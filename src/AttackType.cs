@@ -1,0 +1,9 @@
+public enum AttackType
+{
+    None,
+    Ranged,
+    Buff,
+    Debuff,
+    Melee,
+    Any,
+}

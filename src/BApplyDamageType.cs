@@ -1,0 +1,9 @@
+public enum BApplyDamageType
+{
+    Main,
+    Bonus,
+    DOT,
+    Reflect,
+    Cover,
+    RemovedBuffs,
+}

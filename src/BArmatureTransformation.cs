@@ -1,0 +1,7 @@
+public enum BArmatureTransformation
+{
+    Frog,
+    Polymorph1,
+    Polymorph2,
+    Ghost,
+}

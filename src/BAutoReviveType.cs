@@ -1,0 +1,5 @@
+public enum BAutoReviveType
+{
+    magicJar,
+    defyDeath,
+}

@@ -1,0 +1,4 @@
+public enum BShowDialogTemplateType
+{
+    LEVEL_UP_BUILDING,
+}

@@ -1,0 +1,7 @@
+public enum BStunType
+{
+    Physical,
+    Freeze,
+    Toad,
+    Polymorph,
+}

@@ -1,0 +1,10 @@
+public enum BUnitViewColorEffectType
+{
+    Freeze,
+    PhysicalStun,
+    Poison,
+    Agro,
+    Shadow,
+    PhysicalDOT,
+    Rage,
+}

@@ -1,0 +1,6 @@
+public enum BattleChestRarity
+{
+    Common,
+    Rare,
+    Epic,
+}

@@ -1,0 +1,9 @@
+public enum CampaignBackgroundType
+{
+    Forestedvalley,
+    Hillyplainswell,
+    Barrenlands,
+    Mutatedlands,
+    Themaw,
+    DarkWoods,
+}

@@ -1,0 +1,8 @@
+public enum CommandBuffType
+{
+    None,
+    Attack,
+    Defense,
+    Health,
+    Time,
+}

@@ -1,0 +1,6 @@
+public enum DailyRewardState
+{
+    Collected,
+    Collectable,
+    CollectMe,
+}

@@ -1,0 +1,5 @@
+public enum DefenseRollType
+{
+    Defense,
+    DefenseRecipe,
+}

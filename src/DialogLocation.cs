@@ -1,0 +1,8 @@
+public enum DialogLocation
+{
+    NONE,
+    LeftBottom,
+    RightBottom,
+    Top,
+    Left,
+}

@@ -1,0 +1,7 @@
+public enum EquipmentRollType
+{
+    BaseArmorSet,
+    SpecialArmorSet,
+    BaseWeapon,
+    SpecialWeapon,
+}

@@ -1,0 +1,6 @@
+public enum FeastType
+{
+    SmallFeast,
+    LargeFeast,
+    GrandFeast,
+}

@@ -1,0 +1,10 @@
+public enum FindMatchState
+{
+    Searching,
+    MatchFound,
+    MatchNotFound,
+    Loading,
+    Error,
+    CancelSearch,
+    CanceledSearch,
+}
