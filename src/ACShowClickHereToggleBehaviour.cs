@@ -39,7 +39,7 @@ public class ACShowClickHereToggleBehaviour : StateMachineBehaviour
 		}
 		
 		disabledButtonGroup = new BDisabledButtonGroup();
-		selectedButton = disabledButtonGroup.DisableAllExceptForToggle(buttonName, btnIndex);
+		selectedButton = disabledButtonGroup.DisableAllExceptForToggle(buttonName, btnIndex, null);
 
 		selectedButton.onValueChanged.AddListener(OnClick);
 	}

@@ -73,7 +73,7 @@ public class AdventureModeData
 
         // Building the text needs both the campaign and the adventure; if they are not found, the
         // last campaign and adventure are used, as in IsUnlocked.
-        bool campaignAndAdvFound = PlayerProfile.Instance.GetCampaignAndAdventure( preRequisiteDef.preReqAdvID, out campData, out advData);
+        bool campaignAndAdvFound = PlayerProfile.Instance.GetCampaignAndAdventure( preRequisiteDef.preReqAdvID, ref campData, ref advData);
 
         if (!campaignAndAdvFound)
         {

@@ -74,7 +74,7 @@ public class ArtisanPanelNew : MonoBehaviour
         UpdateArtisanPointVis();
     }
 
-    private void LevelChanged(int newAmount, int newLevel)
+    private void LevelChanged(int newLevel)
     {
         levelUpAnimator.SetTrigger("SkillUp");
         tpToAddThisFrame = 0;

@@ -56,7 +56,7 @@ public class BDOTCommand : BRepeatTurnsCommand
 		dmg = PvpSyncUtil.FixFloat(dmg);
 		target.CombatModel.DebugCmdMessage(this, target, "DOT CalcAttackerDamage(), dmg:"+dmg.ToString("N2"), true);
 
-		dmg = attacker.stats.CalcAttackerDamage(this.skill, dmg, target);
+		dmg = attacker.stats.CalcAttackerDamage(this.skill, dmg, target, 1f);
 
 		bool isCritical;
 		float targetResistance = this.attacker.stats.penetration.GetRes(this.damageType) + CalcFieldParamValue(this.skill, this.effect, EffectModelParamType.Penetration);

@@ -69,7 +69,7 @@ public class BMultiplayerTestLobby : MonoBehaviour
             TeamMemberDef.CreateTestUnit(UnitCode.Archer, 200, new SkillCode[]{SkillCode.Archer_Headshot, SkillCode.Archer_SwarmOfArrows}),
         });
         
-        this.mp.DebugFindMatch("Host", "HostID", 5, stages, isHost: true, testMatchID: "ABCXYZ");
+        this.mp.DebugFindMatch("Host", "HostID", 5, stages, isHost: true, debugMatchID: "ABCXYZ");
     }
 
     public void StartClient()

@@ -219,7 +219,7 @@ public class BUIPauseDialog : MonoBehaviour
         UpdateAudioSliders();
         gameObject.SetActive(true);
 
-        SoundManager.MuteMusic();
+        SoundManager.MuteMusic(true);
     }
 
     public void Hide()

@@ -146,7 +146,7 @@ public class CatacombsRewardPane : BaseRecordPane
 		else
 		{
 			SKUEventRewardBracket prevReward = reward_brackets[nextPane - 1];
-			prevPointThreshold = prevReward.threshold;
+			prevPointThreshold = (int)prevReward.threshold;
 		}
 
 		SKUEventRewardBracket nextRewardBracket = reward_brackets[nextPane];

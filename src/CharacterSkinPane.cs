@@ -225,7 +225,7 @@ public class CharacterSkinPane : MonoBehaviour
         skin.Purchase();
         EquipSkin();
 
-        TheHonestMerchant.ApplyPurchase(shopItemDef);
+        TheHonestMerchant.ApplyPurchase(shopItemDef, new LootSet(false, AnalyticsManager.LootSources.Shop));
         Secure.PlayerProfile.Instance.Save(true);
     }
 

@@ -16,6 +16,7 @@ using UnityEngine.UI;
 using DG.Tweening;
 
 using CraftingEnum;
+using Secure;
 
 public class CraftListMenuNew : Menu
 {

@@ -334,14 +334,14 @@ public class GearBonusEffects
 		}
 		
 		foreach (DamageType damageType in damageTypes) {
-			list.Add (local.GetFormatedText ("Heroes.GearBonus.DamageType", "DamageType", damageType.DamageTypeToString ()));
+			list.Add (local.GetFormatedText ("Heroes.GearBonus.DamageType", "DamageType", DamageTypeUtil.DamageTypeToString (damageType)));
 		}
 		foreach (var pen in penetration) {
 			list.Add (local.GetFormatedText ("Heroes.GearBonus.Penetration", new string[2]{"Value","Resistance"}, new string[2]{pen.value.ToString ("0%"), DamageTypeParser.FormatResistance (pen.damageType)}));
 		}
 		
 		foreach (var percentBonus in damageTypeBonusPercents) {
-			list.Add (local.GetFormatedText ("Heroes.GearBonus.BonusDamage", "+[Value] [DamageType] Damage", new string[2]{"Value","DamageType"}, new string[2]{percentBonus.value.ToString ("0%"), percentBonus.damageType.DamageTypeToString ()}));
+			list.Add (local.GetFormatedText ("Heroes.GearBonus.BonusDamage", "+[Value] [DamageType] Damage", new string[2]{"Value","DamageType"}, new string[2]{percentBonus.value.ToString ("0%"), DamageTypeUtil.DamageTypeToString (percentBonus.damageType)}));
 		}
 		if (regenerationHP > 0) {
 			if (regenerationTicks > 1)

@@ -37,6 +37,8 @@ public class GlobalAssets : ScriptableObject
         public Transform moveRightPrefab;
         public Transform fireOfRebirthPrefab;
         public Transform fireOfRebirthDeathPrefab;
+        public Transform fireOfRebirthReviveHitPrefab;
+        public Transform standardReviveHitPrefab;
         public Transform summonDragonMinionPrefab;
         public Transform summonCloudPrefab;
         public List<StunTypeEffect> stunTypeEffects = new List<StunTypeEffect>();

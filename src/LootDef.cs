@@ -9,7 +9,7 @@ public class LootDef {
 
     public LootDef() {}
 
-    public void Init( LootType type, int[] intValues ) {
+    public void Init( LootType type, params int[] intValues ) {
         this.type = type;
         this.intValues = intValues;
     }

@@ -42,6 +42,10 @@ public class LootRewardTheme
     public Sprite dailyGemsPack;
     public Sprite soulStone;
     public Sprite mysteryPotion;
+    public Sprite recipeBg;
+    public Sprite recipeIcon;
+    public Sprite skillTome;
+    public Sprite towerTrophies;
 
     public List<LootRewardItemThemeSpriteLayout> rewardItemLayouts = new List<LootRewardItemThemeSpriteLayout>();
 

@@ -460,7 +460,7 @@ public class PartyMenu : Menu
 		else
 		{
 			string reason = string.Empty;
-			if (party.CanUnitBeAddedToParty(dragPane.unit, pane.Unit, out reason))
+			if (party.CanUnitBeAddedToParty(dragPane.unit, pane.Unit, ref reason))
 			{
 				if (BNewTutorialManager.Instance.processingTutorial && pane.Unit != null) return;
 				pane.SetUnit(dragPane.unit);

@@ -84,7 +84,7 @@ public class PlayModePanel : Menu
 
     void ProcessShowAdventure(int advID, UnitCode cameFromHeroLoot = UnitCode.None)
     {
-        bool success = PlayerProfile.Instance.GetCampaignAndAdventure(advID, out campData, out advData);
+        bool success = PlayerProfile.Instance.GetCampaignAndAdventure(advID, ref campData, ref advData);
 
         pageIndex = campData.campaignDef.adventures.IndexOf(advData.adventureDef);
         leftArrowBtn.gameObject.SetActive((pageIndex > 0));

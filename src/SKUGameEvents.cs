@@ -59,7 +59,7 @@ public class SKUEventRewardBracket {
     /// </summary>
     public LootSet GetLootSet() {
         if (lootSet == null) {
-            lootSet = new LootSet(generate: true, source: AnalyticsManager.LootSources.Event);
+            lootSet = new LootSet(isRawData: true, lootSource: AnalyticsManager.LootSources.Event);
 
             if (rewards != null) {
                 LootImporterUtil.ParseLootSKU(rewards, lootSet);
@@ -74,7 +74,7 @@ public class SKUEventRewardBracket {
     /// clone. Whatever the caller adds to it is what later GetLootSet calls clone.
     /// </summary>
     public LootSet SetupManualReward() {
-        lootSet = new LootSet(generate: true, source: AnalyticsManager.LootSources.Event);
+        lootSet = new LootSet(isRawData: true, lootSource: AnalyticsManager.LootSources.Event);
         return lootSet;
     }
 
@@ -151,7 +151,7 @@ public class SKUPassiveEventReward {
     /// </summary>
     public LootSet GetLootSet() {
         if (lootSet == null) {
-            lootSet = new LootSet(generate: true, source: AnalyticsManager.LootSources.Event);
+            lootSet = new LootSet(isRawData: true, lootSource: AnalyticsManager.LootSources.Event);
 
             if (rewardsNode != null) {
                 LootImporterUtil.ParseLootJSON(rewardsNode, lootSet);

@@ -158,7 +158,7 @@ public class ShopBasicPane : MonoBehaviour
 		// grants the items.
 		if (shopItemDef.costCurrency == CurrencyType.USD)
 		{
-			Menus.Instance.shopItemMenu.SetInteractable(interactable: false);
+			Menus.Instance.shopItemMenu.SetInteractable(yes: false);
 			if (purchaseDollarsBtn != null)
 			{
 				purchaseDollarsBtn.interactable = false;
@@ -169,7 +169,7 @@ public class ShopBasicPane : MonoBehaviour
 				{
 					PurchaseSuccess();
 				}
-                Menus.Instance.shopItemMenu.SetInteractable(interactable: true);
+                Menus.Instance.shopItemMenu.SetInteractable(yes: true);
                 if (purchaseDollarsBtn != null)
                 {
                     purchaseDollarsBtn.interactable = true;

@@ -261,7 +261,7 @@ public class ShopItemMenu : Menu
 			heroItemClone.transform.SetParent(itemParent.transform, false);
 			ShopHeroPane heroPane = heroItemClone.GetComponent<ShopHeroPane>();
 			// count is passed as the pane's slot index, in list order.
-			heroPane.SetItem(shopItem, count, false);
+			heroPane.SetItem(shopItem, count);
 			count++;
 		}
 		

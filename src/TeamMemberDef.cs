@@ -53,6 +53,30 @@ public class TeamMemberDef
         get { return unitAsset.UnitName; }
     }
 
+    /// <summary>
+    /// Attack and defence at the member's level plus those of its gear; hit points at its level.
+    /// </summary>
+    [JsonIgnore]
+    [XmlIgnore]
+    public float Attack
+    {
+        get { return unitAsset.GetAttack(level) + (HasWeapon() ? weapon.GetAttackTotal() : 0) + (HasArmorSet() ? armorSet.GetAttackTotal() : 0); }
+    }
+
+    [JsonIgnore]
+    [XmlIgnore]
+    public float Defense
+    {
+        get { return unitAsset.GetDefense(level) + (HasWeapon() ? weapon.GetDefenceTotal() : 0) + (HasArmorSet() ? armorSet.GetDefenceTotal() : 0); }
+    }
+
+    [JsonIgnore]
+    [XmlIgnore]
+    public int MaxHP
+    {
+        get { return unitAsset.GetMaxHP(level); }
+    }
+
     public void SetUnitAsset(UnitAsset asset)
     {
         _unitAsset = asset;

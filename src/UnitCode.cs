@@ -1,6 +1,6 @@
 /// <summary>
 /// Numeric identifiers for units, with explicit values grouped in bands: 1–36, 5000–5004, 6000
-/// alone, 10001–10108, 20001–20024 and 30001–30003. Inside the first band, 17 and 24–26 are unnamed, so casting
+/// alone, 10001–10108, 20001–20024 and 30001–30003, and Random is -1. Inside the first band, 17 and 24–26 are unnamed, so casting
 /// them gives a value that Enum.IsDefined rejects. From 10086 the wizard boss codes cycle Fire,
 /// Cold, Shadow within each tier, so WizardBossCold3 is 10086 + 3×2 + 1 = 10093, and ZalussN is
 /// 10098 + N, so Zaluss10 is 10108. None = 0 is the default. Changing a member's number changes
@@ -184,4 +184,6 @@ public enum UnitCode
     BossShikar = 30001,
     BossSatmagarnash = 30002,
     Star12Boss2 = 30003,
+    // A defence loot whose unit is rolled when the loot is converted (LootDefense); "random" in loot data.
+    Random = -1,
 }

@@ -23,7 +23,7 @@ public class WizardTowerRewardsPanel : BaseRecordPane
     	this.rewardBracket = rewardBracket;
     	rewardsItemPanel.DisplayRewards(rewardBracket.GetLootSet());
     	
-    	int floor = rewardBracket.threshold;
+    	int floor = (int)rewardBracket.threshold;
     	floorTxt.text = Localization.Instance.GetFormatedText("WizardTowerDlg.Floor", "FloorNumber", floor.ToString("N0"));
     	
     	currentLevelArrow.SetActive(isClaimable);

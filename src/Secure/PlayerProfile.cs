@@ -119,6 +119,7 @@ namespace Secure
         public GameEventManager gameEventManager;
         public List<string> postedRewardMail;
         public int combatCount;
+        public int campaignAttempts;
         public PlayerOptions options;
         /// <summary>
         /// Taken from the current language when the object is constructed; validation passes the
