@@ -169,12 +169,25 @@ namespace UnityEngine
         public Color Evaluate(float time) { return Color.white; }
     }
 
+    /// <summary>A downloaded bundle: the bundle server can't be had, so a bundle holds the assets that ship with the
+    /// game in the Resources folder, named as a bundle names them (lower case, under the bundle's asset folder).</summary>
     public class AssetBundle : Object
     {
-        readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+        readonly Dictionary<string, string> assets = new Dictionary<string, string>();
+        internal static AssetBundle OfResources(string folder)
+        {
+            var bundle = new AssetBundle { name = folder };
+            if (Directory.Exists(Resources.root))
+                foreach (var file in Directory.GetFiles(Resources.root, "*", SearchOption.AllDirectories))
+                {
+                    var path = Path.GetRelativePath(Resources.root, file).Replace('\\', '/');
+                    bundle.assets[("assets/" + folder + "/" + path).ToLowerInvariant()] = path.Substring(0, path.Length - Path.GetExtension(path).Length);
+                }
+            return bundle;
+        }
         public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
         public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
-        public Object LoadAsset(string name, Type type) { Object o; return assets.TryGetValue(name, out o) ? o : Resources.Load(name, type); }
+        public Object LoadAsset(string name, Type type) { string path; return assets.TryGetValue(name, out path) ? Resources.Load(path, type) : null; }
         public string[] GetAllAssetNames() { return assets.Keys.ToArray(); }
         public bool Contains(string name) { return assets.ContainsKey(name); }
         public void Unload(bool unloadAllLoadedObjects) { }
@@ -456,6 +469,8 @@ namespace UnityEngine
                         value = added;
                     }
                 }
+                else if (typeof(ScriptableObject).IsAssignableFrom(ft))
+                    value = Resources.Load(ft.Name, ft) ?? Blank(ft, f.Name);
                 else value = Blank(ft, f.Name);
                 if (value != null) f.SetValue(c, value);
             }

@@ -1,9 +1,10 @@
 // Stand-in for the Unity engine's scene management (UnityEngine.SceneManagement) and web requests
 // (UnityEngine.Networking). Scenes are engine assets: the host registers, for each scene name, a builder that
-// makes that scene's objects. Web requests go out through System.Net.Http; asset-bundle downloads answer with an
-// empty bundle, since the bundle server can't be had.
+// makes that scene's objects. Web requests go out through System.Net.Http; an asset-bundle download, whose server
+// can't be had, answers with a bundle of the assets that ship in the Resources folder.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -215,7 +216,7 @@ namespace UnityEngine.Networking
             operation = new UnityWebRequestAsyncOperation { webRequest = this };
             if (downloadHandler is DownloadHandlerAssetBundle bundle)
             {
-                bundle.assetBundle = new AssetBundle { name = url };
+                bundle.assetBundle = AssetBundle.OfResources("assets" + Path.GetFileName(new Uri(url).AbsolutePath));
                 responseCode = 200;
                 Done();
                 return operation;
