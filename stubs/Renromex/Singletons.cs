@@ -61,5 +61,12 @@ namespace Renromex.Framework.Utils
         }
 
         protected virtual void OnInit() { }
+
+        /// <summary>The name of the account service environment the player service talks to.</summary>
+        public string getNinjaCloudEnvironment()
+        {
+            var service = FindObjectOfType<Renromex.Players.PlayerServiceComponent>();
+            return (service != null ? service.Options.Environment : Renromex.LiNK.Environments.PROD_MANY_TO_ONE_SYNC).Name;
+        }
     }
 }

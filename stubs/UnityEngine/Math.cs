@@ -56,6 +56,21 @@ namespace UnityEngine
         public static bool Approximately(float a, float b) { return Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), Epsilon * 8f); }
         public static bool IsPowerOfTwo(int value) { return (value & (value - 1)) == 0; }
         public static int NextPowerOfTwo(int value) { int p = 1; while (p < value) p <<= 1; return p; }
+        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
+        {
+            float next = Lerp(current, target, smoothTime <= 0f ? 1f : Time.deltaTime / smoothTime);
+            currentVelocity = Time.deltaTime > 0f ? (next - current) / Time.deltaTime : 0f;
+            return next;
+        }
+        /// <summary>Smooth noise in [0, 1]: interpolated hashed values on an integer grid.</summary>
+        public static float PerlinNoise(float x, float y)
+        {
+            int xi = FloorToInt(x), yi = FloorToInt(y);
+            float fx = SmoothStep(0f, 1f, x - xi), fy = SmoothStep(0f, 1f, y - yi);
+            float a = LerpUnclamped(Hash(xi, yi), Hash(xi + 1, yi), fx), b = LerpUnclamped(Hash(xi, yi + 1), Hash(xi + 1, yi + 1), fx);
+            return LerpUnclamped(a, b, fy);
+        }
+        static float Hash(int x, int y) { unchecked { uint h = (uint)(x * 374761393 + y * 668265263); h = (h ^ (h >> 13)) * 1274126177u; return (h ^ (h >> 16)) / (float)uint.MaxValue; } }
         public static float DeltaAngle(float current, float target) { float d = Repeat(target - current, 360f); return d > 180f ? d - 360f : d; }
     }
 

@@ -456,6 +456,8 @@ namespace UnityEngine
         public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
         public void LookAt(Transform target) { LookAt(target.position); }
         public void LookAt(Vector3 worldPosition) { rotation = Quaternion.LookRotation(worldPosition - position); }
+        public void LookAt(Vector3 worldPosition, Vector3 worldUp) { rotation = Quaternion.LookRotation(worldPosition - position, worldUp); }
+        public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
     }
 
     public enum Space { World, Self }

@@ -235,6 +235,7 @@ namespace UnityEngine
         public int cullingMask = -1;
         public Color backgroundColor;
         public CameraClearFlags clearFlags;
+        public TransparencySortMode transparencySortMode;
         public RenderTexture targetTexture;
         public Matrix4x4 projectionMatrix = Matrix4x4.identity;
         public Matrix4x4 worldToCameraMatrix = Matrix4x4.identity;
@@ -469,7 +470,7 @@ namespace UnityEngine
         public bool receiveShadows;
         public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
     }
-    public class MeshRenderer : Renderer { }
+    public class MeshRenderer : Renderer { public bool useLightProbes; }
     public class SkinnedMeshRenderer : Renderer { }
     public class MeshFilter : Component { public Mesh mesh, sharedMesh; }
     public enum SpriteDrawMode { Simple, Sliced, Tiled }
@@ -552,6 +553,7 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = new RaycastHit(); return false; }
         public static RaycastHit[] RaycastAll(Ray ray) { return new RaycastHit[0]; }
         public static bool queriesHitTriggers = true;
+        public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
     }
 
     // Immediate-mode GUI: nothing is drawn; controls answer as if untouched.
@@ -632,6 +634,7 @@ namespace UnityEngine
     }
     public static class GL
     {
+        public static bool invertCulling;
         public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
         public static void PushMatrix() { }
         public static void PopMatrix() { }
@@ -677,6 +680,7 @@ namespace UnityEngine
         public static IntPtr GetStaticMethodID(IntPtr clazz, string name, string sig) { return IntPtr.Zero; }
         public static void CallStaticVoidMethod(IntPtr clazz, IntPtr methodID, jvalue[] args) { }
         public static void CallVoidMethod(IntPtr obj, IntPtr methodID, jvalue[] args) { }
+        public static IntPtr CallObjectMethod(IntPtr obj, IntPtr methodID, jvalue[] args) { return IntPtr.Zero; }
         public static IntPtr NewStringUTF(string bytes) { return IntPtr.Zero; }
     }
     public struct jvalue { public IntPtr l; public int i; public bool z; }

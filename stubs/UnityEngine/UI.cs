@@ -591,7 +591,7 @@ namespace UnityEngine.UI
 namespace UnityEngine
 {
     [Flags]
-    public enum DrivenTransformProperties { None = 0, All = -1, AnchoredPositionX = 2, AnchoredPositionY = 4, AnchoredPosition = 6, SizeDeltaX = 4096, SizeDeltaY = 8192, SizeDelta = 12288, AnchorMinX = 256, AnchorMinY = 512, AnchorMaxX = 1024, AnchorMaxY = 2048, PivotX = 16384, PivotY = 32768 }
+    public enum DrivenTransformProperties { None = 0, All = -1, AnchoredPositionX = 2, AnchoredPositionY = 4, AnchoredPosition = 6, SizeDeltaX = 4096, SizeDeltaY = 8192, SizeDelta = 12288, AnchorMinX = 256, AnchorMinY = 512, AnchorMaxX = 1024, AnchorMaxY = 2048, Anchors = 3840, PivotX = 16384, PivotY = 32768 }
     public struct DrivenRectTransformTracker
     {
         public void Add(Object driver, RectTransform rectTransform, DrivenTransformProperties drivenProperties) { }
