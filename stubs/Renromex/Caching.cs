@@ -19,10 +19,11 @@ namespace Renromex.Players.Caching
         /// <summary>The data stored under key (a byte[]), fetched by the loader when not held or too old.</summary>
         public abstract IPromise<object> Get(string key, float cacheMinutes, LocalStorageBackedHttpDataLoader loader);
 
-        /// <summary>The data at url (a byte[]), fetched now, handed to onLoaded; nothing is handed on when it can't be had.</summary>
-        public void Get<T>(string url, System.Action<T> onLoaded)
+        /// <summary>The data at url (a byte[]), kept for cacheMinutes, handed to onLoaded, or the failure to errorCB.</summary>
+        public void Get<T>(string url, System.Action<T> onLoaded, System.Action<Exception> errorCB = null, float cacheMinutes = 0f)
         {
-            Get(url, 0f, new LocalStorageBackedHttpDataLoader(url, null).SetUp()).Then(data => onLoaded((T)data));
+            Get(url, cacheMinutes, new LocalStorageBackedHttpDataLoader(url, null).SetUp())
+                .Then(data => onLoaded((T)data), e => { if (errorCB != null) errorCB(e); });
         }
     }
 

@@ -35,7 +35,7 @@ namespace Renromex.LiNK.DataModels
     public class ScoreModel
     {
         public string userID;
-        public long score;
+        public int score;
         public string metadata;
         public long createdAt;
     }
@@ -45,7 +45,7 @@ namespace Renromex.LiNK.DataModels
     {
         public string userID;
         public int rank;
-        public long score;
+        public int score;
         public int total;
     }
 

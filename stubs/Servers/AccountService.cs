@@ -277,7 +277,7 @@ namespace Servers
         {
             public string userID, metadata;
             public long score, createdAt, expiresAt;
-            public ScoreModel Model() { return new ScoreModel { userID = userID, score = score, metadata = metadata, createdAt = createdAt }; }
+            public ScoreModel Model() { return new ScoreModel { userID = userID, score = (int)score, metadata = metadata, createdAt = createdAt }; }
         }
 
         /// <summary>The board's scores that have not expired, best first (an earlier score first among equal ones).</summary>
@@ -317,7 +317,7 @@ namespace Servers
                 return userIDs.Select(id =>
                 {
                     int rank = board.FindIndex(s => s.userID == id);
-                    return new RankModel { userID = id, rank = rank, score = rank < 0 ? 0 : board[rank].score, total = board.Count };
+                    return new RankModel { userID = id, rank = rank, score = rank < 0 ? 0 : (int)board[rank].score, total = board.Count };
                 }).ToArray();
             }
         }
