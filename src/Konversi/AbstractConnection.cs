@@ -13,7 +13,7 @@ namespace Konversi
         public abstract ISocketClient GetNamespace(string path);
 
 
-        public abstract void SetConnectionQueryParams(KeyValuePair<string, string>[] args);
+        public abstract void SetConnectionQueryParams(params KeyValuePair<string, string>[] args);
 
         
         public virtual void Open()

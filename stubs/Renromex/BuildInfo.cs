@@ -24,6 +24,7 @@ namespace Renromex.Framework.Utils
             get
             {
                 if (instance == null) instance = Resources.Load<BuildInfoSettings>("BuildInfoSettings");
+                if (instance == null) instance = CreateInstance<BuildInfoSettings>();
                 return instance;
             }
         }
