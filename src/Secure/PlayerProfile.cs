@@ -119,6 +119,7 @@ namespace Secure
         public GameEventManager gameEventManager;
         public List<string> postedRewardMail;
         public int combatCount;
+        public int campaignAttempts;
         public PlayerOptions options;
         /// <summary>
         /// Taken from the current language when the object is constructed; validation passes the
@@ -3433,7 +3434,7 @@ namespace Secure
         /// </summary>
         public bool IsInHeroBattleParty(int unitUID, GameMode excludeParty = GameMode.None)
         {
-            for (int i = (int) GameMode.HeroBattle1; i <= (int) GameMode.HeroBattle3; i++)
+            for (int i = (int) GameMode.HeroBattleParty1; i <= (int) GameMode.HeroBattleParty3; i++)
             {
                 if (i == (int) excludeParty) continue;
                 Party party = gameModeParty[i];
