@@ -133,6 +133,13 @@ namespace RSG
             return promise;
         }
 
+        public static IPromise Rejected(Exception ex)
+        {
+            var promise = new Promise();
+            promise.Reject(ex);
+            return promise;
+        }
+
         public void Resolve() { Settle(true); }
 
         public IPromise Then(Action onResolved) { return Then(onResolved, null); }
