@@ -14,6 +14,7 @@ public static class Host
         if (at >= 0 && at + 1 < args.Length) frames = int.Parse(args[at + 1]);
         Start();
         EngineLoop.Run(frames);
+        Application.Quit();
         Debug.Log("Host: ran " + EngineLoop.frameCount + " frames, active scene " + SceneManager.GetActiveScene().name);
         return 0;
     }

@@ -5,10 +5,11 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The title scene's controller: shows how far Main's initialisation has got, its error when it fails,
-/// and loads the menus when it succeeds.
+/// and loads the player's profile and the menus when it succeeds.
 /// </summary>
 public class TitleMenu : MonoBehaviour
 {
+	public DataAsset dataAsset;
 	public TextMeshProUGUI statusText;
 	public Slider progressBar;
 	public GameObject errorPanel;
@@ -38,6 +39,7 @@ public class TitleMenu : MonoBehaviour
 		else if (main.initialiseSucceeded == true && !menusRequested)
 		{
 			menusRequested = true;
+			Secure.PlayerProfile.Init();
 			NKDontDestroySingleton<SceneLoadHelper>.getSingleton().LoadLevel("MenusScene");
 		}
 	}

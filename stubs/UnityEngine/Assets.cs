@@ -436,8 +436,12 @@ namespace UnityEngine
 
         internal static Component AddTo(GameObject go, Type type)
         {
+            bool active = go.activeSelfFlag;
+            go.activeSelfFlag = false;
             var c = go.AddComponent(type);
             Fill(c, 0, new List<Component>());
+            go.activeSelfFlag = active;
+            Lifecycle.RefreshTree(go);
             return c;
         }
 
@@ -448,6 +452,12 @@ namespace UnityEngine
             foreach (var f in Serialization.SerializedFields(c.GetType()))
             {
                 var ft = f.FieldType;
+                if (ft.IsArray && IsArt(ft.GetElementType()) && !(f.GetValue(c) is Array filled && filled.Length > 0))
+                {
+                    var art = Array.CreateInstance(ft.GetElementType(), ArtArrayLength);
+                    for (int i = 0; i < art.Length; i++) art.SetValue(Blank(ft.GetElementType(), f.Name + i), i);
+                    f.SetValue(c, art);
+                }
                 if (!typeof(Object).IsAssignableFrom(ft)) continue;
                 if (f.GetValue(c) as Object) continue;
                 Object value = null;
@@ -476,6 +486,10 @@ namespace UnityEngine
             }
             chain.Remove(c);
         }
+
+        /// <summary>An array of art on a missing prefab gets this many blanks, enough for the code's indexes.</summary>
+        const int ArtArrayLength = 16;
+        static bool IsArt(Type t) { return typeof(Texture).IsAssignableFrom(t) || t == typeof(Sprite) || t == typeof(Material) || t == typeof(AudioClip); }
 
         static GameObject Child(GameObject parent, string name)
         {

@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using Renromex.Framework.Utils;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is one process-wide world: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts the program as the host does (TitleScene, then MenusScene) in a save folder of its own.</summary>
+public static class GameStart
+{
+    public static string NewSaveFolder()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        return folder;
+    }
+
+    /// <summary>A fresh start up to the main menu; saveFolder keeps what an earlier run saved.</summary>
+    public static void ToMainMenu(string saveFolder = null)
+    {
+        EngineLoop.Reset();
+        Application.persistentDataPath = saveFolder ?? NewSaveFolder();
+        Host.Start();
+        Assert.True(EngineLoop.RunUntil(() => GameController.Instance != null && GameController.Instance.startProcessed, 3000), "the main menu did not open");
+    }
+
+    /// <summary>Runs frames until the condition holds (or fails the test).</summary>
+    public static void RunUntil(Func<bool> condition, int maxFrames = 3000, string what = "condition")
+    {
+        Assert.True(EngineLoop.RunUntil(condition, maxFrames), what + " not reached in " + maxFrames + " frames");
+    }
+
+    /// <summary>Runs the given number of frames.</summary>
+    public static void Run(int frames) { EngineLoop.Run(frames); }
+
+    /// <summary>Plays the tutorial through, as the debug panel's button does, so the screens answer a player past it.</summary>
+    public static void PastTutorial()
+    {
+        BNewTutorialManager.Instance.CompleteAllTutorialStates();
+    }
+}
