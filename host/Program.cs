@@ -1,5 +1,6 @@
 // The start: plays the engine's part. It registers the scenes that the game loads by name, each with the objects
-// that scene's code looks up, loads TitleScene and runs frames until Application.Quit or the frame count given.
+// that scene's code looks up, points the analytics host the game posts to at the collector on this machine, loads
+// TitleScene and runs frames until Application.Quit or the frame count given.
 using System;
 using Renromex.Framework.Templates;
 using UnityEngine;
@@ -22,6 +23,7 @@ public static class Host
     /// <summary>Registers the scenes and loads the first one; the caller runs the frames.</summary>
     public static void Start()
     {
+        UnityEngine.Networking.UnityWebRequest.localServers["analytics.example"] = Servers.AnalyticsCollector.Receive;
         SceneManager.Register("TitleScene", () =>
         {
             Placeholders.Create<InitialLoader>("InitialLoader");

@@ -344,12 +344,14 @@ namespace UnityEngine
         public AnimatorControllerParameter[] parameters { get { return parameterTable.Values.ToArray(); } }
         public string currentState { get { return state; } }
 
+        static readonly Dictionary<int, string> hashedNames = new Dictionary<int, string>();
         public static int StringToHash(string name)
         {
             unchecked
             {
                 int h = (int)2166136261;
                 foreach (char c in name) h = (h ^ c) * 16777619;
+                lock (hashedNames) hashedNames[h] = name;
                 return h;
             }
         }
@@ -360,7 +362,7 @@ namespace UnityEngine
             if (!parameterTable.TryGetValue(name, out p)) parameterTable[name] = p = new AnimatorControllerParameter { name = name, type = type };
             return p;
         }
-        string NameOf(int hash) { return parameterTable.Keys.FirstOrDefault(k => StringToHash(k) == hash) ?? hash.ToString(); }
+        string NameOf(int hash) { string name; lock (hashedNames) return hashedNames.TryGetValue(hash, out name) ? name : hash.ToString(); }
 
         public void SetTrigger(string name) { Param(name, AnimatorControllerParameterType.Trigger); triggers.Add(name); }
         public void SetTrigger(int id) { SetTrigger(NameOf(id)); }

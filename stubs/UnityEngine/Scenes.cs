@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's scene management (UnityEngine.SceneManagement) and web requests
 // (UnityEngine.Networking). Scenes are engine assets: the host registers, for each scene name, a builder that
-// makes that scene's objects. Web requests go out through System.Net.Http; an asset-bundle download, whose server
-// can't be had, answers with a bundle of the assets that ship in the Resources folder.
+// makes that scene's objects. Web requests go out through System.Net.Http, but to a host that the host program points
+// at a server on this machine (localServers); an asset-bundle download, whose server can't be had, answers with a
+// bundle of the assets that ship in the Resources folder.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -169,6 +170,9 @@ namespace UnityEngine.Networking
     public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        /// <summary>Servers on this machine by the host name the code names: each takes the method, url and body and
+        /// answers the status code.</summary>
+        public static readonly Dictionary<string, Func<string, string, byte[], long>> localServers = new Dictionary<string, Func<string, string, byte[], long>>();
         readonly Dictionary<string, string> headers = new Dictionary<string, string>();
         UnityWebRequestAsyncOperation operation;
         public string url, method;
@@ -218,6 +222,14 @@ namespace UnityEngine.Networking
             {
                 bundle.assetBundle = AssetBundle.OfResources("assets" + Path.GetFileName(new Uri(url).AbsolutePath));
                 responseCode = 200;
+                Done();
+                return operation;
+            }
+            Func<string, string, byte[], long> server;
+            if (localServers.TryGetValue(new Uri(url).Host, out server))
+            {
+                responseCode = server(method ?? kHttpVerbGET, url, uploadHandler != null ? uploadHandler.data : null);
+                if (responseCode >= 400) error = "HTTP/1.1 " + responseCode;
                 Done();
                 return operation;
             }

@@ -1,6 +1,8 @@
 // Stand-in for the maker's ad manager (Renromex.Framework.Utils.AdsHelper): it picks the ad helper and hands
 // rewarded and interstitial calls on to it. No ad network can be reached, so the helper it picks is the
-// project's own EditorAdHelper (src/EditorAdHelper.cs), whose videos are always ready and play at once.
+// project's own EditorAdHelper (src/EditorAdHelper.cs), whose videos are always ready and play at once. A rewarded
+// video is reported to the game's analytics (startVideoWatch with its placement, amount and the profile's video id;
+// endVideoWatch once watched, when the profile's video id moves on), the only callers those reports have.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -51,9 +53,16 @@ namespace Renromex.Framework.Utils
                 return;
             }
             Debug.Log("AdsHelper: rewarded video for " + placement + (amount != 0 ? " (" + amount + ")" : ""));
+            int videoID = Secure.PlayerProfile.Instance.VideoID;
+            Singleton<AnalyticsManager>.singleton.StartVideoWatch(placement, amount, videoID);
             helper.ShowRewarded((finished, rewarded) =>
             {
-                if (finished && rewarded) callback(true, null);
+                if (finished && rewarded)
+                {
+                    Singleton<AnalyticsManager>.singleton.EndVideoWatch(videoID);
+                    Secure.PlayerProfile.Instance.UpdateVideoID();
+                    callback(true, null);
+                }
                 else callback(false, "The video was not watched to the end.");
             });
         }

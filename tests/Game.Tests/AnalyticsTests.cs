@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Secure;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Reports reach the analytics collector and AppsFlyer, both of which write them to the log.</summary>
+public class AnalyticsTests
+{
+    /// <summary>The log lines written while it is open.</summary>
+    sealed class Log : IDisposable
+    {
+        public readonly List<string> lines = new List<string>();
+        public Log() { Application.logMessageReceived += Add; }
+        void Add(string line, string stack, LogType type) { lines.Add(line); }
+        public void Dispose() { Application.logMessageReceived -= Add; }
+        public string[] Starting(string start) { return lines.Where(l => l.StartsWith(start)).ToArray(); }
+    }
+
+    [Fact]
+    public void ATrackedGameEventReachesTheReporter()
+    {
+        GameStart.ToMainMenu();
+        GameStart.PastTutorial();
+        PlayerProfile profile = PlayerProfile.Instance;
+        profile.kitchen.SubtractFood(20);
+        int missing = profile.kitchen.GetMissingFood();
+        int gems = profile.metal;
+        using (var log = new Log())
+        {
+            Menus.Instance.topBar.addFoodBtn.onClick.Invoke();
+            Menus.Instance.buyConfirmDialog.buyBtn.onClick.Invoke();
+            GameStart.Run(5);
+
+            Assert.Equal(0, profile.kitchen.GetMissingFood());
+            string report = Assert.Single(log.Starting("Analytics: foodBought"));
+            Assert.Contains("amount_bought=" + missing + ", gems_spent=" + (gems - profile.metal) + ",", report);
+            Assert.Contains("userId=no-link-" + profile.GUID, report);
+        }
+    }
+
+    [Fact]
+    public void AReportGoesToTheReporter_AppsFlyer_OrBoth_AsItsEventIsTracked_AndTheSessionStartsOnce()
+    {
+        using (var log = new Log())
+        {
+            GameStart.ToMainMenu();
+            PlayerProfile profile = PlayerProfile.Instance;
+            profile.AddLordXP(profile.data.def.formulas.GetLordLevelDef(2).totalFoodConsumed);
+            profile.CompleteTutorialState(TutorialState.AdventureTutorial);
+            profile.CompleteTutorialState(TutorialState.AdventureTutorial);
+            GameStart.Run(5);
+
+            Assert.Single(log.Starting("Analytics: startSession"));
+            Assert.Single(log.Starting("Analytics: levelUpLord {new_level=2,"));
+            Assert.Single(log.Starting("AppsFlyer: trackRichEvent levelUpLord {new_level=2,"));
+            Assert.Single(log.Starting("AppsFlyer: trackRichEvent af_tutorial_completion"));
+            Assert.Empty(log.Starting("Analytics: af_tutorial_completion"));
+        }
+    }
+}
