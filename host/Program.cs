@@ -1,6 +1,8 @@
 // The start: plays the engine's part. It registers the scenes that the game loads by name, each with the objects
 // that scene's code looks up, loads TitleScene and runs frames until Application.Quit or the frame count given.
 using System;
+using Renromex.Chat;
+using Renromex.Chat.Test;
 using Renromex.Framework.Templates;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -31,12 +33,24 @@ public static class Host
         {
             DataAsset data = Resources.Load<DataAsset>("DataAsset");
             Placeholders.Create<Menus>("Menus");
-            Placeholders.Create<GameController>("GameController", null, controller => controller.dataAsset = data);
+            Placeholders.Create<GameController>("GameController", null, controller =>
+            {
+                controller.dataAsset = data;
+                controller.chatControllerPrefab = ChatPrefab();
+            });
         });
         SceneManager.Register("NewBattle", () =>
         {
             Placeholders.Create<BGameControllerView>("BGameControllerView");
         });
         SceneManager.LoadScene("TitleScene");
+    }
+
+    /// <summary>The guild chat prefab: its connection names the chat stand-in, the project's mock chat server.</summary>
+    static GameObject ChatPrefab()
+    {
+        GameObject prefab = Resources.Load<GameObject>("GuildChat");
+        prefab.AddComponent<ConnectionManager>().connection = new Connection { factoryName = typeof(MockServerFactory).Name };
+        return prefab;
     }
 }

@@ -138,7 +138,7 @@ namespace Renromex.Players
         Slot slot;
         Promise<TPlayer> loaded = new Promise<TPlayer>();
         readonly string playSession = Guid.NewGuid().ToString("N");
-        bool sessionConflict;
+        bool sessionConflict, resolvingConflict;
 
         public TPlayer Player { get; private set; }
         public Func<DataConflictResolver<TData>> DataConflictResolver;
@@ -285,13 +285,13 @@ namespace Renromex.Players
             if (player == Player && Player.active) Upload(Player, slot);
         }
 
-        /// <summary>Saves on this machine and, for a signed-in player, as the next version on the service.</summary>
+        /// <summary>Saves on this machine and, for a signed-in player, as the next version on the service (not while a conflict waits for its choice).</summary>
         IPromise Upload(TPlayer player, Slot into)
         {
             into.Data = JsonConvert.SerializeObject(player.Data);
             into.Dirty = true;
             WriteSlots();
-            if (player.LiNKAccount == null || sessionConflict || player.Data == null) return Promise.Resolved();
+            if (player.LiNKAccount == null || sessionConflict || resolvingConflict || player.Data == null) return Promise.Resolved();
             var done = new Promise();
             string session = player.LiNKAccount.SessionID, data = Encode(into.Data);
             int baseVersion = into.Version;
@@ -330,6 +330,7 @@ namespace Renromex.Players
                     return;
                 }
                 TData remoteData = JsonConvert.DeserializeObject<TData>(Decode(remote.data));
+                var resolver = DataConflictResolver == null ? null : DataConflictResolver();
                 if (!into.Dirty || player.Data == null)
                 {
                     player.Data = remoteData;
@@ -338,13 +339,15 @@ namespace Renromex.Players
                     into.Dirty = false;
                     WriteSlots();
                     done.Resolve();
+                    if (resolver != null) resolver.RaiseNewData(remoteData);
                     return;
                 }
                 Logger.Trace("the save on the service was written by another session");
-                var resolver = DataConflictResolver == null ? null : DataConflictResolver();
+                resolvingConflict = true;
                 IPromise<TData> chosen = resolver == null ? Promise<TData>.Resolved(remoteData) : resolver.Resolve(new DataConflictException<TData>(player.Data, remoteData));
                 chosen.Then(data =>
                 {
+                    resolvingConflict = false;
                     player.Data = data;
                     into.Version = remote.version;
                     return Upload(player, into);

@@ -23,7 +23,7 @@ namespace Renromex.Framework.Templates
     {
         public event System.Action<DataConflictException<T>> NewConflictEvent;
         public event System.Action FinishedResolvingEvent;
-        /// <summary>Raised when the save from the server was chosen, after the player has it.</summary>
+        /// <summary>Raised when the player has the save from the server in place of its own (newer there, or chosen).</summary>
         public event System.Action<T> NewDataEvent;
 
         DataConflictException<T> conflict;
@@ -38,6 +38,12 @@ namespace Renromex.Framework.Templates
             if (NewConflictEvent != null) NewConflictEvent(newConflict);
             else UseRemote();
             return result;
+        }
+
+        /// <summary>The player service took the server's save without a conflict (it was newer, nothing changed here).</summary>
+        internal void RaiseNewData(T data)
+        {
+            if (NewDataEvent != null) NewDataEvent(data);
         }
 
         public void UseLocal() { Finish(false); }

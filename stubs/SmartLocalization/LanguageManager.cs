@@ -3,7 +3,7 @@
 // src/Resources/SmartLocalizationLanguage/Language.<code>.json (as Smart Localization names its files), holding one
 // JSON object of key -> text. The supported languages are the files there; their names come from .NET's culture
 // data. "en" (else the first file) is loaded when the manager is made; ChangeLanguage to a language with no file
-// keeps the current one. GetTextValue answers null for a key the loaded language lacks.
+// keeps the current one. GetTextValue answers null for a key the loaded language lacks. The manager outlives scene loads.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -43,6 +43,7 @@ namespace SmartLocalization
                 if (instance == null)
                 {
                     instance = new GameObject("LanguageManager").AddComponent<LanguageManager>();
+                    DontDestroyOnLoad(instance.gameObject);
                     var languages = instance.GetSupportedLanguages();
                     var first = languages.FirstOrDefault(l => l.languageCode == DefaultLanguage) ?? languages.FirstOrDefault();
                     if (first != null) instance.ChangeLanguage(first);

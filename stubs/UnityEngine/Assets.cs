@@ -489,7 +489,7 @@ namespace UnityEngine
 
         /// <summary>An array of art on a missing prefab gets this many blanks, enough for the code's indexes.</summary>
         const int ArtArrayLength = 16;
-        static bool IsArt(Type t) { return typeof(Texture).IsAssignableFrom(t) || t == typeof(Sprite) || t == typeof(Material) || t == typeof(AudioClip); }
+        static bool IsArt(Type t) { return typeof(Texture).IsAssignableFrom(t) || t == typeof(Sprite) || t == typeof(Material) || t == typeof(AudioClip) || t == typeof(Color); }
 
         static GameObject Child(GameObject parent, string name)
         {

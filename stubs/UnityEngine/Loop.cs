@@ -112,7 +112,9 @@ namespace UnityEngine
         /// <summary>Destroys every object and forgets all state: a new start of the player.</summary>
         public static void Reset()
         {
-            foreach (var go in GameObject.live.ToArray()) if (go.transform.parent == null) go.DestroyNow();
+            // what a destroyed object's OnDisable/OnDestroy makes (a singleton asked for again) goes too
+            for (int pass = 0; pass < 3 && GameObject.live.Count > 0; pass++)
+                foreach (var go in GameObject.live.ToArray()) if (go.transform.parent == null) go.DestroyNow();
             GameObject.live.Clear();
             behaviours.Clear();
             pendingDestroy.Clear();
