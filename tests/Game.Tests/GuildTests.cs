@@ -9,6 +9,9 @@ using Xunit;
 
 public class GuildTests
 {
+    /// <summary>Each test starts the program anew: the guilds the game keeps in a static are not yet read.</summary>
+    public GuildTests() { GuildController.guildSystem = new GuildSystem(); }
+
     /// <summary>The main menu's guild button, past the sign-in the game asks for and the guild terms (13 or older).</summary>
     static void OpenGuilds()
     {
@@ -26,6 +29,38 @@ public class GuildTests
         terms.storageTog.isOn = true;
         terms.enterGuildsBtn.onClick.Invoke();
         GameStart.RunUntil(() => Menus.Instance.IsMenuOnTop("GuildsMenu"), 100, "guild list");
+    }
+
+    /// <summary>A guild another player made on this device's account service (through the game's guild system), then signed out.</summary>
+    static string GuildOfAnotherPlayer(string device, string name, GuildStatus status)
+    {
+        GameStart.ToMainMenu(device);
+        TKProfileService.getSingleton().Player.LiNKAccountController.LogPlayerIn(AccountService.SignIn("local", "founder", "Founder"));
+        string guildID = null;
+        GuildController.guildSystem.CreateGuild(name, "", status, (guild, error) => guildID = guild.guildID);
+        GameStart.RunUntil(() => guildID != null, 100, "the other player's guild");
+        TKProfileService.getSingleton().LogOut();
+        return guildID;
+    }
+
+    /// <summary>The second player on that device, past the tutorial and signed in.</summary>
+    static void SecondPlayer(string device)
+    {
+        GameStart.ToMainMenu(device);
+        GameStart.PastTutorial();
+        TKProfileService.getSingleton().Player.LiNKAccountController.LogPlayerIn(AccountService.SignIn("local", "friend", "Friend"));
+        GameStart.Run(2);
+    }
+
+    static OtherGuildMenu ViewFoundGuild(string search)
+    {
+        GuildsMenu guilds = Menus.Instance.guildsMenu;
+        guilds.searchInput.text = search;
+        guilds.goBtn.onClick.Invoke();
+        GameStart.Run(5);
+        guilds.content.transform.GetChild(0).GetComponent<GuildPane>().viewBtn.onClick.Invoke();
+        GameStart.Run(5);
+        return Menus.Instance.otherGuildMenu;
     }
 
     /// <summary>Another member's device: a chat connection of its own to the guild's room on the chat stand-in.</summary>
@@ -68,22 +103,13 @@ public class GuildTests
 
         // The second player on this device: the first signs out, the second signs in on the account page.
         TKProfileService.getSingleton().LogOut();
-        GameStart.ToMainMenu(device);
-        GameStart.PastTutorial();
-        TKProfileService.getSingleton().Player.LiNKAccountController.LogPlayerIn(AccountService.SignIn("local", "friend", "Friend"));
+        SecondPlayer(device);
         List<string> leaderHears = new List<string>();
         ClanRoomRouter leaderChat = OtherDevicesChat(leaderID, guildID, leaderHears);
 
         OpenGuilds();
-        GuildsMenu guilds = Menus.Instance.guildsMenu;
-        guilds.searchInput.text = "keep";
-        guilds.goBtn.onClick.Invoke();
-        GameStart.Run(5);
-        GuildPane found = guilds.content.transform.GetChild(0).GetComponent<GuildPane>();
-        Assert.Equal("Keepers", found.nameTxt.text);
-        found.viewBtn.onClick.Invoke();
-        GameStart.Run(5);
-        OtherGuildMenu other = Menus.Instance.otherGuildMenu;
+        OtherGuildMenu other = ViewFoundGuild("keep");
+        Assert.Equal("Keepers", other.guildNameTxt.text);
         Assert.Equal(System.Environment.UserName, other.guildLeaderNameTxt.text);
         other.joinBtn.onClick.Invoke();
         GameStart.RunUntil(() => Menus.Instance.IsMenuOnTop("MyGuildMenu"), 100, "the joined guild");
@@ -94,8 +120,8 @@ public class GuildTests
         myGuild.chatInput.text = "hello";
         myGuild.sendBtn.onClick.Invoke();
         Assert.Contains(leaderHears, body => body.Contains("\"text\":\"hello\""));
-        leaderChat.SendMessageToRoom("{\"type\":0,\"guildID\":\"" + guildID + "\",\"linkID\":\"" + leaderID + "\",\"name\":\"Leader\",\"text\":\"hi\"}");
-        Assert.Contains("Leader: hi", myGuild.chatTxt.text);
+        leaderChat.SendMessageToRoom(Line(guildID, "hi"));
+        Assert.Contains("Founder: hi", myGuild.chatTxt.text);
 
         myGuild.optionsBtn.onClick.Invoke();
         Menus.Instance.guildOptionsDialog.leaveGuildBtn.onClick.Invoke();
@@ -106,5 +132,100 @@ public class GuildTests
         Assert.Equal(1, GuildController.guildSystem.GetGuildForID(guildID).numMembers);
         Assert.True(Menus.Instance.IsMenuInStack("GuildsMenu"));
         Assert.Equal(exceptions, EngineLoop.exceptionCount);
+    }
+
+    [Fact]
+    public void AGuildIsNotMadeWithTooLittleGold_NorWithANameAnotherGuildHasInAnyCase_AndNeitherCosts()
+    {
+        string device = GameStart.NewSaveFolder();
+        GuildOfAnotherPlayer(device, "Keepers", GuildStatus.Open);
+        SecondPlayer(device);
+        int cost = DataAsset.Instance.def.formulas.gameConstants.guildCreateCostGold;
+        PlayerProfile.Instance.AddGold(cost - 1 - PlayerProfile.Instance.gold);
+        OpenGuilds();
+        Menus.Instance.guildsMenu.createGuildBtn.onClick.Invoke();
+        CreateGuildDialog create = Menus.Instance.createGuildDialog;
+        create.nameInput.text = "KEEPERS";
+
+        create.createGoldBtn.onClick.Invoke();
+        GameStart.Run(5);
+        Assert.Equal(Localization.Instance.GetText("Game.NotEnoughGold.Title"), Menus.Instance.confirmDialog.descTxt.text);
+        Menus.Instance.confirmDialog.noBtn.onClick.Invoke();
+
+        PlayerProfile.Instance.AddGold(1);
+        create.createGoldBtn.onClick.Invoke();
+        GameStart.Run(5);
+        Assert.Equal(Localization.Instance.GetText("CreateGuildDlg.NameTaken"), Menus.Instance.confirmDialog.descTxt.text);
+        Assert.Equal(cost, (int)PlayerProfile.Instance.gold);
+        Assert.Null(PlayerProfile.Instance.guildData.guildID);
+    }
+
+    [Fact]
+    public void AGuildThatApprovesItsMembers_TakesAnApplication_WhichGivesNoChatAndCanBeWithdrawn()
+    {
+        string device = GameStart.NewSaveFolder();
+        string guildID = GuildOfAnotherPlayer(device, "Elders", GuildStatus.OpenWithApproval);
+        SecondPlayer(device);
+        OpenGuilds();
+        OtherGuildMenu elders = ViewFoundGuild("elders");
+        Assert.False(elders.joinBtn.gameObject.activeSelf);
+
+        elders.applyBtn.onClick.Invoke();
+        GameStart.RunUntil(() => Menus.Instance.IsMenuOnTop("MyGuildMenu"), 100, "the applied guild");
+        Assert.Equal(guildID, PlayerProfile.Instance.guildData.guildID);
+        Assert.False(PlayerProfile.Instance.guildData.IsInGuild());
+        Assert.False(Menus.Instance.myGuildMenu.sendBtn.interactable);
+        Assert.Equal(1, GuildController.guildSystem.GetGuildForID(guildID).numMembersPending);
+
+        Menus.Instance.myGuildMenu.optionsBtn.onClick.Invoke();
+        Menus.Instance.guildOptionsDialog.cancelJoinBtn.onClick.Invoke();
+        GameStart.RunUntil(() => PlayerProfile.Instance.guildData.guildID == null, 100, "withdrawing");
+        Assert.Equal(0, GuildController.guildSystem.GetGuildForID(guildID).numMembersPending);
+        Assert.Equal(0, PlayerProfile.Instance.guildData.guildLeaveCount);
+    }
+
+    /// <summary>A chat line as the game's guild chat writes it, from the guild's founder.</summary>
+    static string Line(string guildID, string text)
+    {
+        return "{\"type\":0,\"guildID\":\"" + guildID + "\",\"linkID\":\"founder\",\"name\":\"Founder\",\"text\":\"" + text + "\"}";
+    }
+
+    [Fact]
+    public void TheGuildChatShowsOnlyItsOwnGuildsLines()
+    {
+        string device = GameStart.NewSaveFolder();
+        string guildID = GuildOfAnotherPlayer(device, "Keepers", GuildStatus.Open);
+        SecondPlayer(device);
+        ClanRoomRouter founderChat = OtherDevicesChat("founder", guildID, new List<string>());
+        OpenGuilds();
+        ViewFoundGuild("keepers").joinBtn.onClick.Invoke();
+        GameStart.RunUntil(() => Menus.Instance.IsMenuOnTop("MyGuildMenu"), 100, "the joined guild");
+
+        founderChat.SendMessageToRoom(Line("another guild", "elsewhere"));
+        founderChat.SendMessageToRoom(Line(guildID, "welcome"));
+        Assert.Equal(new[] { "Founder: welcome" }, GuildChatController.Instance.messages.ConvertAll(GuildChatController.GetDisplayText));
+    }
+
+    [Fact]
+    public void APlayerUnder13JoinsAGuild_ButNeitherSendsNorGetsItsChat()
+    {
+        string device = GameStart.NewSaveFolder();
+        string guildID = GuildOfAnotherPlayer(device, "Keepers", GuildStatus.Open);
+        SecondPlayer(device);
+        ClanRoomRouter founderChat = OtherDevicesChat("founder", guildID, new List<string>());
+        Menus.Instance.mainMenu.guildsBtn.btn.onClick.Invoke();
+        GuildTnCsDialog terms = Menus.Instance.guildTnCsDialog;
+        terms.is12Tog.isOn = true;
+        terms.storageTog.isOn = true;
+        terms.enterGuildsBtn.onClick.Invoke();
+        Menus.Instance.confirmDialog.okBtn.onClick.Invoke();
+        GameStart.Run(5);
+        ViewFoundGuild("keepers").joinBtn.onClick.Invoke();
+        GameStart.RunUntil(() => Menus.Instance.IsMenuOnTop("MyGuildMenu"), 100, "the joined guild");
+
+        Assert.True(PlayerProfile.Instance.guildData.IsInGuild());
+        Assert.False(Menus.Instance.myGuildMenu.sendBtn.interactable);
+        founderChat.SendMessageToRoom(Line(guildID, "welcome"));
+        Assert.Empty(GuildChatController.Instance.messages);
     }
 }
