@@ -21,6 +21,7 @@ public static class GameStart
     public static void ToMainMenu(string saveFolder = null)
     {
         EngineLoop.Reset();
+        Secure.PlayerProfile.Release(); // a new start has no profile yet (the last test's would pass on its language)
         Application.persistentDataPath = saveFolder ?? NewSaveFolder();
         Host.Start();
         Assert.True(EngineLoop.RunUntil(() => GameController.Instance != null && GameController.Instance.startProcessed, 3000), "the main menu did not open");
