@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Renromex.Framework.Utils;
 using UnityEngine;
 using Xunit;
@@ -21,7 +22,8 @@ public static class GameStart
     public static void ToMainMenu(string saveFolder = null)
     {
         EngineLoop.Reset();
-        Secure.PlayerProfile.Release(); // a new start has no profile yet (the last test's would pass on its language)
+        // a new start has no profile yet (a new profile takes the language of the one loaded before it)
+        typeof(Secure.PlayerProfile).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Application.persistentDataPath = saveFolder ?? NewSaveFolder();
         Host.Start();
         Assert.True(EngineLoop.RunUntil(() => GameController.Instance != null && GameController.Instance.startProcessed, 3000), "the main menu did not open");
