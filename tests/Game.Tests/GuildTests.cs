@@ -228,4 +228,32 @@ public class GuildTests
         founderChat.SendMessageToRoom(Line(guildID, "welcome"));
         Assert.Empty(GuildChatController.Instance.messages);
     }
+
+    [Fact]
+    public void APlayerWhoLeftJoinsAgainInTheSameSession_AndChatsAgain()
+    {
+        string device = GameStart.NewSaveFolder();
+        string guildID = GuildOfAnotherPlayer(device, "Keepers", GuildStatus.Open);
+        SecondPlayer(device);
+        ClanRoomRouter founderChat = OtherDevicesChat("founder", guildID, new List<string>());
+        OpenGuilds();
+        int exceptions = EngineLoop.exceptionCount;
+        for (int join = 0; join < 2; join++)
+        {
+            if (join > 0)
+            {
+                Menus.Instance.myGuildMenu.optionsBtn.onClick.Invoke();
+                Menus.Instance.guildOptionsDialog.leaveGuildBtn.onClick.Invoke();
+                Menus.Instance.confirmDialog.yesBtn.onClick.Invoke();
+                GameStart.RunUntil(() => Menus.Instance.IsMenuInStack("GuildsMenu"), 100, "leaving");
+                Menus.Instance.confirmDialog.okBtn.onClick.Invoke();
+            }
+            ViewFoundGuild("keepers").joinBtn.onClick.Invoke();
+            GameStart.RunUntil(() => Menus.Instance.IsMenuOnTop("MyGuildMenu"), 100, "the joined guild");
+        }
+        founderChat.SendMessageToRoom(Line(guildID, "welcome back"));
+        Assert.Contains("Founder: welcome back", Menus.Instance.myGuildMenu.chatTxt.text);
+        Assert.Equal(1, PlayerProfile.Instance.guildData.guildLeaveCount);
+        Assert.Equal(exceptions, EngineLoop.exceptionCount);
+    }
 }

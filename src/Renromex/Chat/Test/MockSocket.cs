@@ -41,7 +41,9 @@ namespace Renromex.Chat.Test
         public string Emit(string name, string to, string message)
         {
             string id = Yeast.Instance.next();
-            server.Broadcast(this, name, id, to, message);
+            // the mock keeps no history: a request for it is no room event to pass on
+            if (!name.EndsWith(ClanRoomRouter.EVENT_HISTORY))
+                server.Broadcast(this, name, id, to, message);
             return id;
         }
 
