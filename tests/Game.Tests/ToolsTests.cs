@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Secure;
@@ -26,5 +27,28 @@ public class ToolsTests
         Assert.Equal(guid, PlayerProfile.Instance.GUID);
         Assert.Empty(PlayerProfile.Instance.completedTutorialStates);
         Assert.True(BNewTutorialManager.Instance.animator.IsTriggerSet("StartTownAttackedTutorial"));
+    }
+
+    [Fact]
+    public void TheLootTestPanelTalliesEveryOutcomeOfItsRolls_AnUnreadableCountStopsATest_AndItGoesBackToTheMenus()
+    {
+        GameStart.ToMainMenu();
+        GameStart.Run(60);
+        TestLootPanel panel = Placeholders.Create<TestLootPanel>("TestLootPanel");
+        Assert.Equal("100", panel.txtTestRepeatCount.text);
+        panel.txtTestRepeatCount.text = "40";
+        panel.txtAdventureLevel.text = "5";
+        panel.TestRolls();
+        string[] tally = panel.txtOutput.text.Split('\n').Skip(1).Where(l => l.Length > 0).ToArray();
+        Assert.Equal(Enum.GetValues(typeof(LootRollType)).Length, tally.Length);
+        Assert.Equal(40, tally.Sum(l => int.Parse(l.Substring(l.IndexOf("qty:") + 4))));
+
+        panel.txtTestRepeatCount.text = "";
+        Assert.Throws<FormatException>(panel.TestGoldRolls);
+        Assert.StartsWith("## Test rolls", panel.txtOutput.text);
+
+        GameController menus = GameController.Instance;
+        panel.BackToMenu();
+        GameStart.RunUntil(() => !ReferenceEquals(GameController.Instance, menus) && GameController.Instance != null && GameController.Instance.startProcessed, 600, "the menus");
     }
 }
