@@ -234,6 +234,8 @@ public class Main : NKSingleton<Main>
             initialiseErrorMessage = "Timer is not available";
             yield break;
         }
+        StoreHelper.Init();
+        StoreHelper.storeController.Load();
         initialisationInProgress = null;
         initialiseProgress = 1;
         initialiseStage = "Complete";

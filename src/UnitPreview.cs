@@ -131,7 +131,7 @@ public class UnitPreview : MonoBehaviour {
             unitPreviewCamera.orthographicSize = unitAsset.unitPreviewSettings.cameraSize;
         }
 
-        if( triggerVictoryPose && !playingVictory ) {
+        if( triggerVictoryPose && !playingVictory && armature != null ) { // no armature without its art
             triggerVictoryPose = false;
             playingVictory = true;
             armature.Animation.GotoAndPlay("Victory", -1.0f, -1.0f, float.NaN, 0, null, "sameLayerAndGroup", true, true, true);

@@ -1,0 +1,140 @@
+using System.Linq;
+using Renromex.Framework.Utils;
+using Secure;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class HeroesTests
+{
+    static PlayerProfile Profile { get { return PlayerProfile.Instance; } }
+
+    /// <summary>Keeper levels as the level-up dialog grants them: the level, then its rewards and unlocks claimed.</summary>
+    public static void KeeperLevel(int level)
+    {
+        while (Profile.lordLevel < level)
+            Profile.AddLordXP(DataAsset.Instance.def.formulas.GetLordLevelDef(Profile.lordLevel + 1).totalFoodConsumed - Profile.lordXP);
+        while (Profile.HasLordRewards()) Profile.ClaimNextLordReward();
+    }
+
+    static void OpenShopTab(Button tab)
+    {
+        Menus.Instance.topBar.shopBtn.onClick.Invoke();
+        tab.onClick.Invoke();
+        GameStart.Run(3);
+    }
+
+    static void CloseShop()
+    {
+        Menus.Instance.shopItemMenu.backBtn.onClick.Invoke();
+        Menus.Instance.shopMenu.backBtn.onClick.Invoke();
+    }
+
+    [Fact]
+    public void AHeroIsHiredTrainedGivenASkillAndAWeapon_AndItsStatsFollow()
+    {
+        GameStart.ToMainMenu();
+        GameStart.PastTutorial();
+        int exceptions = EngineLoop.exceptionCount;
+
+        // hire: the shop's hero tab offers the Pirate in its uncommon slot
+        OpenShopTab(Menus.Instance.shopMenu.heroesBtn);
+        int gold = Profile.gold;
+        Menus.Instance.shopItemMenu.itemParent.GetComponentsInChildren<ShopHeroPane>()[1].purchaseBtn.onClick.Invoke();
+        Hero hero = Profile.GetHero(UnitCode.Pirate);
+        Assert.NotNull(hero);
+        Assert.Equal(gold - 1000, (int)Profile.gold);
+        Assert.True(Menus.Instance.IsMenuOnTop("NewHeroUnlockedDialog"));
+        Menus.Instance.newHeroUnlockedDialog.BackClicked();
+        CloseShop();
+
+        // train a level: the keeper's level caps the hero's
+        KeeperLevel(2);
+        Menus.Instance.mainMenu.heroesBtn.btn.onClick.Invoke();
+        GameStart.Run(30);
+        Menus.Instance.barracksMenu.GetSpecificBarracksPane(UnitCode.Pirate).GetComponent<Button>().onClick.Invoke();
+        CharacterMenuMob character = Menus.Instance.characterMenu;
+        float attackAtLevel1 = hero.Attack();
+        int hpAtLevel1 = hero.MaxHP();
+        int tp = Profile.trainingPoints;
+        character.trainingPanel.trainBtn.onClick.Invoke();
+        GameStart.RunUntil(() => hero.level == 2, 300, "level 2");
+        Assert.Equal(tp - DataAsset.Instance.def.formulas.GetHeroTraniningPoints(2).tpRequired, (int)Profile.trainingPoints);
+        Assert.Equal(hero.unitAsset.GetAttack(2) - hero.unitAsset.GetAttack(1), hero.Attack() - attackAtLevel1, 3);
+        Assert.Equal(hero.unitAsset.GetMaxHP(2) - hero.unitAsset.GetMaxHP(1), hero.MaxHP() - hpAtLevel1);
+        Assert.True(hero.Attack() > attackAtLevel1);
+
+        // a skill: an ancient scroll of Marksman learnt in the passive slot's skill dialog, then assigned
+        Profile.AddSkillScroll(SkillCode.Pirate_Marksman, SkillScrollType.Ancient);
+        character.SetHero(UnitCode.Pirate);
+        SkillSlot passiveSlot = character.skillSlotManager.GetComponentsInChildren<SkillSlot>()[3];
+        passiveSlot.skillBtn.onClick.Invoke();
+        Menus.Instance.skillPickDialog.GetSpecificSkillPickPane(SkillCode.Pirate_Marksman).pickBtn.onClick.Invoke();
+        SkillInfoDialog skillInfo = Menus.Instance.skillInfoDialog;
+        Assert.Equal(SkillTrainState.HasAncient, skillInfo.skillTrainBtn.GetState());
+        gold = Profile.gold;
+        skillInfo.skillTrainBtn.trainBtn.onClick.Invoke();
+        Skill marksman = hero.GetSkill(SkillCode.Pirate_Marksman);
+        GameStart.RunUntil(() => marksman.level == 1, 300, "the skill learnt");
+        Assert.Equal(gold - Profile.GetCostToLearnScroll(), (int)Profile.gold);
+        float attackBeforeSkill = hero.Attack();
+        skillInfo.assignBtn.onClick.Invoke();
+        Assert.Equal(SkillCode.Pirate_Marksman, hero.GetAssignedSkill(AssignedSlot.passive1));
+        float skillBonus = marksman.skillDef.GetStatBonus(hero.level, marksman.level, SkillStatsType.IncAttack);
+        Assert.True(skillBonus > 0);
+        Assert.Equal(attackBeforeSkill + skillBonus, hero.Attack(), 3);
+
+        // a weapon: picked from the weapon slot's list and equipped from its info dialog
+        Weapon rapier = Profile.AddWeapon(WeaponCode.Rapier, 1);
+        character.weaponSlot.showWeapons = true; // the weapon slot's inspector setting
+        character.SetHero(UnitCode.Pirate);
+        character.weaponSlot.swapBtn.onClick.Invoke();
+        Menus.Instance.equipmentPickDialog.GetComponentsInChildren<EquipmentPickPane>().Single().equipBtn.onClick.Invoke();
+        float attackBeforeWeapon = hero.Attack();
+        Menus.Instance.equipmentInfoDialog.equipBtn.onClick.Invoke();
+        Assert.Same(rapier, hero.equipedWeapon);
+        Assert.Equal(UnitCode.Pirate, rapier.equippedOn);
+        Assert.True(hero.GetEquipmentAttackBonus() > 0);
+        Assert.Equal(attackBeforeWeapon + hero.GetEquipmentAttackBonus(), hero.Attack(), 3);
+
+        GameStart.Run(30);
+        Assert.Equal(exceptions, EngineLoop.exceptionCount);
+    }
+
+    [Fact]
+    public void TrainingStopsAtTheKeepersLevel_AndHiringNeedsTheGold_AndAnOwnedHeroBoughtAgainGivesASoulStoneAtARisingPrice()
+    {
+        GameStart.ToMainMenu();
+        GameStart.PastTutorial();
+
+        // a hero at the keeper's level does not train: no points are spent
+        Menus.Instance.mainMenu.heroesBtn.btn.onClick.Invoke();
+        GameStart.Run(30);
+        Menus.Instance.barracksMenu.GetSpecificBarracksPane(UnitCode.Fighter).GetComponent<Button>().onClick.Invoke();
+        int tp = Profile.trainingPoints;
+        Menus.Instance.characterMenu.trainingPanel.trainBtn.onClick.Invoke();
+        GameStart.Run(60);
+        Assert.Equal(1, (int)Profile.GetHero(UnitCode.Fighter).level);
+        Assert.Equal(tp, (int)Profile.trainingPoints);
+        Assert.False(Menus.Instance.characterMenu.trainingPanel.trainBtn.interactable);
+        Menus.Instance.characterMenu.BackClicked();
+        Menus.Instance.barracksMenu.BackClicked();
+
+        // the Cleric is owned: buying it again gives a soul stone; each purchase of the day costs 1.4 times more
+        OpenShopTab(Menus.Instance.shopMenu.heroesBtn);
+        ShopHeroPane clericPane = Menus.Instance.shopItemMenu.itemParent.GetComponentsInChildren<ShopHeroPane>()[0];
+        int price = (int)DataAsset.Instance.def.GetShopItem(90).cost;
+        int gold = Profile.gold;
+        clericPane.purchaseBtn.onClick.Invoke();
+        Assert.Equal(gold - price, (int)Profile.gold);
+        Assert.Equal(1, (int)Profile.GetHero(UnitCode.Cleric).soulExperience);
+        Assert.Equal(1.4f, Profile.shopData.GetHeroPurchaseCostMultiplier(0), 3);
+
+        // the Barbarian (rare slot) costs more gold than is left: nothing is hired, the not-enough-gold question opens
+        Profile.SubtractGold(Profile.gold - 100);
+        Menus.Instance.shopItemMenu.itemParent.GetComponentsInChildren<ShopHeroPane>()[2].purchaseBtn.onClick.Invoke();
+        Assert.False(Profile.HasHero(UnitCode.Barbarian));
+        Assert.Equal(100, (int)Profile.gold);
+        Assert.True(Menus.Instance.IsMenuOnTop("ConfirmDialog"));
+    }
+}
