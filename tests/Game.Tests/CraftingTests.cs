@@ -1,0 +1,128 @@
+using System.Collections.Generic;
+using System.Linq;
+using Secure;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class CraftingTests
+{
+    static PlayerProfile Profile { get { return PlayerProfile.Instance; } }
+    static Crafting Crafting { get { return PlayerProfile.Instance.crafting; } }
+
+    static RecipePaneNew OpenWeaponRecipes(string recipeName)
+    {
+        Menus.Instance.mainMenu.artisansBtn.btn.onClick.Invoke();
+        Menus.Instance.craftingMenu.craftWeaponsBtn.regularBtn.onClick.Invoke();
+        GameStart.Run(60); // the recipe panes are added a frame apart
+        return Menus.Instance.craftListMenuNew.GetComponentsInChildren<RecipePaneNew>(true).First(pane => pane.GetRecipe().Name == recipeName);
+    }
+
+    static int Components(ComponentType type) { return Crafting.GetCraftingComponent(type).qty; }
+
+    [Fact]
+    public void ARecipeIsLearntWithTheArtisans_AndAnItemCraftedFromComponentsWhichAreSpent()
+    {
+        GameStart.ToMainMenu();
+        GameStart.PastTutorial();
+        int exceptions = EngineLoop.exceptionCount;
+        HeroesTests.KeeperLevel(2);
+
+        // the blacksmith trains to level 2 with artisan points, as the falchion asks
+        Menus.Instance.mainMenu.artisansBtn.btn.onClick.Invoke();
+        ArtisanPanelNew blacksmith = Menus.Instance.craftingMenu.GetComponentsInChildren<ArtisanPanelNew>().Single(panel => panel.artisanType == ArtisanType.blacksmith);
+        Profile.AddArtisanPoints(150);
+        blacksmith.normalTrainBtn.onClick.Invoke();
+        GameStart.RunUntil(() => Crafting.blacksmith.level == 2, 300, "blacksmith level 2");
+        Assert.Equal(50, (int)Profile.artisanPoints);
+        Menus.Instance.craftingMenu.BackClicked();
+
+        // learn the falchion for gold; it takes its time, finished now for gems
+        RecipePaneNew pane = OpenWeaponRecipes("Falchion");
+        Recipe falchion = pane.GetRecipe();
+        Assert.Equal(RecipeStatus.CanLearn, Crafting.GetRecipeStatus(falchion));
+        pane.GetComponent<Button>().onClick.Invoke();
+        int gold = Profile.gold, gems = Profile.metal;
+        Menus.Instance.recipeDialog.learnRecipeDisplay.learnBtn.onClick.Invoke();
+        Menus.Instance.buyConfirmDialog.buyBtn.onClick.Invoke();
+        Assert.Equal(RecipeStatus.LearningInProgress, Crafting.GetRecipeStatus(falchion));
+        Assert.Equal(gold - falchion.GetLearnCost(), (int)Profile.gold);
+        int finishCost = Crafting.GetGemCostToFinishLearningRecipe(falchion);
+        Menus.Instance.recipeDialog.learningRecipeDisplay.finishNowBtn.onClick.Invoke();
+        Menus.Instance.buyConfirmDialog.buyBtn.onClick.Invoke();
+        Assert.Equal(RecipeStatus.Learnt, Crafting.GetRecipeStatus(falchion));
+        Assert.Equal(gems - finishCost, (int)Profile.metal);
+
+        // craft it: the components and the gold are spent, the artisans work, the weapon is kept
+        List<CraftingComponentInventory> cost = falchion.GetCraftingCost();
+        foreach (CraftingComponentInventory component in cost) Crafting.IncCraftingComponentQty(component.componentType, component.qty + 1);
+        gold = Profile.gold;
+        Menus.Instance.recipeDialog.craftRecipeDisplay.craftBtn.onClick.Invoke();
+        Assert.True(Menus.Instance.IsMenuOnTop("CraftingPanel"));
+        foreach (CraftingComponentInventory component in cost) Assert.Equal(1, Components(component.componentType));
+        Assert.Equal(gold - falchion.GetCraftingGoldCost(), (int)Profile.gold);
+        GameStart.RunUntil(() => Menus.Instance.IsMenuOnTop("CraftedItemMenu"), 300, "the crafted item");
+        Menus.Instance.craftedItemMenu.keepBtn.onClick.Invoke();
+        Weapon crafted = Profile.weapons.Single();
+        Assert.Equal(WeaponCode.Falchion, crafted.weaponCode);
+        Assert.InRange((int)crafted.level, Crafting.GetMinCraftLevel(falchion, falchion.baseLevel), Crafting.GetMaxCraftLevel(falchion, falchion.baseLevel));
+        Assert.True(Menus.Instance.IsMenuOnTop("CraftListMenuNew"));
+        Assert.Equal(exceptions, EngineLoop.exceptionCount);
+    }
+
+    [Fact]
+    public void TwoWeaponsCombine_TheOtherIsSpentIntoTheFirstsExperienceForGold()
+    {
+        GameStart.ToMainMenu();
+        GameStart.PastTutorial();
+        Weapon kept = Profile.AddWeapon(WeaponCode.Falchion, 3);
+        Weapon spent = Profile.AddWeapon(WeaponCode.Scimitar, 1);
+        int experience = kept.experience;
+
+        // from the weapon's info dialog, as the hero screen's weapon list opens it
+        Menus.Instance.equipmentInfoDialog.Open();
+        Menus.Instance.equipmentInfoDialog.SetHeroItem(UnitCode.Fighter, kept, Profile.GetEquippableWeapons(UnitCode.Fighter));
+        Menus.Instance.equipmentInfoDialog.combineBtn.onClick.Invoke();
+        GameStart.Run(10);
+        Menus.Instance.combineMenu.GetComponentsInChildren<CombineInventoryPane>().Single(pane => pane.item == spent).myBtn.onClick.Invoke();
+        int gold = Profile.gold;
+        Menus.Instance.combineMenu.combineBtn.onClick.Invoke();
+
+        Assert.Same(kept, Profile.weapons.Single());
+        Assert.True(kept.experience > experience || kept.level > 3);
+        Assert.True(Profile.gold < gold);
+    }
+
+    [Fact]
+    public void CraftingWithoutTheComponents_OrLearningAboveTheArtisans_IsRefused_AndOnlyOneRecipeOfAKindLearnsAtATime()
+    {
+        GameStart.ToMainMenu();
+        GameStart.PastTutorial();
+
+        // the falchion needs a level 2 blacksmith: learning is refused, nothing is paid
+        RecipePaneNew falchionPane = OpenWeaponRecipes("Falchion");
+        falchionPane.GetComponent<Button>().onClick.Invoke();
+        int gold = Profile.gold;
+        Menus.Instance.recipeDialog.learnRecipeDisplay.learnBtn.onClick.Invoke();
+        Assert.True(Menus.Instance.IsMenuOnTop("ConfirmDialog"));
+        Assert.Equal(RecipeStatus.CanLearn, Crafting.GetRecipeStatus(falchionPane.GetRecipe()));
+        Assert.Equal(gold, (int)Profile.gold);
+        Menus.Instance.confirmDialog.BackClicked();
+        Menus.Instance.recipeDialog.BackClicked();
+
+        // a learnt recipe without its components: nothing is crafted or spent, the player is offered to buy them
+        Recipe scimitar = Crafting.allRecipes.First(recipe => recipe.Name == "Scimitar");
+        Menus.Instance.recipeDialog.ShowForRecipe(scimitar);
+        Menus.Instance.recipeDialog.craftRecipeDisplay.craftBtn.onClick.Invoke();
+        Assert.True(Menus.Instance.IsMenuOnTop("ConfirmDialog"));
+        Assert.Empty(Profile.weapons);
+        Assert.Equal(gold, (int)Profile.gold);
+
+        // while one weapon recipe learns, another weapon recipe waits
+        Crafting.LearnRecipe(falchionPane.GetRecipe());
+        Recipe mace = Crafting.allRecipes.First(recipe => recipe.Name == "Mace");
+        Assert.Equal(RecipeStatus.OtherLearningInProgress, Crafting.GetRecipeStatus(mace));
+        Crafting.LearnRecipe(mace);
+        Assert.Equal(RecipeStatus.OtherLearningInProgress, Crafting.GetRecipeStatus(mace));
+    }
+}
