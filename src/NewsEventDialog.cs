@@ -136,6 +136,9 @@ public class NewsEventDialog : Menu
 			case SKUEventType.DynamicCampaign:
 				Menus.Instance.mainMenu.OpenCampaignScreen(-1);
 				break;
+			case SKUEventType.PassiveEvent:
+				Menus.Instance.passiveEventsMenu.Open(((SKUPassiveEvent)evnt).passiveEventType);
+				break;
 			case SKUEventType.ShopSale:
 			case SKUEventType.SkinSale:
 			case SKUEventType.NewHero:

@@ -49,6 +49,16 @@ public class EventsTests
         Menus.Instance.passiveEventsMenu.Open(PassiveEventType.Gold);
         Assert.False(Menus.Instance.IsMenuInStack("PassiveEventsMenu"));
         Assert.True(Menus.Instance.IsMenuOnTop("ConfirmDialog"));
+        Menus.Instance.confirmDialog.okBtn.onClick.Invoke();
+
+        // from keeper level 5 the news pane shows: its banners are those of the running events
+        HeroesTests.KeeperLevel(5);
+        GameStart.Run(40);
+        NewsEventPane news = panel.content.GetComponentsInChildren<NewsEventPane>().Single();
+        news.goBtn.onClick.Invoke();
+        Assert.Equal("1/1", Menus.Instance.newsEventDialog.pageTxt.text);
+        Menus.Instance.newsEventDialog.goBtn.onClick.Invoke();
+        Assert.True(Menus.Instance.IsMenuOnTop("PassiveEventsMenu"));
         Assert.Equal(exceptions, EngineLoop.exceptionCount);
     }
 

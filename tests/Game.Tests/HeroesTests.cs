@@ -137,4 +137,27 @@ public class HeroesTests
         Assert.Equal(100, (int)Profile.gold);
         Assert.True(Menus.Instance.IsMenuOnTop("ConfirmDialog"));
     }
+
+    [Fact]
+    public void AHeroGainsOneLevelPerLessonKeepingTheRest_ASkillPassesEveryLevelItsExperienceReaches()
+    {
+        GameStart.ToMainMenu();
+        Hero fighter = Profile.GetHero(UnitCode.Fighter);
+        int toLevel2 = fighter.GetExperienceForNextLevel();
+        int toLevel3 = DataAsset.Instance.def.formulas.GetHeroTraniningPoints(3).tpRequired;
+
+        fighter.AddExperience(toLevel2 + toLevel3 + 5);
+        Assert.Equal(2, (int)fighter.level);
+        Assert.Equal(toLevel3 + 5, (int)fighter.experience);
+        fighter.AddExperience(1);
+        Assert.Equal(3, (int)fighter.level);
+        Assert.Equal(6, (int)fighter.experience);
+
+        Skill cleave = fighter.GetSkill(SkillCode.Fighter_Cleave);
+        SkillDataDef skillData = DataAsset.Instance.def.formulas.skillData;
+        int toSkillLevel2 = skillData.GetXPToLevel(1, fighter.Rarity) + skillData.GetXPToLevel(2, fighter.Rarity);
+        cleave.AddXP(toSkillLevel2 + 1);
+        Assert.Equal(2, (int)cleave.level);
+        Assert.Equal(1, (int)cleave.xp);
+    }
 }

@@ -148,4 +148,33 @@ public class QuestsTests
         Assert.Empty(Profile.rewardItems.unclaimedTreasureChests);
         Assert.False(Menus.Instance.IsMenuInStack("ChestOpenDialog"));
     }
+
+    static LootSet RollAdventureDrops(int count)
+    {
+        LootSet drops = new LootSet(true, AnalyticsManager.LootSources.Shop);
+        drops.loot.Add(new LootRandomAdventureLootDrop(count));
+        return drops.Convert(LootSetConvertConfig.CreateDefault());
+    }
+
+    [Fact]
+    public void AdventureDropsAreScrollsForANewKeeper_ThenFollowTheWeights_AndDroppedGearStaysNearTheKeepersLevel()
+    {
+        GameStart.ToMainMenu();
+        GameStart.PastTutorial();
+        LootFormulaDef loot = DataAsset.Instance.def.loot;
+        Assert.All(RollAdventureDrops(20).loot, item => Assert.Equal(LootType.FixedSkillScroll, item.GetLootType()));
+        Assert.Equal(1 + 3, loot.RollEquipmentLevel(40, 1, 50)); // keeper level 1: gear at most 3 levels above
+
+        HeroesTests.KeeperLevel(6);
+        LootType[] types = RollAdventureDrops(300).loot.Select(item => item.GetLootType()).Distinct().ToArray();
+        Assert.Contains(LootType.FixedSkillScroll, types);
+        Assert.Contains(LootType.Component, types);
+        Assert.DoesNotContain(LootType.Monster, types);   // before keeper level 10
+        Assert.DoesNotContain(LootType.Recipe, types); // before the recipe adventure is won
+        Assert.DoesNotContain(LootType.RandomAdventureLootDrop, types);
+
+        ComponentWeight hardwood = loot.componentWeights[0];
+        Assert.Equal(4, hardwood.GetQty(12)); // 1 + 12/5, rounded up
+        Assert.Equal(hardwood.maxQty, hardwood.GetQty(500));
+    }
 }
