@@ -6,6 +6,7 @@ public static class ProfileScreens
     public static void Author()
     {
         Placeholders.SavedInactive<Menu>(); // Menus shows a screen once it is set up
+        Placeholders.Author<CharacterMenuMob>(menu => menu.weaponSlot.showWeapons = true); // the other slot shows armour
         Placeholders.Author<CraftListMenuNew>(menu =>
         {
             for (int i = 0; i < menu.numberOfCategoriesPerPage; i++)

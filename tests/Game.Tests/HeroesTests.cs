@@ -86,7 +86,6 @@ public class HeroesTests
 
         // a weapon: picked from the weapon slot's list and equipped from its info dialog
         Weapon rapier = Profile.AddWeapon(WeaponCode.Rapier, 1);
-        character.weaponSlot.showWeapons = true; // the weapon slot's inspector setting
         character.SetHero(UnitCode.Pirate);
         character.weaponSlot.swapBtn.onClick.Invoke();
         Menus.Instance.equipmentPickDialog.GetComponentsInChildren<EquipmentPickPane>().Single().equipBtn.onClick.Invoke();
