@@ -124,6 +124,8 @@ public class LootSoulStone : ILoot {
                 }
                 return;
             }
+            newRS.AddSoulStone(hCode, this.qty); // the hero comes with this loot: the stones are its
+            return;
         }
 
         var heroCodeToConvertTo = hCode;

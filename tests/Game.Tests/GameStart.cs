@@ -24,6 +24,10 @@ public static class GameStart
         EngineLoop.Reset();
         // a new start has no profile yet (a new profile takes the language of the one loaded before it)
         typeof(Secure.PlayerProfile).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        // nor a session of a battle before it, nor a connection to the store
+        typeof(SessionData).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        foreach (FieldInfo field in typeof(Renromex.Framework.IAP.StoreController).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+            if (!field.IsLiteral) field.SetValue(null, null);
         Application.persistentDataPath = saveFolder ?? NewSaveFolder();
         Host.Start();
         Assert.True(EngineLoop.RunUntil(() => GameController.Instance != null && GameController.Instance.startProcessed, 3000), "the main menu did not open");

@@ -157,7 +157,7 @@ public class QuestsTests
     }
 
     [Fact]
-    public void AdventureDropsAreScrollsForANewKeeper_ThenFollowTheWeights_AndDroppedGearStaysNearTheKeepersLevel()
+    public void AdventureDropsAreScrollsForANewKeeper_ThenFollowTheWeights_DroppedGearStaysNearTheKeepersLevel_AndAHeroDroppedTwiceComesOnce()
     {
         GameStart.ToMainMenu();
         GameStart.PastTutorial();
@@ -172,6 +172,14 @@ public class QuestsTests
         Assert.DoesNotContain(LootType.Monster, types);   // before keeper level 10
         Assert.DoesNotContain(LootType.Recipe, types); // before the recipe adventure is won
         Assert.DoesNotContain(LootType.RandomAdventureLootDrop, types);
+
+        // two soul stone drops for a hero not yet owned: the first brings the hero, the second its stone
+        LootSet stones = new LootSet(true, AnalyticsManager.LootSources.Shop);
+        stones.loot.Add(new LootSoulStone(UnitCode.Archer, 1));
+        stones.loot.Add(new LootSoulStone(UnitCode.Archer, 1));
+        LootSet converted = stones.Convert(LootSetConvertConfig.CreateDefault());
+        Assert.Contains(converted.loot, item => item.GetLootType() == LootType.Hero);
+        Assert.Contains(converted.loot, item => item.GetLootType() == LootType.SoulStone && item.GetQuantity() == 1);
 
         ComponentWeight hardwood = loot.componentWeights[0];
         Assert.Equal(4, hardwood.GetQty(12)); // 1 + 12/5, rounded up

@@ -1,6 +1,4 @@
 using System.Linq;
-using System.Reflection;
-using Renromex.Framework.IAP;
 using Secure;
 using UnityEngine;
 using UnityEngine.UI;
@@ -47,18 +45,9 @@ public class ShopTests
         Assert.Equal(exceptions, EngineLoop.exceptionCount);
     }
 
-    /// <summary>The store controller keeps its purchasing connection in static fields, which a new process starts
-    /// without; the tests start the game again in one process.</summary>
-    static void NewProcessStore()
-    {
-        foreach (FieldInfo field in typeof(StoreController).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
-            if (!field.IsLiteral) field.SetValue(null, null);
-    }
-
     [Fact]
     public void ARealMoneyPurchaseGoesToTheStore_WhichAnswersUnpaid_AndNothingIsGranted()
     {
-        NewProcessStore();
         GameStart.ToMainMenu();
         GameStart.PastTutorial();
         ShopGemGoldPane gemPack = OpenShopTab<ShopGemGoldPane>(Menus.Instance.shopMenu.gemsBtn).First();
