@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Renromex.Framework.LiNK.SKU;
+using Renromex.Framework.Utils;
 using Secure;
 using UnityEngine;
 using Xunit;
@@ -57,6 +59,29 @@ public class AnalyticsTests
             Assert.Single(log.Starting("AppsFlyer: trackRichEvent levelUpLord {new_level=2,"));
             Assert.Single(log.Starting("AppsFlyer: trackRichEvent af_tutorial_completion"));
             Assert.Empty(log.Starting("Analytics: af_tutorial_completion"));
+        }
+    }
+
+    [Fact]
+    public void ARewardedVideoPlaysOnTheAdStandIn_AndPaysItsRewardOnce()
+    {
+        GameStart.ToMainMenu();
+        GameStart.PastTutorial();
+        PlayerProfile profile = PlayerProfile.Instance;
+        int reward = NKDontDestroySingleton<SKUSettingsManager>.getSingleton().AdsSettings.rewardedGoldAmount;
+        int gold = profile.gold;
+        int video = profile.VideoID;
+        using (var log = new Log())
+        {
+            Menus.Instance.topBar.addGoldBtn.onClick.Invoke();
+            ShopVideoPane pane = Menus.Instance.shopItemMenu.itemParent.GetComponentsInChildren<ShopVideoPane>().Single();
+            pane.viewBtn.onClick.Invoke();
+            GameStart.Run(5);
+
+            Assert.Equal(gold + reward, (int)profile.gold);
+            Assert.Equal(video + 1, profile.VideoID);
+            Assert.Single(log.Starting("Analytics: startVideoWatch {reward_type=Gold, reward_amount=" + reward + ", video_id=" + video + ","));
+            Assert.Single(log.Starting("Analytics: endVideoWatch {video_id=" + video + ","));
         }
     }
 }
