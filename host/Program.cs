@@ -22,6 +22,7 @@ public static class Host
     /// <summary>Registers the scenes and loads the first one; the caller runs the frames.</summary>
     public static void Start()
     {
+        AuthorPrefabs();
         SceneManager.Register("TitleScene", () =>
         {
             Placeholders.Create<InitialLoader>("InitialLoader");
@@ -38,5 +39,55 @@ public static class Host
             Placeholders.Create<BGameControllerView>("BGameControllerView");
         });
         SceneManager.LoadScene("TitleScene");
+    }
+
+    /// <summary>What the scenes' and prefabs' inspectors hold beyond blanks: the lists the code indexes, one entry
+    /// per slot, currency or type; and what they leave empty (nothing selected before a battle spawns its units).</summary>
+    static void AuthorPrefabs()
+    {
+        Placeholders.Author<TopBar>(bar =>
+        {
+            foreach (CurrencyType currency in Enum.GetValues(typeof(CurrencyType)))
+                bar.currencyPanes.Add(Child<CurrencyPane>(bar, currency.ToString()));
+        });
+        Placeholders.Author<PartyPanel>(panel =>
+        {
+            for (int i = 0; i < 4; i++) panel.partyPanesPlaceHolders.Add(Child(panel, "slot" + i));
+            foreach (Formation formation in Enum.GetValues(typeof(Formation)))
+                panel.formationButtons.Add(Child(panel, formation.ToString()));
+        });
+        Placeholders.Author<BBaseLootItem>(item =>
+        {
+            item.imgs = new UnityEngine.UI.Image[4]; // a skill scroll draws four layers
+            for (int i = 0; i < item.imgs.Length; i++) item.imgs[i] = Child<UnityEngine.UI.Image>(item, "img" + i);
+        });
+        Placeholders.Author<BTeamView>(team =>
+        {
+            team.selectedAllyUnit.gameObject.SetActive(false);
+            team.selectedEnemyUnit.gameObject.SetActive(false);
+            team.selectedAllyUnit = team.selectedEnemyUnit = null;
+        });
+        Placeholders.Author<BUIHUD>(hud =>
+        {
+            hud.speedImages.Add(Child<UnityEngine.UI.Image>(hud, "speed1"));
+            hud.speedImages.Add(Child<UnityEngine.UI.Image>(hud, "speed2"));
+        });
+        Placeholders.Author<BHitTextFloatManagerView>(hitText =>
+        {
+            foreach (HitTextFloatType type in Enum.GetValues(typeof(HitTextFloatType)))
+                hitText.theme.Add(new BFloatingHitTextTheme { type = type, showLargeNumber = true, numberColor = Color.white, damageTypeColor = Color.white });
+        });
+    }
+
+    static T Child<T>(Component parent, string name) where T : Component
+    {
+        return Placeholders.Create<T>(name, parent.transform);
+    }
+
+    static GameObject Child(Component parent, string name)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return go;
     }
 }

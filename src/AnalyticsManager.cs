@@ -232,7 +232,7 @@ public class AnalyticsManager : Singleton<AnalyticsManager>
         {
             PlayerProfileService srv = PlayerProfileService.getSingleton() as PlayerProfileService;
             srv.CreditCampaignAttempts();
-            KongregateAPIBehaviour.instance.SubmitStatistic("campaignAttempt", (int)profile.campaignAttempts);
+            if (TKProfileService.onKong) KongregateAPIBehaviour.instance.SubmitStatistic("campaignAttempt", (int)profile.campaignAttempts);
         }
     }
 

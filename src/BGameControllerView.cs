@@ -2328,6 +2328,13 @@ public class BGameControllerView : MonoBehaviour
             Debug.LogError("Skill code not found: " + skillOwnerView.unitAsset.unitCode + " _ " + turn.skillCode);
         }
         skillOwnerView.SetAnimatorController(skillOwnerView.skillAnimationControllers[turn.skillCode]);
+        if (skillOwnerView.animator.runtimeAnimatorController == null)
+        {
+            // no skill graph to play it: the turn applies at once, as the future combat applies its turns
+            turn.ApplyAll();
+            activeTurn.targetCount--;
+            skillOwnerView.EndSkillOnNextFrame();
+        }
 
         return;
     }

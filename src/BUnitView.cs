@@ -1153,6 +1153,10 @@ public class BUnitView : MonoBehaviour, IUnitView
 		}
 		hpBar.UnitKilled();
 		state = BUnitState.Killed;
+		if (animator.runtimeAnimatorController == null)
+		{
+			SetDeadState(); // no unit graph to reach its dead state
+		}
 		Cure();
 		if (gameControllerView.controlLeftSide)
 		{
@@ -1192,6 +1196,11 @@ public class BUnitView : MonoBehaviour, IUnitView
 		EnableSelection(true);
 		hpBar.SetVisible(true);
 		StartStage(false);
+		if (animator.runtimeAnimatorController == null)
+		{
+			ReviveComplete(); // no unit graph to play the revive
+			state = BUnitState.Idle;
+		}
 		if (passiveHPRegenEffectRemovedWhenKilled)
 		{
 			healthRegenEffect.AddEffect();

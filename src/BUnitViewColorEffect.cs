@@ -48,6 +48,9 @@ public class BUnitViewColorEffect {
 			return;
 		}
 		totalStunCount += delta;
+		if (owner.armature.Animation == null) {
+			return; // no armature was built (its art is not shipped): nothing to stop
+		}
 		if (totalStunCount > 0) {
 			owner.armature.Animation.Stop();
 		} else {

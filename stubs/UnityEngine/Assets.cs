@@ -406,6 +406,11 @@ namespace UnityEngine
             return c;
         }
 
+        static readonly Dictionary<Type, Action<Component>> authored = new Dictionary<Type, Action<Component>>();
+        /// <summary>What the scene or prefab sets in the inspector of every placeholder component of type T beyond
+        /// blanks (lists the code indexes, data): applied once its fields are filled, before it wakes.</summary>
+        public static void Author<T>(Action<T> author) where T : Component { authored[typeof(T)] = c => author((T)c); }
+
         internal static Object Asset(string path, Type type)
         {
             string name = Path.GetFileName(path);
@@ -447,15 +452,22 @@ namespace UnityEngine
 
         static void Fill(Component c, int depth, List<Component> chain)
         {
-            if (depth > 4) return;
+            if (depth > 4) { cut.AddOrUpdate(c, null); return; }
             chain.Add(c);
             foreach (var f in Serialization.SerializedFields(c.GetType()))
             {
                 var ft = f.FieldType;
+                if (f.IsDefined(typeof(HideInInspector), true)) continue; // the inspector can't set it: the code does
                 if (ft.IsArray && IsArt(ft.GetElementType()) && !(f.GetValue(c) is Array filled && filled.Length > 0))
                 {
                     var art = Array.CreateInstance(ft.GetElementType(), ArtArrayLength);
                     for (int i = 0; i < art.Length; i++) art.SetValue(Blank(ft.GetElementType(), f.Name + i), i);
+                    f.SetValue(c, art);
+                }
+                if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsArt(ft.GetGenericArguments()[0]) && !(f.GetValue(c) is IList listed && listed.Count > 0))
+                {
+                    var art = (IList)Activator.CreateInstance(ft);
+                    for (int i = 0; i < ArtArrayLength; i++) art.Add(Blank(ft.GetGenericArguments()[0], f.Name + i));
                     f.SetValue(c, art);
                 }
                 if (!typeof(Object).IsAssignableFrom(ft)) continue;
@@ -485,9 +497,27 @@ namespace UnityEngine
                 if (value != null) f.SetValue(c, value);
             }
             chain.Remove(c);
+            Authored(c);
         }
 
-        /// <summary>An array of art on a missing prefab gets this many blanks, enough for the code's indexes.</summary>
+        /// <summary>Components left unfilled below the depth the filling stops at: filled when they are copied or wake.</summary>
+        static readonly ConditionalWeakTable<Component, object> cut = new ConditionalWeakTable<Component, object>();
+        internal static bool IsCut(Component c) { object o; return cut.TryGetValue(c, out o); }
+        internal static void FillCut(Component c)
+        {
+            if (!IsCut(c)) return;
+            cut.Remove(c);
+            Fill(c, 0, new List<Component>());
+        }
+        internal static void FillCopy(Component copy) { Fill(copy, 0, new List<Component>()); }
+
+        static void Authored(Component c)
+        {
+            Action<Component> author;
+            if (authored.TryGetValue(c.GetType(), out author)) author(c);
+        }
+
+        /// <summary>An array or list of art on a missing prefab gets this many blanks, enough for the code's indexes.</summary>
         const int ArtArrayLength = 16;
         static bool IsArt(Type t) { return typeof(Texture).IsAssignableFrom(t) || t == typeof(Sprite) || t == typeof(Material) || t == typeof(AudioClip); }
 
@@ -533,6 +563,8 @@ namespace UnityEngine
             var root = CopyTree(source, map);
             foreach (var pair in map.ToArray())
                 if (pair.Key is Component c && !(c is Transform)) CopyFields(c, pair.Value, map, 0);
+            foreach (var pair in map.ToArray())
+                if (pair.Key is Component c && Placeholders.IsCut(c)) Placeholders.FillCopy((Component)pair.Value);
             root.name = source.name + "(Clone)";
             Placeholders.MoveToWorld(root, false);
             root.owningScene = SceneManagement.SceneManager.GetActiveScene();

@@ -191,6 +191,7 @@ namespace UnityEngine
             if (active && !b.awoken)
             {
                 b.awoken = true;
+                Placeholders.FillCut(b);
                 EngineLoop.Register(b);
                 CallMessage(b, "Awake");
                 if (b.destroyed) return;

@@ -1,0 +1,48 @@
+using System.Linq;
+using Secure;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Runs a battle the menus started, in the NewBattle scene, until one side has fallen.</summary>
+public static class Battle
+{
+    public static BGameControllerView Fight(int maxFrames = 30000)
+    {
+        GameStart.RunUntil(() => Object.FindObjectOfType<BGameControllerView>() != null, 600, "the battle scene");
+        BGameControllerView battle = Object.FindObjectOfType<BGameControllerView>();
+        GameStart.RunUntil(() => battle.state == BGameState.BattleComplete || battle.state == BGameState.GameOver, maxFrames, "the battle's end");
+        GameStart.Run(120);
+        return battle;
+    }
+
+    public static int Gold(CombatLoot loot)
+    {
+        return loot.combatLS.GetRewardTypeQty(LootType.Gold) + loot.treasureChests.Sum(c => c.lootSet.GetRewardTypeQty(LootType.Gold));
+    }
+}
+
+public class BattleTests
+{
+    [Fact]
+    public void ACampaignStageStartedFromThePartyMenuIsFoughtUntilOneSideFalls_AndTheWinnersRewardsReachTheProfile()
+    {
+        GameStart.ToMainMenu();
+        GameStart.PastTutorial();
+        PlayerProfile profile = PlayerProfile.Instance;
+        int gold = profile.gold, food = profile.kitchen.food;
+
+        Menus.Instance.partyMenu.Open(GameMode.Adventure, 1, Difficulty.Normal);
+        Menus.Instance.partyMenu.playBtn.onClick.Invoke();
+        Menus.Instance.confirmDialog.yesBtn.onClick.Invoke(); // three heroes: go without a full party
+        int before = EngineLoop.exceptionCount;
+        BGameControllerView battle = Battle.Fight();
+
+        Assert.True(battle.turnIndex > 2);
+        Assert.True(battle.playerTeam.IsAlive() != battle.enemyTeam.IsAlive());
+        bool won = battle.playerTeam.IsAlive();
+        Assert.Equal(won, profile.IsAdventureModeComplete(1, Difficulty.Normal));
+        Assert.Equal(gold + Battle.Gold(battle.combatLoot), (int)profile.gold);
+        Assert.True(food > profile.kitchen.food);
+        Assert.True(EngineLoop.exceptionCount - before <= 1); // the one armature without art
+    }
+}
