@@ -61,6 +61,10 @@ public static class Host
             item.imgs = new UnityEngine.UI.Image[4]; // a skill scroll draws four layers
             for (int i = 0; i < item.imgs.Length; i++) item.imgs[i] = Child<UnityEngine.UI.Image>(item, "img" + i);
         });
+        Placeholders.Author<EquippedPotionsPanel>(panel =>
+        {
+            for (int i = 0; i < PotionInventory.equippedSlots; i++) panel.potionSlotButtons.Add(Child<PotionButton>(panel, "slot" + i));
+        });
         Placeholders.Author<BTeamView>(team =>
         {
             team.selectedAllyUnit.gameObject.SetActive(false);
@@ -71,6 +75,7 @@ public static class Host
         {
             hud.speedImages.Add(Child<UnityEngine.UI.Image>(hud, "speed1"));
             hud.speedImages.Add(Child<UnityEngine.UI.Image>(hud, "speed2"));
+            hud.btnPotionButtonPrefab = Resources.Load<BUISoulSkillPotionButton>("Prefabs/btnPotionButton").transform;
         });
         Placeholders.Author<BHitTextFloatManagerView>(hitText =>
         {

@@ -217,9 +217,31 @@ public class SessionData
         Singleton<AnalyticsManager>.singleton.EndCombat(status, gameMode);
     }
 
+    /// <summary>
+    /// The battle's team: the party, and behind it one hidden potion user for each equipped
+    /// potion held, carrying that potion's skill (not in hero battles or a tower test, where the
+    /// party menu offers no potions).
+    /// </summary>
     public List<TeamMemberDef> CreatePlayerTeam()
     {
-        return CreatePlayerTeam(party ?? PlayerProfile.Instance.GetPartyForMode(gameMode));
+        List<TeamMemberDef> team = CreatePlayerTeam(party ?? PlayerProfile.Instance.GetPartyForMode(gameMode));
+        PotionInventory potions = PlayerProfile.Instance.potionInventory;
+        if (!PlayerProfile.Instance.GetFeatureUnlock(FeatureUnlockType.Potions).unlocked || gameMode == GameMode.TestTower
+            || gameMode == GameMode.HeroBattleParty1 || gameMode == GameMode.HeroBattleParty2 || gameMode == GameMode.HeroBattleParty3)
+        {
+            return team;
+        }
+        for (int slot = 0; slot < PotionInventory.equippedSlots; slot++)
+        {
+            EquippedPotion potion = potions.GetEquippedPotion(slot);
+            if (potion.potionType != PotionType.None && potions.GetPotionQty(potion.potionType, potion.rarity) > 0)
+            {
+                TeamMemberDef user = TeamMemberDef.CreateTeamMember(UnitCode.PotionUser, 2, slot, 0);
+                user.AddSkill(potion.GetSkillCode(), 1);
+                team.Add(user);
+            }
+        }
+        return team;
     }
 
     /// <summary>

@@ -15,6 +15,14 @@ public static class Battle
         return battle;
     }
 
+    /// <summary>The keeper gains the XP for the level and claims each level's rewards, as the level-up dialog does.</summary>
+    public static void KeeperLevel(int level)
+    {
+        PlayerProfile profile = PlayerProfile.Instance;
+        while (profile.lordLevel < level) profile.AddLordXP(profile.GetXPNeededForLordLevel());
+        while (profile.HasLordRewards()) profile.ClaimNextLordReward();
+    }
+
     public static int Gold(CombatLoot loot)
     {
         return loot.combatLS.GetRewardTypeQty(LootType.Gold) + loot.treasureChests.Sum(c => c.lootSet.GetRewardTypeQty(LootType.Gold));

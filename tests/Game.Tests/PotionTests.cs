@@ -1,0 +1,40 @@
+using Secure;
+using UnityEngine;
+using Xunit;
+
+public class PotionTests
+{
+    [Fact]
+    public void APotionEquippedInThePartyMenuIsDrunkInTheFight_AndLeavesTheInventory()
+    {
+        GameStart.ToMainMenu();
+        GameStart.PastTutorial();
+        Battle.KeeperLevel(5);
+        PotionInventory potions = PlayerProfile.Instance.potionInventory;
+        potions.IncreasePotionQty(PotionType.Heal, Rarity.Common, 1);
+
+        PartyMenu party = Menus.Instance.partyMenu;
+        party.Open(GameMode.Adventure, 1, Difficulty.Normal);
+        party.equippedPotionsPanel.potionSlotButtons[0].btn.onClick.Invoke();
+        PotionRowPanel heal = Menus.Instance.selectPotionMenu.potionRowPanels.Find(row => row.potionType == PotionType.Heal);
+        PotionButton common = System.Array.Find(heal.potionButtonContainer.GetComponentsInChildren<PotionButton>(true), b => b.rarity == Rarity.Common);
+        common.btn.onClick.Invoke();
+        Menus.Instance.potionOptionsDialog.equipBtn.onClick.Invoke();
+        Menus.Instance.selectPotionMenu.backBtn.onClick.Invoke();
+        Assert.Equal(PotionType.Heal, potions.GetEquippedPotion(0).potionType);
+
+        party.playBtn.onClick.Invoke();
+        Menus.Instance.confirmDialog.yesBtn.onClick.Invoke();
+        GameStart.RunUntil(() => Object.FindObjectOfType<BGameControllerView>() != null, 600, "the battle scene");
+        BGameControllerView battle = Object.FindObjectOfType<BGameControllerView>();
+        GameStart.RunUntil(() => battle.state == BGameState.Playing && battle.uiController.hud.btnSoulSkills.Count > 0, 600, "the battle");
+        BUISoulSkillButton potion = battle.uiController.hud.btnSoulSkills.Find(b => b.skill.owner.unitCode == UnitCode.PotionUser);
+        Assert.Equal(1, potions.GetPotionQty(PotionType.Heal, Rarity.Common));
+
+        potion.btn.onClick.Invoke();
+        GameStart.RunUntil(() => potion.skill.owner.usedSoulSkillCount > 0, 300, "the potion drunk");
+        Assert.Equal(0, potions.GetPotionQty(PotionType.Heal, Rarity.Common));
+        Battle.Fight();
+        Assert.Equal(0, potions.GetPotionQty(PotionType.Heal, Rarity.Common));
+    }
+}
