@@ -65,6 +65,10 @@ public static class Host
         {
             for (int i = 0; i < PotionInventory.equippedSlots; i++) panel.potionSlotButtons.Add(Child<PotionButton>(panel, "slot" + i));
         });
+        Placeholders.Author<BRewardItemsPanel>(panel =>
+        {
+            panel.itemPrefab = Resources.Load<BBaseLootItem>("Prefabs/LootItem"); // a prefab, not one of the panel's children
+        });
         Placeholders.Author<BTeamView>(team =>
         {
             team.selectedAllyUnit.gameObject.SetActive(false);

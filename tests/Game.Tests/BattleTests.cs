@@ -10,9 +10,34 @@ public static class Battle
     {
         GameStart.RunUntil(() => Object.FindObjectOfType<BGameControllerView>() != null, 600, "the battle scene");
         BGameControllerView battle = Object.FindObjectOfType<BGameControllerView>();
+        GameStart.RunUntil(() => battle.state != BGameState.Startup, 300, "the battle's start");
+        GameStart.Run(15);
+        if (battle.state == BGameState.ProcessingCatacombsDialog)
+            battle.uiController.catacombsDialog.SendMessage("EndAnimation"); // the rules dialog's animation ends (the engine's animation event)
         GameStart.RunUntil(() => battle.state == BGameState.BattleComplete || battle.state == BGameState.GameOver, maxFrames, "the battle's end");
         GameStart.Run(120);
         return battle;
+    }
+
+    /// <summary>Out of the victory or defeat panel and back to the menus: the panel's intro ends (the engine's
+    /// animation event) and its button is pressed until the menus are loaded.</summary>
+    public static void BackToMenus(BGameControllerView battle)
+    {
+        if (battle.state == BGameState.GameOver)
+        {
+            battle.uiController.gameOverPanelView.SendMessage("OnIntroAnimationComplete", SendMessageOptions.DontRequireReceiver);
+            battle.DefeatQuit();
+        }
+        else
+        {
+            battle.uiController.completePanelView.SendMessage("OnIntroAnimationComplete");
+            for (int i = 0; i < 20 && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "NewBattle"; i++)
+            {
+                battle.uiController.completePanelView.ClaimRewards();
+                GameStart.Run(5);
+            }
+        }
+        GameStart.RunUntil(() => Menus.Instance != null && GameController.Instance != null && GameController.Instance.startProcessed, 600, "the menus");
     }
 
     /// <summary>The keeper gains the XP for the level and claims each level's rewards, as the level-up dialog does.</summary>
