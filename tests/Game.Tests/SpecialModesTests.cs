@@ -64,4 +64,98 @@ public class SpecialModesTests
         Assert.True(PlayerProfile.Instance.gold > gold);
         Assert.Equal(1, (int)tower.claimedMilestoneCount);
     }
+
+    static void CollectRewards()
+    {
+        for (int i = 0; i < 20 && Menus.Instance.IsMenuOnTop("RewardItemsDialog"); i++) Menus.Instance.rewardItemsDialog.DialogClicked();
+    }
+
+    [Fact]
+    public void AFeastInTheFeastHallCostsFoodAndPaysItsLoot_AndTheHallUpgradesForGold()
+    {
+        GameStart.ToMainMenu();
+        GameStart.PastTutorial();
+        Battle.KeeperLevel(5);
+        Kitchen kitchen = PlayerProfile.Instance.kitchen;
+        int food = kitchen.food, tp = PlayerProfile.Instance.trainingPoints, heroic = PlayerProfile.Instance.heroicMissions.pendingPoints;
+
+        int cost = kitchen.GetFeast(FeastType.SmallFeast).GetFeastCost();
+        Menus.Instance.mainMenu.feastHallBtn.btn.onClick.Invoke();
+        Assert.True(Menus.Instance.IsMenuOnTop("FeastHallMenu"));
+        Menus.Instance.feastHallMenu.smallFeastPane.purchaseBtn.onClick.Invoke();
+        Assert.True(Menus.Instance.IsMenuOnTop("RewardItemsDialog"));
+        CollectRewards();
+        Assert.Equal(food - cost, (int)kitchen.food);
+        Assert.True(PlayerProfile.Instance.trainingPoints > tp);
+        Assert.True(PlayerProfile.Instance.heroicMissions.pendingPoints > heroic);
+        Assert.False(kitchen.GetFeast(FeastType.SmallFeast).isAvailable);
+
+        int level = kitchen.level, gold = PlayerProfile.Instance.gold;
+        Menus.Instance.feastHallMenu.upgradeBtn.onClick.Invoke();
+        Menus.Instance.buyConfirmDialog.buyBtn.onClick.Invoke();
+        Assert.Equal(level + 1, (int)kitchen.level);
+        Assert.True(PlayerProfile.Instance.gold < gold);
+    }
+
+    [Fact]
+    public void AHeroSentOnAnUnlockedHeroicMissionBringsItsRewardWhenFinished()
+    {
+        GameStart.ToMainMenu();
+        GameStart.PastTutorial();
+        Battle.KeeperLevel(6);
+        HeroicMissions missions = PlayerProfile.Instance.heroicMissions;
+        missions.AddPendingPoints(60); // earned in battles and feasts
+        PlayerProfile.Instance.AddMetal(100);
+
+        Menus.Instance.mainMenu.heroicMissionsBtn.btn.onClick.Invoke();
+        HeroicMissionsMenu menu = Menus.Instance.heroicMissionsMenu;
+        HeroicMission bronze = missions.missions[0];
+        Assert.True(bronze.IsUnlocked());
+        menu.bronzeMissionBtn.onClick.Invoke();
+        Menus.Instance.chooseUnitDialog.GetSpecificHeroPane(UnitCode.Fighter).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Menus.Instance.heroPickConfirmDialog.confirmBtn.onClick.Invoke();
+        Assert.Equal(HeroicMissionStatus.InProgress, bronze.status);
+        Assert.True(missions.IsHeroOnMission(UnitCode.Fighter));
+
+        int metal = PlayerProfile.Instance.metal;
+        menu.bronzeMissionBtn.onClick.Invoke(); // finish now, for gems
+        Menus.Instance.buyConfirmDialog.buyBtn.onClick.Invoke();
+        Assert.Equal(HeroicMissionStatus.ReadyForCollection, bronze.status);
+        Assert.True(PlayerProfile.Instance.metal < metal);
+
+        LootSet reward = bronze.GetReward();
+        menu.bronzeMissionBtn.onClick.Invoke();
+        CollectRewards();
+        Assert.NotEqual(HeroicMissionStatus.ReadyForCollection, bronze.status);
+        Assert.False(missions.IsHeroOnMission(UnitCode.Fighter));
+        Assert.True(reward.HasLoot());
+    }
+
+    [Fact]
+    public void TheBossPortalFightsTheGuildsBoss_AndTheDamageDonePaysItsReward()
+    {
+        ToBattleModes(5);
+        TKProfileService.getSingleton().Player.LiNKAccountController.LogPlayerIn(Servers.AccountService.SignIn("local", "keeper", "Keeper"));
+        string guildID = null;
+        GuildController.guildSystem.CreateGuild("Portal Keepers", "", GuildStatus.Open, (guild, error) => guildID = guild.guildID);
+        GameStart.RunUntil(() => guildID != null, 100, "the guild");
+
+        Menus.Instance.mainMenu.bossPortalBtn.btn.onClick.Invoke();
+        GameStart.RunUntil(() => !Menus.Instance.bossPortalMenu.pnlProcessing.gameObject.activeSelf, 100, "the portal's boss");
+        Assert.True(Menus.Instance.IsMenuOnTop("BossPortalMenu"));
+        int bossHP = SessionData.bossHP, attacks = PlayerProfile.Instance.bossPortal.attacksLeft, gold = PlayerProfile.Instance.gold;
+        Assert.True(bossHP > 0);
+
+        Menus.Instance.bossPortalMenu.btnBattle_Clicked();
+        BGameControllerView battle = PlayFromThePartyMenu();
+        Assert.Equal(GameMode.BossPortal, battle.gameMode);
+        Assert.Equal(attacks - 1, (int)PlayerProfile.Instance.bossPortal.attacksLeft);
+        Assert.True(SessionData.bossDamage > 0);
+        Assert.Equal(gold + Battle.Gold(battle.combatLoot), (int)PlayerProfile.Instance.gold);
+
+        Battle.BackToMenus(battle);
+        Menus.Instance.mainMenu.BossPortalClicked();
+        GameStart.RunUntil(() => !Menus.Instance.bossPortalMenu.pnlProcessing.gameObject.activeSelf, 100, "the portal's boss");
+        Assert.Equal(bossHP - SessionData.bossDamage, SessionData.bossHP);
+    }
 }
