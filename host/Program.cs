@@ -31,6 +31,9 @@ public static class Host
         SceneManager.Register("MenusScene", () =>
         {
             DataAsset data = Resources.Load<DataAsset>("DataAsset");
+            // the tower menu's prefab is saved inactive: its unit panel, which asks Menus for the tower menu, wakes
+            // when the menu first shows, once Menus holds it
+            Resources.Load<TowerMenuNew>(MenuReferencesAsset.Instance.GetMenuString("TowerMenuNew")).gameObject.SetActive(false);
             Placeholders.Create<Menus>("Menus");
             Placeholders.Create<GameController>("GameController", null, controller => controller.dataAsset = data);
         });
@@ -68,6 +71,24 @@ public static class Host
         Placeholders.Author<BRewardItemsPanel>(panel =>
         {
             panel.itemPrefab = Resources.Load<BBaseLootItem>("Prefabs/LootItem"); // a prefab, not one of the panel's children
+        });
+        Placeholders.Author<TowerMenuNew>(menu =>
+        {
+            for (int i = 0; i < 6; i++) menu.defencePanesPositions.Add(Child(menu, "defence" + i)); // a floor's two columns of three
+        });
+        Placeholders.Author<TowerUnitPanel2>(panel =>
+        {
+            panel.tabToggles = new UnityEngine.UI.Toggle[3]; // heroes, monsters, defences: one per unit type
+            for (int i = 0; i < panel.tabToggles.Length; i++)
+            {
+                panel.tabToggles[i] = Child<UnityEngine.UI.Toggle>(panel, "tab" + (UnitType)i);
+                panel.contents.Add(Child(panel, "content" + (UnitType)i));
+            }
+        });
+        Placeholders.Author<FloorNavPanel>(panel =>
+        {
+            panel.floorBtns = new TowerNavButton[DataAsset.Instance.def.formulas.gameConstants.maxTowerFloors];
+            for (int i = 0; i < panel.floorBtns.Length; i++) panel.floorBtns[i] = Child<TowerNavButton>(panel, "floor" + i);
         });
         Placeholders.Author<BTeamView>(team =>
         {

@@ -507,9 +507,16 @@ namespace UnityEngine
         {
             if (!IsCut(c)) return;
             cut.Remove(c);
-            Fill(c, 0, new List<Component>());
+            FillCopy(c);
         }
-        internal static void FillCopy(Component copy) { Fill(copy, 0, new List<Component>()); }
+        /// <summary>Fills a cut component's fields; a field of the type of a component above it takes that one, as
+        /// the first filling would have.</summary>
+        internal static void FillCopy(Component copy)
+        {
+            var above = new List<Component>();
+            for (var t = copy.transform.parent; t != null; t = t.parent) above.AddRange(t.gameObject.components);
+            Fill(copy, 0, above);
+        }
 
         static void Authored(Component c)
         {
