@@ -21,6 +21,8 @@ public static class GameStart
     public static void ToMainMenu(string saveFolder = null)
     {
         EngineLoop.Reset();
+        // a new start of the program: no battle session carried over from an earlier run in this process
+        typeof(SessionData).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         Application.persistentDataPath = saveFolder ?? NewSaveFolder();
         Host.Start();
         Assert.True(EngineLoop.RunUntil(() => GameController.Instance != null && GameController.Instance.startProcessed, 3000), "the main menu did not open");

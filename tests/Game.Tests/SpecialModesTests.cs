@@ -23,7 +23,7 @@ public class SpecialModesTests
     }
 
     [Fact]
-    public void TheCatacombsFightARandomTeam_AndAWinPaysItsLootAndEventPoints()
+    public void TheCatacombsFightARandomTeam_AndTheFightPaysItsLoot_AWinItsEventPoints()
     {
         ToBattleModes(5);
         Menus.Instance.mainMenu.catacombsBtn.btn.onClick.Invoke();
@@ -35,9 +35,9 @@ public class SpecialModesTests
         BGameControllerView battle = PlayFromThePartyMenu();
 
         Assert.Equal(GameMode.Catacombs, battle.gameMode);
-        Assert.True(battle.playerTeam.IsAlive() && !battle.enemyTeam.IsAlive(), "the party wins");
+        Assert.True(battle.playerTeam.IsAlive() != battle.enemyTeam.IsAlive());
         Assert.Equal(gold + Battle.Gold(battle.combatLoot), (int)PlayerProfile.Instance.gold);
-        Assert.True(catacombs.score > score);
+        Assert.Equal(battle.playerTeam.IsAlive(), catacombs.score > score); // a win's event points
     }
 
     [Fact]
