@@ -1,6 +1,8 @@
 // The start: plays the engine's part. It registers the scenes that the game loads by name, each with the objects
 // that scene's code looks up, loads TitleScene and runs frames until Application.Quit or the frame count given.
 using System;
+using Renromex.Chat;
+using Renromex.Chat.Test;
 using Renromex.Framework.Templates;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -23,6 +25,8 @@ public static class Host
     public static void Start()
     {
         AuthorPrefabs();
+        ProfileScreens.Author();
+        BattleScreens.Author();
         SceneManager.Register("TitleScene", () =>
         {
             Placeholders.Create<InitialLoader>("InitialLoader");
@@ -31,11 +35,12 @@ public static class Host
         SceneManager.Register("MenusScene", () =>
         {
             DataAsset data = Resources.Load<DataAsset>("DataAsset");
-            // the tower menu's prefab is saved inactive: its unit panel, which asks Menus for the tower menu, wakes
-            // when the menu first shows, once Menus holds it
-            Resources.Load<TowerMenuNew>(MenuReferencesAsset.Instance.GetMenuString("TowerMenuNew")).gameObject.SetActive(false);
             Placeholders.Create<Menus>("Menus");
-            Placeholders.Create<GameController>("GameController", null, controller => controller.dataAsset = data);
+            Placeholders.Create<GameController>("GameController", null, controller =>
+            {
+                controller.dataAsset = data;
+                controller.chatControllerPrefab = ChatPrefab();
+            });
         });
         SceneManager.Register("NewBattle", () =>
         {
@@ -72,24 +77,6 @@ public static class Host
         {
             panel.itemPrefab = Resources.Load<BBaseLootItem>("Prefabs/LootItem"); // a prefab, not one of the panel's children
         });
-        Placeholders.Author<TowerMenuNew>(menu =>
-        {
-            for (int i = 0; i < 6; i++) menu.defencePanesPositions.Add(Child(menu, "defence" + i)); // a floor's two columns of three
-        });
-        Placeholders.Author<TowerUnitPanel2>(panel =>
-        {
-            panel.tabToggles = new UnityEngine.UI.Toggle[3]; // heroes, monsters, defences: one per unit type
-            for (int i = 0; i < panel.tabToggles.Length; i++)
-            {
-                panel.tabToggles[i] = Child<UnityEngine.UI.Toggle>(panel, "tab" + (UnitType)i);
-                panel.contents.Add(Child(panel, "content" + (UnitType)i));
-            }
-        });
-        Placeholders.Author<FloorNavPanel>(panel =>
-        {
-            panel.floorBtns = new TowerNavButton[DataAsset.Instance.def.formulas.gameConstants.maxTowerFloors];
-            for (int i = 0; i < panel.floorBtns.Length; i++) panel.floorBtns[i] = Child<TowerNavButton>(panel, "floor" + i);
-        });
         Placeholders.Author<BTeamView>(team =>
         {
             team.selectedAllyUnit.gameObject.SetActive(false);
@@ -119,5 +106,13 @@ public static class Host
         var go = new GameObject(name);
         go.transform.SetParent(parent.transform, false);
         return go;
+    }
+
+    /// <summary>The guild chat prefab: its connection names the chat stand-in, the project's mock chat server.</summary>
+    static GameObject ChatPrefab()
+    {
+        GameObject prefab = Resources.Load<GameObject>("GuildChat");
+        prefab.AddComponent<ConnectionManager>().connection = new Connection { factoryName = typeof(MockServerFactory).Name };
+        return prefab;
     }
 }

@@ -387,6 +387,10 @@ namespace UnityEngine
     /// <summary>Blank placeholders for missing prefabs and art, and the copying that Instantiate does.</summary>
     public static class Placeholders
     {
+        static readonly HashSet<Type> savedInactive = new HashSet<Type>();
+        /// <summary>Prefabs of this type (or one derived from it) are saved inactive: what loads them shows them.</summary>
+        public static void SavedInactive<T>() where T : Component { savedInactive.Add(typeof(T)); }
+
         /// <summary>Makes a scene object holding a component of the given type; setup wires what the scene sets in
         /// the inspector, the other inspector fields get blank placeholders; then it wakes.</summary>
         public static T Create<T>(string name, Transform parent = null, Action<T> setup = null) where T : Component
@@ -419,6 +423,7 @@ namespace UnityEngine
             {
                 if (type.IsAbstract) return null;
                 var go = GameObject.NewAsset(name);
+                go.activeSelfFlag = !savedInactive.Any(t => t.IsAssignableFrom(type));
                 return AddTo(go, type);
             }
             if (typeof(ScriptableObject).IsAssignableFrom(type)) return null;
@@ -473,21 +478,22 @@ namespace UnityEngine
                 if (!typeof(Object).IsAssignableFrom(ft)) continue;
                 if (f.GetValue(c) as Object) continue;
                 Object value = null;
+                bool prefab = f.Name.EndsWith("Prefab") || f.Name == "prefab"; // an asset of its own, not a child
                 if (ft == typeof(GameObject) || ft == typeof(Object))
-                    value = Child(c.gameObject, f.Name);
+                    value = prefab ? Prefab(f.Name) : Child(c.gameObject, f.Name);
                 else if (ft == typeof(Transform) || ft == typeof(RectTransform))
-                    value = Child(c.gameObject, f.Name).transform;
+                    value = (prefab ? Prefab(f.Name) : Child(c.gameObject, f.Name)).transform;
                 else if (typeof(Component).IsAssignableFrom(ft))
                 {
                     if (ft.IsAbstract) continue;
-                    value = chain.FirstOrDefault(ft.IsInstanceOfType);
-                    if (value == null && !Serialization.IsEngineType(ft) && !c.gameObject.isAsset)
+                    if (!prefab) value = chain.FirstOrDefault(ft.IsInstanceOfType);
+                    if (value == null && !prefab && !Serialization.IsEngineType(ft) && !c.gameObject.isAsset)
                         value = Object.FindObjectOfType(ft);
                     if (value == null)
                     {
-                        var child = Child(c.gameObject, f.Name);
+                        var child = prefab ? Prefab(f.Name) : Child(c.gameObject, f.Name);
                         var added = child.AddComponent(ft);
-                        Fill(added, depth + 1, chain);
+                        Fill(added, depth + 1, prefab ? new List<Component>() : chain);
                         value = added;
                     }
                 }
@@ -526,9 +532,17 @@ namespace UnityEngine
 
         /// <summary>An array or list of art on a missing prefab gets this many blanks, enough for the code's indexes.</summary>
         const int ArtArrayLength = 16;
-        static bool IsArt(Type t) { return typeof(Texture).IsAssignableFrom(t) || t == typeof(Sprite) || t == typeof(Material) || t == typeof(AudioClip); }
+        static bool IsArt(Type t) { return typeof(Texture).IsAssignableFrom(t) || t == typeof(Sprite) || t == typeof(Material) || t == typeof(AudioClip) || t == typeof(Color); }
 
-        static GameObject Child(GameObject parent, string name)
+        static GameObject Prefab(string name)
+        {
+            var go = GameObject.NewAsset(name);
+            go.isPlaceholder = true;
+            return go;
+        }
+
+        /// <summary>A blank child of a placeholder (a prefab's child stays part of the prefab).</summary>
+        public static GameObject Child(GameObject parent, string name)
         {
             var go = parent.isAsset ? GameObject.NewAsset(name) : new GameObject(name);
             go.isPlaceholder = true;
