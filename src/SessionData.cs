@@ -10,6 +10,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Secure;
+using Renromex.Framework.Utils;
 
 public class SessionData
 {
@@ -192,7 +193,7 @@ public class SessionData
     }
 
     /// <summary>
-    /// Plays a saved battle; attackerWon is from the replay's attacker side, so a defence history
+    /// Plays a saved battle in the battle scene; attackerWon is from the replay's attacker side, so a defence history
     /// (won by the defender) is turned round.
     /// </summary>
     public void StartReplay(string replay, BattleHistoryType historyType, bool won)
@@ -201,6 +202,7 @@ public class SessionData
         replayData = replay;
         replayHistoryType = historyType;
         replayAttackerWon = historyType == BattleHistoryType.DefendTower ? !won : won;
+        NKDontDestroySingleton<SceneLoadHelper>.getSingleton().LoadLevel("NewBattle", true, false);
     }
 
     /// <summary>

@@ -48,6 +48,12 @@ public static class Battle
         while (profile.HasLordRewards()) profile.ClaimNextLordReward();
     }
 
+    /// <summary>Every unit's hit points at the end, the player's side first.</summary>
+    public static int[] HitPoints(BGameControllerView battle)
+    {
+        return battle.playerTeam.units.Concat(battle.enemyTeam.units).Select(unit => unit.hp).ToArray();
+    }
+
     public static int Gold(CombatLoot loot)
     {
         return loot.combatLS.GetRewardTypeQty(LootType.Gold) + loot.treasureChests.Sum(c => c.lootSet.GetRewardTypeQty(LootType.Gold));

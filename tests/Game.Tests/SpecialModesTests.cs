@@ -11,7 +11,8 @@ public class SpecialModesTests
         Menus.Instance.mainMenu.battleBtn.btn.onClick.Invoke();
     }
 
-    static BGameControllerView PlayFromThePartyMenu()
+    /// <summary>The party menu open: the keeper's heroes dropped into its slots, and play.</summary>
+    public static BGameControllerView PlayFromThePartyMenu()
     {
         PartyPanel party = Menus.Instance.partyMenu.partyPanel;
         for (int i = 0; i < PlayerProfile.Instance.heroes.Count && i < party.partyPanes.Count; i++)

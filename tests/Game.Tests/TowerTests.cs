@@ -1,6 +1,7 @@
 using Secure;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using System.Linq;
 using Xunit;
 
 public class TowerTests
@@ -38,5 +39,58 @@ public class TowerTests
 
         GameStart.ToMainMenu(device);
         Assert.Equal(UnitCode.Fighter, PlayerProfile.Instance.tower.GetHeroOnFloor(0).unitCode);
+    }
+
+    /// <summary>A keeper on this device's account service: signed in, a hero in the tower's first floor, the tower
+    /// hosted for raids as leaving the tower menu does.</summary>
+    static void KeeperWithATower(string device, string id, UnitCode defender)
+    {
+        GameStart.ToMainMenu(device);
+        GameStart.PastTutorial();
+        Battle.KeeperLevel(5);
+        TKProfileService.getSingleton().Player.LiNKAccountController.LogPlayerIn(Servers.AccountService.SignIn("local", id, id));
+        GameStart.Run(5);
+        Menus.Instance.mainMenu.TowerClicked();
+        GameStart.Run(30);
+        DragIntoTower(PlayerProfile.Instance.GetHero(defender), 0);
+        Menus.Instance.towerMenu.backBtn.onClick.Invoke();
+        GameStart.RunUntil(() => PlayerProfile.Instance.tower.pvpData.IsMatchIDSet(), 100, "the hosted tower");
+    }
+
+    [Fact]
+    public void ARaidOnAnotherKeepersTowerEndsWithTrophiesTheLeaderboardRanks_AndItsReplayEndsTheSame()
+    {
+        string device = GameStart.NewSaveFolder();
+        KeeperWithATower(device, "defender", UnitCode.Mage);
+        TKProfileService.getSingleton().LogOut();
+        KeeperWithATower(device, "raider", UnitCode.Cleric);
+
+        Menus.Instance.mainMenu.PvpClicked();
+        Menus.Instance.pvpMenu.attackMainBtn.onClick.Invoke();
+        GameStart.RunUntil(() => PlayerProfile.Instance.tower.HasTowerMatch(), 100, "the defender's tower found");
+        Assert.Equal("defender", PlayerProfile.Instance.tower.towerMatch.hostName);
+        Menus.Instance.towerAttackMenu.attackPlayerPane.attackBtn.onClick.Invoke();
+        BGameControllerView raid = SpecialModesTests.PlayFromThePartyMenu();
+        Assert.Equal(GameMode.AttackTower, raid.gameMode);
+        bool won = raid.playerTeam.IsAlive();
+        int[] hp = Battle.HitPoints(raid);
+
+        BattleHistory history = PlayerProfile.Instance.tower.pvpData.attackResultHistory[0];
+        Assert.Equal(won, history.won);
+        GameEvent raids = PlayerProfile.Instance.gameEventManager.GetActiveGameEvent(SKUEventType.AttackTower);
+        Assert.Equal(PlayerProfile.Instance.tower.pvpData.trophies, (int)raids.score);
+        Battle.BackToMenus(raid);
+        Menus.Instance.mainMenu.PvpClicked();
+        Menus.Instance.pvpMenu.attackTopBtn.onClick.Invoke();
+        GameStart.RunUntil(() => Menus.Instance.topAttackersDialog.playerPane.gameObject.activeSelf, 100, "the raider's rank");
+        Assert.Equal("1st", Menus.Instance.topAttackersDialog.playerPane.positionTxt.text);
+
+        Menus.Instance.topAttackersDialog.backBtn.onClick.Invoke();
+        Menus.Instance.pvpMenu.attackHistoryBtn.onClick.Invoke();
+        Menus.Instance.battleHistoryDialog.content.GetComponentInChildren<BattleHistoryPane>().replayBtn.onClick.Invoke();
+        BGameControllerView replay = Battle.Fight();
+        Assert.True(replay.IsReplay());
+        Assert.Equal(won, replay.playerTeam.IsAlive());
+        Assert.Equal(hp, Battle.HitPoints(replay));
     }
 }
