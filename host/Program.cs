@@ -77,23 +77,6 @@ public static class Host
         {
             panel.itemPrefab = Resources.Load<BBaseLootItem>("Prefabs/LootItem"); // a prefab, not one of the panel's children
         });
-        Placeholders.Author<BTeamView>(team =>
-        {
-            team.selectedAllyUnit.gameObject.SetActive(false);
-            team.selectedEnemyUnit.gameObject.SetActive(false);
-            team.selectedAllyUnit = team.selectedEnemyUnit = null;
-        });
-        Placeholders.Author<BUIHUD>(hud =>
-        {
-            hud.speedImages.Add(Child<UnityEngine.UI.Image>(hud, "speed1"));
-            hud.speedImages.Add(Child<UnityEngine.UI.Image>(hud, "speed2"));
-            hud.btnPotionButtonPrefab = Resources.Load<BUISoulSkillPotionButton>("Prefabs/btnPotionButton").transform;
-        });
-        Placeholders.Author<BHitTextFloatManagerView>(hitText =>
-        {
-            foreach (HitTextFloatType type in Enum.GetValues(typeof(HitTextFloatType)))
-                hitText.theme.Add(new BFloatingHitTextTheme { type = type, showLargeNumber = true, numberColor = Color.white, damageTypeColor = Color.white });
-        });
     }
 
     static T Child<T>(Component parent, string name) where T : Component

@@ -339,6 +339,10 @@ public class BMultiplayerController
 
 	public void GameOver (bool won)
 	{
+		if (relay != null)
+		{
+			if (won) relay.WonGame(); else relay.LostGame();
+		}
 	}
 	
 
