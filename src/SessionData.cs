@@ -10,6 +10,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Secure;
+using Renromex.Framework.Utils;
 
 public class SessionData
 {
@@ -192,7 +193,7 @@ public class SessionData
     }
 
     /// <summary>
-    /// Plays a saved battle; attackerWon is from the replay's attacker side, so a defence history
+    /// Plays a saved battle in the battle scene; attackerWon is from the replay's attacker side, so a defence history
     /// (won by the defender) is turned round.
     /// </summary>
     public void StartReplay(string replay, BattleHistoryType historyType, bool won)
@@ -201,6 +202,7 @@ public class SessionData
         replayData = replay;
         replayHistoryType = historyType;
         replayAttackerWon = historyType == BattleHistoryType.DefendTower ? !won : won;
+        NKDontDestroySingleton<SceneLoadHelper>.getSingleton().LoadLevel("NewBattle", true, false);
     }
 
     /// <summary>
@@ -217,9 +219,31 @@ public class SessionData
         Singleton<AnalyticsManager>.singleton.EndCombat(status, gameMode);
     }
 
+    /// <summary>
+    /// The battle's team: the party, and behind it one hidden potion user for each equipped
+    /// potion held, carrying that potion's skill (not in hero battles or a tower test, where the
+    /// party menu offers no potions).
+    /// </summary>
     public List<TeamMemberDef> CreatePlayerTeam()
     {
-        return CreatePlayerTeam(party ?? PlayerProfile.Instance.GetPartyForMode(gameMode));
+        List<TeamMemberDef> team = CreatePlayerTeam(party ?? PlayerProfile.Instance.GetPartyForMode(gameMode));
+        PotionInventory potions = PlayerProfile.Instance.potionInventory;
+        if (!PlayerProfile.Instance.GetFeatureUnlock(FeatureUnlockType.Potions).unlocked || gameMode == GameMode.TestTower
+            || gameMode == GameMode.HeroBattleParty1 || gameMode == GameMode.HeroBattleParty2 || gameMode == GameMode.HeroBattleParty3)
+        {
+            return team;
+        }
+        for (int slot = 0; slot < PotionInventory.equippedSlots; slot++)
+        {
+            EquippedPotion potion = potions.GetEquippedPotion(slot);
+            if (potion.potionType != PotionType.None && potions.GetPotionQty(potion.potionType, potion.rarity) > 0)
+            {
+                TeamMemberDef user = TeamMemberDef.CreateTeamMember(UnitCode.PotionUser, 2, slot, 0);
+                user.AddSkill(potion.GetSkillCode(), 1);
+                team.Add(user);
+            }
+        }
+        return team;
     }
 
     /// <summary>

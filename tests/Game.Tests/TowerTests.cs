@@ -1,0 +1,96 @@
+using Secure;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using System.Linq;
+using Xunit;
+
+public class TowerTests
+{
+    /// <summary>Drags a unit from the tower menu's unit list onto a defence slot of the floor shown, as the
+    /// event system does with the pointer.</summary>
+    static void DragIntoTower(Unit unit, int slot)
+    {
+        TowerMenuNew menu = Menus.Instance.towerMenu;
+        UnitPane source = System.Array.Find(menu.towerUnitPanel.GetComponentsInChildren<UnitPane>(true), pane => pane.unit == unit);
+        TowerDefencePane target = menu.GetComponentsInChildren<TowerDefencePane>(true)[slot];
+        PointerEventData drag = new PointerEventData(EventSystem.current) { pointerDrag = source.gameObject };
+        source.OnBeginDrag(drag);
+        target.OnDrop(drag);
+        source.OnEndDrag(drag);
+    }
+
+    [Fact]
+    public void AHeroPlacedInTheTowerDefendsItsFirstFloor_AndTheNextStartLoadsIt()
+    {
+        string device = GameStart.NewSaveFolder();
+        GameStart.ToMainMenu(device);
+        GameStart.PastTutorial();
+        Battle.KeeperLevel(4);
+        Menus.Instance.mainMenu.battleBtn.btn.onClick.Invoke();
+        Menus.Instance.mainMenu.towerBtn.btn.onClick.Invoke();
+        Assert.True(Menus.Instance.IsMenuOnTop("TowerMenuNew"));
+        GameStart.Run(30); // the unit list fills one pane a frame
+
+        Hero fighter = PlayerProfile.Instance.GetHero(UnitCode.Fighter);
+        DragIntoTower(fighter, 0);
+        Assert.Equal(fighter, PlayerProfile.Instance.tower.GetHeroOnFloor(0));
+        Menus.Instance.towerMenu.backBtn.onClick.Invoke();
+        GameStart.Run(200);
+
+        GameStart.ToMainMenu(device);
+        Assert.Equal(UnitCode.Fighter, PlayerProfile.Instance.tower.GetHeroOnFloor(0).unitCode);
+    }
+
+    /// <summary>A keeper on this device's account service: signed in, a hero in the tower's first floor, the tower
+    /// hosted for raids as leaving the tower menu does.</summary>
+    static void KeeperWithATower(string device, string id, UnitCode defender)
+    {
+        GameStart.ToMainMenu(device);
+        GameStart.PastTutorial();
+        Battle.KeeperLevel(5);
+        TKProfileService.getSingleton().Player.LiNKAccountController.LogPlayerIn(Servers.AccountService.SignIn("local", id, id));
+        GameStart.Run(5);
+        Menus.Instance.mainMenu.TowerClicked();
+        GameStart.Run(30);
+        DragIntoTower(PlayerProfile.Instance.GetHero(defender), 0);
+        Menus.Instance.towerMenu.backBtn.onClick.Invoke();
+        GameStart.RunUntil(() => PlayerProfile.Instance.tower.pvpData.IsMatchIDSet(), 100, "the hosted tower");
+    }
+
+    [Fact]
+    public void ARaidOnAnotherKeepersTowerEndsWithTrophiesTheLeaderboardRanks_AndItsReplayEndsTheSame()
+    {
+        string device = GameStart.NewSaveFolder();
+        KeeperWithATower(device, "defender", UnitCode.Mage);
+        TKProfileService.getSingleton().LogOut();
+        KeeperWithATower(device, "raider", UnitCode.Cleric);
+
+        Menus.Instance.mainMenu.PvpClicked();
+        Menus.Instance.pvpMenu.attackMainBtn.onClick.Invoke();
+        GameStart.RunUntil(() => PlayerProfile.Instance.tower.HasTowerMatch(), 100, "the defender's tower found");
+        Assert.Equal("defender", PlayerProfile.Instance.tower.towerMatch.hostName);
+        Menus.Instance.towerAttackMenu.attackPlayerPane.attackBtn.onClick.Invoke();
+        BGameControllerView raid = SpecialModesTests.PlayFromThePartyMenu();
+        Assert.Equal(GameMode.AttackTower, raid.gameMode);
+        bool won = raid.playerTeam.IsAlive();
+        int[] hp = Battle.HitPoints(raid);
+
+        BattleHistory history = PlayerProfile.Instance.tower.pvpData.attackResultHistory[0];
+        Assert.Equal(won, history.won);
+        GameEvent raids = PlayerProfile.Instance.gameEventManager.GetActiveGameEvent(SKUEventType.AttackTower);
+        Assert.Equal(PlayerProfile.Instance.tower.pvpData.trophies, (int)raids.score);
+        Battle.BackToMenus(raid);
+        Menus.Instance.mainMenu.PvpClicked();
+        Menus.Instance.pvpMenu.attackTopBtn.onClick.Invoke();
+        GameStart.RunUntil(() => Menus.Instance.topAttackersDialog.playerPane.gameObject.activeSelf, 100, "the raider's rank");
+        Assert.Equal("1st", Menus.Instance.topAttackersDialog.playerPane.positionTxt.text);
+
+        Menus.Instance.topAttackersDialog.backBtn.onClick.Invoke();
+        Menus.Instance.pvpMenu.attackHistoryBtn.onClick.Invoke();
+        Menus.Instance.battleHistoryDialog.content.GetComponentInChildren<BattleHistoryPane>().replayBtn.onClick.Invoke();
+        BGameControllerView replay = Battle.Fight();
+        Assert.True(replay.IsReplay());
+        Assert.Equal(won, replay.playerTeam.IsAlive());
+        Assert.Equal(hp, Battle.HitPoints(replay));
+    }
+}
