@@ -9,6 +9,39 @@ using Xunit;
 /// <summary>The debug and test tools, placed in a scene as their scenes place them.</summary>
 public class ToolsTests
 {
+    static BTest Test(string name, UnitCode hero, SkillCode skill, UnitCode enemy, SkillCode enemySkill)
+    {
+        return new BTest
+        {
+            testName = name,
+            playerTeam = new List<TeamMemberDef> { TeamMemberDef.CreateTestUnit(hero, 5, new[] { skill }) },
+            enemyTeam = new List<TeamMemberDef> { TeamMemberDef.CreateTestUnit(enemy, 1, new[] { enemySkill }) },
+        };
+    }
+
+    [Fact]
+    public void TheCombatTestMenuStartsTheChosenTest()
+    {
+        GameStart.ToMainMenu();
+        GameStart.PastTutorial();
+        int exceptions = EngineLoop.exceptionCount;
+        var tests = new BTestCombat { testGroups = new List<BTestGroup> { new BTestGroup { testName = "Duels", tests = new List<BTest> {
+            Test("Mage", UnitCode.Mage, SkillCode.Mage_Zap, UnitCode.Cleric, SkillCode.Cleric_BludgeoningStrike),
+            Test("Fighter", UnitCode.Fighter, SkillCode.Fighter_Strike, UnitCode.Archer, SkillCode.Archer_QuickShot) } } } };
+        BTestCombatUI menu = Placeholders.Create<BTestCombatUI>("BTestCombatUI", null, ui => ui.testCombat = tests);
+        menu.selectedTestIndex = 1;
+        menu.StartTest();
+
+        GameStart.RunUntil(() => UnityEngine.Object.FindObjectOfType<BGameControllerView>() != null, 600, "the test battle");
+        var battle = UnityEngine.Object.FindObjectOfType<BGameControllerView>();
+        GameStart.RunUntil(() => battle.state != BGameState.Startup, 300, "the battle's start");
+        Assert.Equal("NewBattle", SceneManager.GetActiveScene().name);
+        Assert.Equal(new[] { UnitCode.Fighter }, battle.playerTeam.units.Select(u => u.unitAsset.unitCode));
+        Assert.Equal(new[] { UnitCode.Archer }, battle.enemyTeam.units.Select(u => u.unitAsset.unitCode));
+        Assert.Equal("Duels:Fighter", battle.uiController.hud.lblAdventure.text);
+        Assert.Equal(exceptions, EngineLoop.exceptionCount);
+    }
+
     [Fact]
     public void TheTutorialTestToolStartsTheTutorialAgain_AndTheResetReachesTheSavedProfile()
     {
