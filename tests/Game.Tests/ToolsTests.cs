@@ -43,6 +43,28 @@ public class ToolsTests
     }
 
     [Fact]
+    public void TheMultiplayerTestLobbiesMeetOnTheRelay_AndTheBattleStartsWithBothSidesTeams()
+    {
+        GameStart.ToMainMenu();
+        GameStart.PastTutorial();
+        GameStart.Run(60);
+        int exceptions = EngineLoop.exceptionCount;
+        BMultiplayerTestLobby host = Placeholders.Create<BMultiplayerTestLobby>("HostLobby");
+        BMultiplayerTestLobby client = Placeholders.Create<BMultiplayerTestLobby>("ClientLobby");
+        host.StartHost();
+        client.StartClient();
+        Assert.False(host.btnJoin.gameObject.activeSelf);
+
+        GameStart.RunUntil(() => UnityEngine.Object.FindObjectOfType<BGameControllerView>() != null
+            && UnityEngine.Object.FindObjectOfType<BGameControllerView>().enemyTeam.units.Count > 0, 600, "the hero battle");
+        var battle = UnityEngine.Object.FindObjectOfType<BGameControllerView>();
+        Assert.Equal("Client", SessionData.Instance.multiplayerController.debugName);
+        Assert.Equal(new[] { UnitCode.Cleric }, battle.playerTeam.units.Select(u => u.unitAsset.unitCode));
+        Assert.Equal(new[] { UnitCode.Fighter, UnitCode.Pirate }, battle.enemyTeam.units.Select(u => u.unitAsset.unitCode));
+        Assert.True(EngineLoop.exceptionCount - exceptions <= 1); // the one armature without art (as the campaign battle)
+    }
+
+    [Fact]
     public void TheTutorialTestToolStartsTheTutorialAgain_AndTheResetReachesTheSavedProfile()
     {
         string saves = GameStart.NewSaveFolder();
