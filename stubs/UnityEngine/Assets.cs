@@ -487,7 +487,7 @@ namespace UnityEngine
                 {
                     if (ft.IsAbstract) continue;
                     if (!prefab) value = chain.FirstOrDefault(ft.IsInstanceOfType);
-                    if (value == null && !prefab && !Serialization.IsEngineType(ft) && !c.gameObject.isAsset)
+                    if (value == null && !prefab && IsSingleton(ft) && !c.gameObject.isAsset)
                         value = Object.FindObjectOfType(ft);
                     if (value == null)
                     {
@@ -542,6 +542,16 @@ namespace UnityEngine
         }
 
         /// <summary>A blank child of a placeholder (a prefab's child stays part of the prefab).</summary>
+        /// <summary>A game type that keeps its one instance in a static member: a field of it is wired to the live one.</summary>
+        static bool IsSingleton(Type type)
+        {
+            if (Serialization.IsEngineType(type)) return false;
+            const BindingFlags flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            for (var t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                if (t.GetFields(flags).Any(f => f.FieldType == type) || t.GetProperties(flags).Any(p => p.PropertyType == type)) return true;
+            return false;
+        }
+
         public static GameObject Child(GameObject parent, string name)
         {
             var go = parent.isAsset ? GameObject.NewAsset(name) : new GameObject(name);

@@ -20,6 +20,7 @@ namespace UnityEngine
         public static float frameTime = 1f / 30f;
         public static int frameCount;
         public static int exceptionCount;
+        public static readonly List<Exception> exceptions = new List<Exception>();
         public static bool quitRequested;
         public static event Action beforeFrame;
 
@@ -136,6 +137,7 @@ namespace UnityEngine
         internal static void Report(Exception e)
         {
             exceptionCount++;
+            exceptions.Add(e);
             Debug.LogException(e);
         }
     }

@@ -82,6 +82,7 @@ public class BattleTests
         Assert.Equal(won, profile.IsAdventureModeComplete(1, Difficulty.Normal));
         Assert.Equal(gold + Battle.Gold(battle.combatLoot), (int)profile.gold);
         Assert.True(food > profile.kitchen.food);
-        Assert.True(EngineLoop.exceptionCount - before <= 1); // the one armature without art
+        // only the units' armatures fail: their art is not shipped
+        Assert.All(EngineLoop.exceptions.GetRange(before, EngineLoop.exceptionCount - before), e => Assert.Contains("DragonBonesManager.GetTextureAtlas", e.StackTrace));
     }
 }
