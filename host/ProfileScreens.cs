@@ -50,6 +50,10 @@ public static class ProfileScreens
             display.artisanBGImages = Children<UnityEngine.UI.Image>(display, "artisanBG", 3);
             display.artisanLevelTxts = Children<TMPro.TextMeshProUGUI>(display, "artisanLevel", 3);
         });
+        Placeholders.Author<GuildShopRewardsPane>(pane =>
+        {
+            for (int i = 0; i < 4; i++) pane.rewardItemsPanels.Add(Child<BRewardItemsPanel>(pane, "rewards" + (i + 1))); // one for each number of rewards in a pack
+        });
         Placeholders.Author<RecipeDialog>(dialog => Placeholders.Child(dialog.usedByPrefab, "Image")); // the hero's icon
     }
 

@@ -136,6 +136,24 @@ public class BattleRulesTests
     }
 
     [Fact]
+    public void APoisonHurtsItsTargetEachTurnForItsDuration_ThenWearsOff()
+    {
+        BCombatModel combat = Combat(4, new[] { Unit(UnitCode.Fighter, 10, 0, 1) },
+            new[] { TeamMemberDef.CreateTestUnit(UnitCode.Kobold, 1, new[] { SkillCode.Shared_Poison }, 0, 1) });
+        BUnitModel fighter = combat.p1Team.units[0], kobold = combat.p2Team.units[0];
+        fighter.stats.dodgeChance = 0f;
+        kobold.stats.dodgeChance = 1f; // the fight lasts
+        combat.turnBuilder.BuildFromSkillModel(kobold.activeSkills[0]).ApplyAll();
+        BDOTCommand poison = fighter.turn.repeatTurnCommands.OfType<BDOTCommand>().Single();
+
+        for (int turn = 0; turn < 10 && fighter.turn.repeatTurnCommands.Contains(poison); turn++) combat.StartNextTurn();
+        Assert.DoesNotContain(poison, fighter.turn.repeatTurnCommands);
+        Assert.Equal(3, poison.repeatCount); // its duration
+        Assert.Equal(poison.repeatCount, poison.damage.Count);
+        Assert.All(poison.damage, damage => Assert.True(damage > 0));
+    }
+
+    [Fact]
     public void TheSameSeedFightsTheSameBattleTwice_UntilOneSideFalls()
     {
         List<string> Fight(int seed)

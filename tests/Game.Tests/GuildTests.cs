@@ -256,4 +256,34 @@ public class GuildTests
         Assert.Equal(1, PlayerProfile.Instance.guildData.guildLeaveCount);
         Assert.Equal(exceptions, EngineLoop.exceptionCount);
     }
+
+    [Fact]
+    public void AMemberPutsGuildMarksIntoAShopItem_AndClaimsIt_PayingOnlyItsPrice()
+    {
+        string device = GameStart.NewSaveFolder();
+        GuildOfAnotherPlayer(device, "Keepers", GuildStatus.Open);
+        SecondPlayer(device);
+        OpenGuilds();
+        ViewFoundGuild("keepers").joinBtn.onClick.Invoke();
+        GameStart.RunUntil(() => Menus.Instance.IsMenuOnTop("MyGuildMenu"), 100, "the joined guild");
+        PlayerProfile.Instance.shownGuildMarksInfo = true;
+        PlayerProfile.Instance.heroBattleData.AddGuildMarks(150);
+        int portals = PlayerProfile.Instance.rewardItems.heroPortals.Count;
+        int exceptions = EngineLoop.exceptionCount;
+
+        Menus.Instance.myGuildMenu.guildShopBtn.onClick.Invoke();
+        GuildShopMenu shop = Menus.Instance.guildShopMenu;
+        GameStart.RunUntil(() => shop.content.transform.childCount > 0, 100, "the shop's items");
+        GuildShopPane pane = shop.content.transform.GetChild(0).GetComponent<GuildShopPane>();
+        Assert.Equal("fixedGuildShopItem3", pane.guildShopItem.skuID);
+        pane.assignButton.onClick.Invoke();
+        GameStart.RunUntil(() => pane.guildShopItem.ReadyToClaim(), 100, "the item's price paid in");
+        Assert.Equal(50, (int)PlayerProfile.Instance.heroBattleData.guildMarks);
+
+        pane.claimBtn.onClick.Invoke();
+        for (int i = 0; i < 10 && Menus.Instance.IsMenuOnTop("RewardItemsDialog"); i++) Menus.Instance.rewardItemsDialog.DialogClicked();
+        Assert.Equal(portals + 3, PlayerProfile.Instance.rewardItems.heroPortals.Count);
+        Assert.False(pane.guildShopItem.ReadyToClaim());
+        Assert.Equal(exceptions, EngineLoop.exceptionCount);
+    }
 }
