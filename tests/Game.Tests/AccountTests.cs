@@ -112,4 +112,39 @@ public class AccountTests
         GameStart.RunUntil(() => GameController.Instance != null && GameController.Instance.startProcessed && PlayerProfile.Instance.GUID == phoneProfile, 3000, "the account's profile");
         Assert.True(PlayerProfile.Instance.IsTutorialStateCompleted(TutorialState.CombatTutorial));
     }
+
+    [Fact]
+    public void BeatingTheBanditEncampment_TheNextStartPromptsASignIn_OnlyOnce()
+    {
+        string device = GameStart.NewSaveFolder();
+        GameStart.ToMainMenu(device);
+        GameStart.PastTutorial();
+        PlayerProfile.Instance.AdventureCompleted(11, Difficulty.Normal); // as its victory's loot does
+        PlayerProfile.Instance.Save(true);
+        int exceptions = EngineLoop.exceptionCount;
+
+        GameStart.ToMainMenu(device);
+        Assert.True(Menus.Instance.IsMenuInStack("LoginPromptDialog"));
+        Assert.Equal(exceptions, EngineLoop.exceptionCount);
+        GameStart.Run(200);
+
+        GameStart.ToMainMenu(device);
+        Assert.False(Menus.Instance.IsMenuInStack("LoginPromptDialog"));
+    }
+
+    [Fact]
+    public void AnotherDevicePlayingTheAccount_IsToldToThePlayer_AfterWhoseOkThisDevicesSavesReachTheAccountAgain()
+    {
+        SignedInDevice();
+        string session = Player.LiNKAccount.SessionID;
+        int exceptions = EngineLoop.exceptionCount;
+        Servers.AccountService.ClaimPlaySession(session, "tablet"); // another device starts playing the account
+        GameStart.RunUntil(() => !Servers.AccountService.IsPlaySessionActive(session, "tablet"), 1000, "the play session back");
+
+        int version = Servers.AccountService.LoadSave(session).version;
+        PlayerProfile.Instance.Save(true);
+        GameStart.Run(5);
+        Assert.Equal(version + 1, Servers.AccountService.LoadSave(session).version);
+        Assert.Equal(exceptions, EngineLoop.exceptionCount);
+    }
 }
