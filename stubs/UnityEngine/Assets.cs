@@ -472,7 +472,8 @@ namespace UnityEngine
                 if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsArt(ft.GetGenericArguments()[0]) && !(f.GetValue(c) is IList listed && listed.Count > 0))
                 {
                     var art = (IList)Activator.CreateInstance(ft);
-                    for (int i = 0; i < ArtArrayLength; i++) art.Add(Blank(ft.GetGenericArguments()[0], f.Name + i));
+                    var element = ft.GetGenericArguments()[0]; // a colour is a value: a list takes no null for it
+                    for (int i = 0; i < ArtArrayLength; i++) art.Add(element.IsValueType ? Activator.CreateInstance(element) : Blank(element, f.Name + i));
                     f.SetValue(c, art);
                 }
                 if (!typeof(Object).IsAssignableFrom(ft)) continue;

@@ -82,4 +82,27 @@ public class ShopTests
         Assert.True(Menus.Instance.IsMenuOnTop("ShopItemMenu"));
         Assert.NotEmpty(Menus.Instance.shopItemMenu.itemParent.GetComponentsInChildren<ShopDailyGemsPane>());
     }
+
+    [Fact]
+    public void APotionBoughtWithGemsTakesTheGems_AndJoinsThePotions()
+    {
+        GameStart.ToMainMenu();
+        GameStart.PastTutorial();
+        Battle.KeeperLevel(5); // potions unlock
+        int exceptions = EngineLoop.exceptionCount;
+        Menus.Instance.partyMenu.Open(GameMode.Adventure, 1, Difficulty.Normal);
+        Menus.Instance.partyMenu.equippedPotionsPanel.potionSlotButtons[0].btn.onClick.Invoke();
+        Menus.Instance.selectPotionMenu.shopBtn.onClick.Invoke();
+        ShopPotionPane heal = Menus.Instance.potionShopMenu.shopContainer.GetComponentsInChildren<ShopPotionPane>()[0];
+        int gems = Profile.metal;
+
+        heal.buyGemsBtn.onClick.Invoke();
+        Menus.Instance.buyConfirmDialog.buyBtn.onClick.Invoke();
+        ClickThroughRewards();
+
+        Assert.Equal(gems - 10, (int)Profile.metal);
+        Assert.Equal(1, Profile.potionInventory.GetPotionQty(PotionType.Heal, Rarity.Common));
+        Assert.True(Menus.Instance.IsMenuOnTop("PotionShopMenu"));
+        Assert.Equal(exceptions, EngineLoop.exceptionCount);
+    }
 }

@@ -84,7 +84,11 @@ public class TowerTests
         Menus.Instance.pvpMenu.attackTopBtn.onClick.Invoke();
         GameStart.RunUntil(() => Menus.Instance.topAttackersDialog.playerPane.gameObject.activeSelf, 100, "the raider's rank");
         Assert.Equal("1st", Menus.Instance.topAttackersDialog.playerPane.positionTxt.text);
+        Menus.Instance.topAttackersDialog.weeklyPrizesBtn.onClick.Invoke();
+        GameStart.RunUntil(() => Menus.Instance.weeklyPrizesDialog.youObj.activeSelf, 100, "the raider's prize");
+        Assert.True(Menus.Instance.weeklyPrizesDialog.content.GetComponentInChildren<WeeklyPrizePane>().glowObj.activeSelf); // the top bracket's
 
+        Menus.Instance.weeklyPrizesDialog.backBtn.onClick.Invoke();
         Menus.Instance.topAttackersDialog.backBtn.onClick.Invoke();
         Menus.Instance.pvpMenu.attackHistoryBtn.onClick.Invoke();
         Menus.Instance.battleHistoryDialog.content.GetComponentInChildren<BattleHistoryPane>().replayBtn.onClick.Invoke();
