@@ -93,6 +93,55 @@ public class CraftingTests
         Assert.True(Profile.gold < gold);
     }
 
+    static CraftedItemMenu CraftScimitar()
+    {
+        Recipe scimitar = Crafting.allRecipes.First(recipe => recipe.Name == "Scimitar"); // learnt from the start
+        foreach (CraftingComponentInventory component in scimitar.GetCraftingCost()) Crafting.IncCraftingComponentQty(component.componentType, component.qty);
+        Menus.Instance.recipeDialog.ShowForRecipe(scimitar);
+        Menus.Instance.recipeDialog.craftRecipeDisplay.craftBtn.onClick.Invoke();
+        GameStart.RunUntil(() => Menus.Instance.IsMenuOnTop("CraftedItemMenu"), 300, "the crafted item");
+        return Menus.Instance.craftedItemMenu;
+    }
+
+    [Fact]
+    public void ACraftedItemIsSoldOrEquippedFromItsMenu_AndABoosterCombinesIntoAWeaponForNoGold()
+    {
+        GameStart.ToMainMenu();
+        GameStart.PastTutorial();
+        int exceptions = EngineLoop.exceptionCount;
+
+        // sold: its sell value is paid and it is gone
+        CraftScimitar().sellBtn.onClick.Invoke();
+        int gold = Profile.gold, sellValue = Profile.weapons.Single().SellValue;
+        Menus.Instance.confirmDialog.yesBtn.onClick.Invoke();
+        Assert.Empty(Profile.weapons);
+        Assert.Equal(gold + sellValue, (int)Profile.gold);
+
+        // equipped: on the hero picked among those who can wield it
+        CraftScimitar().equipBtn.onClick.Invoke();
+        Weapon scimitar = Profile.weapons.Single();
+        Menus.Instance.chooseUnitDialog.GetSpecificHeroPane(UnitCode.Fighter).GetComponent<Button>().onClick.Invoke();
+        Assert.Same(scimitar, Profile.GetHero(UnitCode.Fighter).equipedWeapon);
+        Assert.False(Menus.Instance.IsMenuInStack("CraftedItemMenu"));
+
+        // a weapon booster from loot is listed with the weapons to combine; it adds experience, costs no gold, and is spent
+        LootSet loot = new LootSet(false, AnalyticsManager.LootSources.Shop);
+        loot.AddItemBooster(CombineMenuType.Weapons, Rarity.Rare, 1, 1);
+        loot.Apply();
+        int experience = scimitar.experience;
+        Menus.Instance.equipmentInfoDialog.Open();
+        Menus.Instance.equipmentInfoDialog.SetHeroItem(UnitCode.Fighter, scimitar, Profile.GetEquippableWeapons(UnitCode.Fighter));
+        Menus.Instance.equipmentInfoDialog.combineBtn.onClick.Invoke();
+        GameStart.Run(10);
+        Menus.Instance.combineMenu.GetComponentsInChildren<CombineInventoryPane>().Single(pane => pane.item is ItemBooster).myBtn.onClick.Invoke();
+        gold = Profile.gold;
+        Menus.Instance.combineMenu.combineBtn.onClick.Invoke();
+        Assert.True(scimitar.experience > experience);
+        Assert.Equal(gold, (int)Profile.gold);
+        Assert.Empty(Profile.itemBoosters);
+        Assert.Equal(exceptions, EngineLoop.exceptionCount);
+    }
+
     [Fact]
     public void CraftingWithoutTheComponents_OrLearningAboveTheArtisans_IsRefused_AndOnlyOneRecipeOfAKindLearnsAtATime()
     {

@@ -138,6 +138,43 @@ public class HeroesTests
     }
 
     [Fact]
+    public void ASkinForSaleStaysLockedWhenTheStoreAnswersUnpaid_AnOwnedSkinIsWornByTheHero()
+    {
+        GameStart.ToMainMenu();
+        GameStart.PastTutorial();
+        int exceptions = EngineLoop.exceptionCount;
+        Hero fighter = Profile.GetHero(UnitCode.Fighter);
+        Menus.Instance.mainMenu.heroesBtn.btn.onClick.Invoke();
+        GameStart.Run(30);
+        Menus.Instance.barracksMenu.GetSpecificBarracksPane(UnitCode.Fighter).GetComponent<Button>().onClick.Invoke();
+        CharacterMenuMob character = Menus.Instance.characterMenu;
+
+        // the settings' outfit sale offers the Fighter's two skins for real money; the second needs the first
+        character.swapSkinBtn.onClick.Invoke();
+        GameStart.Run(3);
+        CharacterSkinPane[] panes = Menus.Instance.characterSkinsDialog.grid.GetComponentsInChildren<CharacterSkinPane>(); // normal, skin 1, skin 2
+        Assert.False(panes[2].buyBtn.interactable);
+        int gems = Profile.metal;
+        panes[1].buyBtn.onClick.Invoke();
+        GameStart.Run(10);
+        Assert.False(fighter.skins.Single(skin => skin.skinType == UnitSkin.Skin1).purchased);
+        Assert.Equal(UnitSkin.Normal, fighter.equippedSkin);
+        Assert.Equal(gems, (int)Profile.metal);
+        Menus.Instance.characterSkinsDialog.BackClicked();
+
+        // a skin given as loot is owned: equipped from the dialog, the hero wears it; the second is now for sale
+        new LootSkin(UnitCode.Fighter, UnitSkin.Skin1).Apply();
+        character.swapSkinBtn.onClick.Invoke();
+        GameStart.Run(3);
+        panes = Menus.Instance.characterSkinsDialog.grid.GetComponentsInChildren<CharacterSkinPane>();
+        panes[1].equipBtn.onClick.Invoke();
+        Assert.Equal(UnitSkin.Skin1, fighter.equippedSkin);
+        Assert.False(panes[1].equipBtn.interactable);
+        Assert.True(panes[2].buyBtn.interactable);
+        Assert.Equal(exceptions, EngineLoop.exceptionCount);
+    }
+
+    [Fact]
     public void AHeroGainsOneLevelPerLessonKeepingTheRest_ASkillPassesEveryLevelItsExperienceReaches()
     {
         GameStart.ToMainMenu();

@@ -149,6 +149,34 @@ public class QuestsTests
         Assert.False(Menus.Instance.IsMenuInStack("ChestOpenDialog"));
     }
 
+    [Fact]
+    public void AHeroPortalFromLootOpensIntoItsHero_OrItsSoulStoneWhenOwned()
+    {
+        GameStart.ToMainMenu();
+        GameStart.PastTutorial();
+        int exceptions = EngineLoop.exceptionCount;
+        LootSet loot = new LootSet(false, AnalyticsManager.LootSources.Shop); // as a reward's "heroportal" grants it
+        loot.AddHeroPortal(HeroRewardType.HeroPrison, 1);
+        loot.Apply();
+        UnitCode heroCode = Profile.rewardItems.heroPortals.Single().heroCode;
+        Hero owned = Profile.GetHero(heroCode);
+        int souls = owned == null ? -1 : owned.soulExperience + owned.soulStones;
+
+        GameStart.Run(3); // the game opens the portal dialog by itself
+        HeroPortalDialog dialog = Menus.Instance.heroPortalDialog;
+        Assert.True(Menus.Instance.IsMenuOnTop("HeroPortalDialog"));
+        dialog.DialogClicked(); // throws the stone
+        dialog.heroPrison.OnOpenAnimFinished(); // the opening animation's event
+        dialog.DialogClicked();
+
+        Hero hero = Profile.GetHero(heroCode);
+        Assert.NotNull(hero);
+        Assert.Equal(souls + 1, hero.soulExperience + hero.soulStones); // a new hero has none
+        Assert.Empty(Profile.rewardItems.heroPortals);
+        Assert.False(Menus.Instance.IsMenuInStack("HeroPortalDialog"));
+        Assert.Equal(exceptions, EngineLoop.exceptionCount);
+    }
+
     static LootSet RollAdventureDrops(int count)
     {
         LootSet drops = new LootSet(true, AnalyticsManager.LootSources.Shop);
