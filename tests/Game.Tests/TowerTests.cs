@@ -64,6 +64,7 @@ public class TowerTests
         KeeperWithATower(device, "defender", UnitCode.Mage);
         TKProfileService.getSingleton().LogOut();
         KeeperWithATower(device, "raider", UnitCode.Cleric);
+        foreach (Hero hero in PlayerProfile.Instance.heroes) hero.level = 10; // the raid is won, so it scores
 
         Menus.Instance.mainMenu.PvpClicked();
         Menus.Instance.pvpMenu.attackMainBtn.onClick.Invoke();
