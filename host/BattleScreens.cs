@@ -1,6 +1,7 @@
 // What the prefabs of the tower and battle screens hold in their inspectors beyond blanks.
 using System;
 using UnityEngine;
+using static Host;
 
 public static class BattleScreens
 {
@@ -59,17 +60,5 @@ public static class BattleScreens
             panel.formations = new GameObject[3]; // one per formation
             for (int i = 0; i < panel.formations.Length; i++) panel.formations[i] = Child(panel, ((Formation)i).ToString());
         });
-    }
-
-    static T Child<T>(Component parent, string name) where T : Component
-    {
-        return Placeholders.Create<T>(name, parent.transform);
-    }
-
-    static GameObject Child(Component parent, string name)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        return go;
     }
 }

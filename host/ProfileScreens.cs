@@ -1,5 +1,6 @@
 // What the prefabs of the hero, crafting, shop, quest and event screens hold in their inspectors beyond blanks.
 using UnityEngine;
+using static Host;
 
 public static class ProfileScreens
 {
@@ -55,22 +56,5 @@ public static class ProfileScreens
             for (int i = 0; i < 4; i++) pane.rewardItemsPanels.Add(Child<BRewardItemsPanel>(pane, "rewards" + (i + 1))); // one for each number of rewards in a pack
         });
         Placeholders.Author<RecipeDialog>(dialog => Placeholders.Child(dialog.usedByPrefab, "Image")); // the hero's icon
-    }
-
-    static T Child<T>(Component parent, string name) where T : Component
-    {
-        return Placeholders.Child(parent.gameObject, name).GetComponent<T>(); // a placeholder fills what it is asked for
-    }
-
-    static T[] Children<T>(Component parent, string name, int count) where T : Component
-    {
-        var children = new T[count];
-        for (int i = 0; i < count; i++) children[i] = Child<T>(parent, name + i);
-        return children;
-    }
-
-    static GameObject Child(Component parent, string name)
-    {
-        return Placeholders.Child(parent.gameObject, name);
     }
 }

@@ -81,16 +81,22 @@ public static class Host
         });
     }
 
-    static T Child<T>(Component parent, string name) where T : Component
+    /// <summary>A blank child of a prefab or scene object, which fills what it is asked for (the screens' authoring).</summary>
+    internal static T Child<T>(Component parent, string name) where T : Component
     {
-        return Placeholders.Create<T>(name, parent.transform);
+        return Placeholders.Child(parent.gameObject, name).GetComponent<T>();
     }
 
-    static GameObject Child(Component parent, string name)
+    internal static T[] Children<T>(Component parent, string name, int count) where T : Component
     {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        return go;
+        var children = new T[count];
+        for (int i = 0; i < count; i++) children[i] = Child<T>(parent, name + i);
+        return children;
+    }
+
+    internal static GameObject Child(Component parent, string name)
+    {
+        return Placeholders.Child(parent.gameObject, name);
     }
 
     /// <summary>The guild chat prefab: its connection names the chat stand-in, the project's mock chat server.</summary>
