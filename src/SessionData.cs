@@ -174,6 +174,7 @@ public class SessionData
             stages.Add(stage);
         }
         StartCombat(AnalyticsManager.CombatType.TowerRaid);
+        PlayerProfile.Instance.tower.UseAttack();
     }
 
     /// <summary>

@@ -70,9 +70,17 @@ public class TowerTests
         Menus.Instance.pvpMenu.attackMainBtn.onClick.Invoke();
         GameStart.RunUntil(() => PlayerProfile.Instance.tower.HasTowerMatch(), 100, "the defender's tower found");
         Assert.Equal("defender", PlayerProfile.Instance.tower.towerMatch.hostName);
+        Tower tower = PlayerProfile.Instance.tower;
+        int attacks = tower.attacksLeft;
+        tower.attacksLeft = 0; // the day's attacks used: the raid is refused, more attacks are offered
+        Menus.Instance.towerAttackMenu.attackPlayerPane.attackBtn.onClick.Invoke();
+        Assert.True(Menus.Instance.IsMenuOnTop("BuyConfirmDialog"));
+        Menus.Instance.buyConfirmDialog.backBtn.onClick.Invoke();
+        tower.attacksLeft = attacks;
         Menus.Instance.towerAttackMenu.attackPlayerPane.attackBtn.onClick.Invoke();
         BGameControllerView raid = SpecialModesTests.PlayFromThePartyMenu();
         Assert.Equal(GameMode.AttackTower, raid.gameMode);
+        Assert.Equal(attacks - 1, (int)tower.attacksLeft); // the raid takes one of the day's attacks
         bool won = raid.playerTeam.IsAlive();
         int[] hp = Battle.HitPoints(raid);
 
