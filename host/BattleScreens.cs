@@ -1,5 +1,6 @@
-// What the prefabs of the tower and battle screens hold in their inspectors beyond blanks.
+// What the prefabs of the campaign map, tower and battle screens hold in their inspectors beyond blanks.
 using System;
+using System.Linq;
 using UnityEngine;
 using static Host;
 
@@ -29,6 +30,18 @@ public static class BattleScreens
         {
             foreach (HitTextFloatType type in Enum.GetValues(typeof(HitTextFloatType)))
                 hitText.theme.Add(new BFloatingHitTextTheme { type = type, showLargeNumber = true, numberColor = Color.white, damageTypeColor = Color.white });
+        });
+        Placeholders.Author<MapPanel>(panel =>
+        {
+            panel.mapPrefabNames.Add("EventMap"); // index 0: an event campaign's map; then one per campaign id
+            for (int id = 1; id <= DataAsset.Instance.def.campaigns.Max(c => c.id); id++) panel.mapPrefabNames.Add("CampaignMap" + id);
+            foreach (string name in panel.mapPrefabNames) ((GameObject)Resources.Load("MenusMobile/Maps/" + name)).GetComponent<Map>(); // each map prefab holds a Map
+            panel.mapIconPrefab.GetComponent<MapIcon>(); // a stage's icon
+        });
+        Placeholders.Author<Map>(map =>
+        {
+            int positions = DataAsset.Instance.def.campaigns.Max(c => c.adventures.Count); // as many as the largest campaign has adventures
+            for (int i = 0; i < positions; i++) map.advPositions.Add(Child<UnityEngine.UI.Image>(map, "adventure" + i).gameObject);
         });
         Placeholders.Author<TowerMenuNew>(menu =>
         {

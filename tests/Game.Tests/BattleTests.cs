@@ -19,8 +19,8 @@ public static class Battle
         return battle;
     }
 
-    /// <summary>Out of the victory or defeat panel and back to the menus: the panel's intro ends (the engine's
-    /// animation event) and its button is pressed until the menus are loaded.</summary>
+    /// <summary>Out of the victory or defeat panel and back to the menus: the panel's intro and a chest's opening end
+    /// (the engine's animation events) and its button is pressed until the menus are loaded.</summary>
     public static void BackToMenus(BGameControllerView battle)
     {
         if (battle.state == BGameState.GameOver)
@@ -34,6 +34,8 @@ public static class Battle
             for (int i = 0; i < 20 && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "NewBattle"; i++)
             {
                 battle.uiController.completePanelView.ClaimRewards();
+                BChestOpen chest = battle.uiController.completePanelView.chestOpen;
+                if (chest.chestGroupAnimator.ConsumeTrigger("OpenAutoDestroyChest")) chest.SendMessage("OpenAnimationFinished"); // the chest's opening ends (the engine's animation event)
                 GameStart.Run(5);
             }
         }
@@ -63,14 +65,25 @@ public static class Battle
 public class BattleTests
 {
     [Fact]
-    public void ACampaignStageStartedFromThePartyMenuIsFoughtUntilOneSideFalls_AndTheWinnersRewardsReachTheProfile()
+    public void ACampaignStageReachedThroughTheMapIsFoughtUntilOneSideFalls_AndTheMenusComeBackWithItsRewardsAndKeeperXP()
     {
         GameStart.ToMainMenu();
         GameStart.PastTutorial();
         PlayerProfile profile = PlayerProfile.Instance;
-        int gold = profile.gold, food = profile.kitchen.food;
+        int gold = profile.gold, food = profile.kitchen.food, lordXP = profile.lordXP;
 
-        Menus.Instance.partyMenu.Open(GameMode.Adventure, 1, Difficulty.Normal);
+        // main menu -> battle -> campaign -> the first campaign's pane -> its map -> the first stage's icon -> normal
+        Menus.Instance.mainMenu.battleBtn.btn.onClick.Invoke();
+        Menus.Instance.mainMenu.campaignBtn.btn.onClick.Invoke();
+        CampaignPane pane = Menus.Instance.campaignMenu.content.GetComponentsInChildren<CampaignPane>().Single(p => p.CampaignData.campaignID == 1);
+        GameStart.RunUntil(() => pane.unlockedAnimator.GetInteger("State") == 1, 120, "the campaign's unlock animation");
+        pane.SendMessage("UnlockAnimationFinished"); // its end (the engine's animation event)
+        pane.GetComponent<UnityEngine.UI.Button>().Press(); // a tap: the pane takes it once unlocked
+        Assert.True(Menus.Instance.IsMenuOnTop("MapPanel"));
+        MapIcon icon = Menus.Instance.mapMenu.mapScrollRect.content.GetComponentsInChildren<MapIcon>().Single(i => i.advData.adventureID == 1);
+        icon.GetComponent<UnityEngine.UI.Button>().Press();
+        Menus.Instance.playModeMenu.modePaneParent.GetComponentsInChildren<ModePane2>()[0].selectModeBtn.onClick.Invoke();
+        Assert.True(Menus.Instance.IsMenuOnTop("PartyMenu"));
         Menus.Instance.partyMenu.playBtn.onClick.Invoke();
         Menus.Instance.confirmDialog.yesBtn.onClick.Invoke(); // three heroes: go without a full party
         int before = EngineLoop.exceptionCount;
@@ -84,5 +97,12 @@ public class BattleTests
         Assert.True(food > profile.kitchen.food);
         // only the units' armatures fail: their art is not shipped
         Assert.All(EngineLoop.exceptions.GetRange(before, EngineLoop.exceptionCount - before), e => Assert.Contains("DragonBonesManager.GetTextureAtlas", e.StackTrace));
+
+        Battle.BackToMenus(battle); // the menus start again, on the campaign's map, and add the keeper XP the battle paid
+        int keeperXP = battle.combatLoot.combatLS.GetRewardTypeQty(LootType.KeeperXP) + battle.combatLoot.treasureChests.Sum(c => c.lootSet.GetRewardTypeQty(LootType.KeeperXP));
+        Assert.True(keeperXP > 0);
+        GameStart.RunUntil(() => profile.pendingLordXP == 0, 600, "the keeper XP added");
+        Assert.True(Menus.Instance.IsMenuInStack("MapPanel"));
+        Assert.Equal(lordXP + keeperXP, (int)profile.lordXP);
     }
 }
