@@ -1,3 +1,4 @@
+using System.Linq;
 using Secure;
 using UnityEngine;
 using Xunit;
@@ -5,7 +6,7 @@ using Xunit;
 public class PotionTests
 {
     [Fact]
-    public void APotionEquippedInThePartyMenuIsDrunkInTheFight_AndLeavesTheInventory()
+    public void APotionEquippedInThePartyMenuIsDrunkInTheFight_AndLeavesTheInventory_AHealRestoresItsShareOfMaxHP()
     {
         GameStart.ToMainMenu();
         GameStart.PastTutorial();
@@ -30,10 +31,13 @@ public class PotionTests
         GameStart.RunUntil(() => battle.state == BGameState.Playing && battle.uiController.hud.btnSoulSkills.Count > 0, 600, "the battle");
         BUISoulSkillButton potion = battle.uiController.hud.btnSoulSkills.Find(b => b.skill.owner.unitCode == UnitCode.PotionUser);
         Assert.Equal(1, potions.GetPotionQty(PotionType.Heal, Rarity.Common));
+        BUnitModel hero = battle.playerTeam.units.First(unit => !unit.unitModel.hiddenUnit).unitModel;
+        hero.hp = 1; // wounded
 
         potion.btn.onClick.Invoke();
         GameStart.RunUntil(() => potion.skill.owner.usedSoulSkillCount > 0, 300, "the potion drunk");
         Assert.Equal(0, potions.GetPotionQty(PotionType.Heal, Rarity.Common));
+        Assert.Equal(1 + Mathf.CeilToInt(hero.maxHP * 0.2f), hero.hp); // the common heal: a fifth of max HP
         Battle.Fight();
         Assert.Equal(0, potions.GetPotionQty(PotionType.Heal, Rarity.Common));
     }
