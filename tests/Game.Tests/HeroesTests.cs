@@ -101,6 +101,48 @@ public class HeroesTests
     }
 
     [Fact]
+    public void ASlottedPassiveSkillRaisesTheStatTheStatsPanelShows_AndTheBattleUsesIt()
+    {
+        GameStart.ToMainMenu();
+        GameStart.PastTutorial();
+        Hero fighter = Profile.GetHero(UnitCode.Fighter);
+        Menus.Instance.mainMenu.heroesBtn.btn.onClick.Invoke();
+        GameStart.Run(30);
+        Menus.Instance.barracksMenu.GetSpecificBarracksPane(UnitCode.Fighter).GetComponent<Button>().onClick.Invoke();
+        CharacterMenuMob character = Menus.Instance.characterMenu;
+
+        // Healthy learnt from an ancient scroll and slotted in the first passive slot
+        Profile.AddSkillScroll(SkillCode.Fighter_Healthy, SkillScrollType.Ancient);
+        character.SetHero(UnitCode.Fighter);
+        string hp = character.statsDisplayPanel.hpTxt.text;
+        character.skillSlotManager.GetComponentsInChildren<SkillSlot>()[3].skillBtn.onClick.Invoke();
+        Menus.Instance.skillPickDialog.GetSpecificSkillPickPane(SkillCode.Fighter_Healthy).pickBtn.onClick.Invoke();
+        Menus.Instance.skillInfoDialog.skillTrainBtn.trainBtn.onClick.Invoke();
+        Skill healthy = fighter.GetSkill(SkillCode.Fighter_Healthy);
+        GameStart.RunUntil(() => healthy.level == 1, 300, "the skill learnt");
+        Menus.Instance.skillInfoDialog.assignBtn.onClick.Invoke();
+        int bonus = (int)healthy.skillDef.GetStatBonus(fighter.level, healthy.level, SkillStatsType.IncHealth);
+        Assert.True(bonus > 0);
+
+        // the stats panel, the hero opened again from the barracks, shows the bonus on the hero's health
+        character.BackClicked();
+        Menus.Instance.barracksMenu.GetSpecificBarracksPane(UnitCode.Fighter).GetComponent<Button>().onClick.Invoke();
+        character = Menus.Instance.characterMenu;
+        character.statsBtn.onClick.Invoke();
+        Assert.Equal(hp + "<color=#78DF5A> + " + bonus.ToString("N0") + "</color>", character.statsDisplayPanel.hpTxt.text);
+
+        // the battle's Fighter has it
+        Menus.Instance.partyMenu.Open(GameMode.Adventure, 1, Difficulty.Normal);
+        Menus.Instance.partyMenu.playBtn.onClick.Invoke();
+        Menus.Instance.confirmDialog.yesBtn.onClick.Invoke();
+        GameStart.RunUntil(() => Object.FindObjectOfType<BGameControllerView>() != null, 600, "the battle scene");
+        BGameControllerView battle = Object.FindObjectOfType<BGameControllerView>();
+        GameStart.RunUntil(() => battle.state == BGameState.Playing, 600, "the battle");
+        BUnitModel unit = battle.playerTeam.units.Single(u => u.unitModel.unitCode == UnitCode.Fighter).unitModel;
+        Assert.Equal(int.Parse(hp, System.Globalization.NumberStyles.Number) + bonus, unit.maxHP);
+    }
+
+    [Fact]
     public void TrainingStopsAtTheKeepersLevel_AndHiringNeedsTheGold_AndAnOwnedHeroBoughtAgainGivesASoulStoneAtARisingPrice()
     {
         GameStart.ToMainMenu();
