@@ -44,7 +44,12 @@ public static class ProfileScreens
         {
             for (int i = 0; i < 3; i++) dialog.battleChestsOpen.Add(Child<BChestOpen>(dialog, "battleChest" + i)); // common, rare, epic
         });
-        Placeholders.Author<EventPanelNew>(panel => Child<NewsEventPane>(panel.content, "news")); // the panel's first pane
+        Placeholders.Author<EventPanelNew>(panel =>
+        {
+            Child<NewsEventPane>(panel.content, "news"); // the panel's first pane
+            Child<DailyRewardsEventPane>(panel.content, "dailyRewards");
+            Child<DailyQuestEventPane>(panel.content, "dailyQuests");
+        });
         Placeholders.Author<ArtisanReqDisplay>(display =>
         {
             display.artisanImages = Children<UnityEngine.UI.Image>(display, "artisan", 3); // blacksmith, alchemist, engineer

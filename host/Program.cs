@@ -52,7 +52,8 @@ public static class Host
     }
 
     /// <summary>What the scenes' and prefabs' inspectors hold beyond blanks: the lists the code indexes, one entry
-    /// per slot, currency or type; and what they leave empty (nothing selected before a battle spawns its units).</summary>
+    /// per slot, currency or type; the main menu's locks and the sign-in buttons; and what they leave empty (nothing
+    /// selected before a battle spawns its units).</summary>
     static void AuthorPrefabs()
     {
         Placeholders.Author<TopBar>(bar =>
@@ -74,6 +75,23 @@ public static class Host
         Placeholders.Author<EquippedPotionsPanel>(panel =>
         {
             for (int i = 0; i < PotionInventory.equippedSlots; i++) panel.potionSlotButtons.Add(Child<PotionButton>(panel, "slot" + i));
+        });
+        Placeholders.Author<MainMenuMob>(menu =>
+        {
+            menu.artisansBtn.featureUnlockType = FeatureUnlockType.Crafting; // each button locked by the feature of the menu it opens
+            menu.questsBtn.featureUnlockType = FeatureUnlockType.Quests;
+            menu.feastHallBtn.featureUnlockType = FeatureUnlockType.FeastHall;
+            menu.heroicMissionsBtn.featureUnlockType = FeatureUnlockType.HeroicMissions;
+            menu.towerBtn.featureUnlockType = FeatureUnlockType.Tower;
+        });
+        Placeholders.Author<LoginPromptDialog>(dialog => dialog.loginBtn.gameObject.AddComponent<ManageAccountsButton>()); // the sign-in button opens the account panel
+        Placeholders.Author<OptionsMenu>(menu =>
+        {
+            foreach (GameObject button in new[] { menu.LogIn, menu.iVePlayedBeforeButton }) // the options' sign-in buttons
+            {
+                button.AddComponent<UnityEngine.UI.Button>();
+                button.AddComponent<ManageAccountsButton>();
+            }
         });
         Placeholders.Author<BRewardItemsPanel>(panel =>
         {

@@ -7,11 +7,10 @@ using Xunit;
 
 public class AccountTests
 {
-    /// <summary>Presses a sign-in button: its prefab gives it the account button (ManageAccountsButton), which the
-    /// placeholder adds when asked. The account page signs in this machine's user.</summary>
+    /// <summary>Presses a sign-in button (its prefab's account button answers it). The account page signs in this
+    /// machine's user.</summary>
     static void PressSignIn(GameObject button)
     {
-        button.GetComponent<ManageAccountsButton>();
         button.GetComponent<Button>().onClick.Invoke();
         GameStart.Run(5);
     }

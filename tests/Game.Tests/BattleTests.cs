@@ -48,6 +48,12 @@ public static class Battle
         while (profile.HasLordRewards()) profile.ClaimNextLordReward();
     }
 
+    /// <summary>The keeper level at which the data's lord levels unlock the feature, reached as above.</summary>
+    public static void KeeperLevel(FeatureUnlockType feature)
+    {
+        KeeperLevel(DataAsset.Instance.def.formulas.GetFeatureUnlockLordLevel(feature));
+    }
+
     /// <summary>Every unit's hit points at the end, the player's side first.</summary>
     public static int[] HitPoints(BGameControllerView battle)
     {

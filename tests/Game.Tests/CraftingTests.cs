@@ -26,7 +26,7 @@ public class CraftingTests
         GameStart.ToMainMenu();
         GameStart.PastTutorial();
         int exceptions = EngineLoop.exceptionCount;
-        HeroesTests.KeeperLevel(2);
+        Battle.KeeperLevel(FeatureUnlockType.Crafting);
 
         // the blacksmith trains to level 2 with artisan points, as the falchion asks
         Menus.Instance.mainMenu.artisansBtn.btn.onClick.Invoke();
@@ -147,6 +147,7 @@ public class CraftingTests
     {
         GameStart.ToMainMenu();
         GameStart.PastTutorial();
+        Battle.KeeperLevel(FeatureUnlockType.Crafting);
 
         // the falchion needs a level 2 blacksmith: learning is refused, nothing is paid
         RecipePaneNew falchionPane = OpenWeaponRecipes("Falchion");

@@ -30,7 +30,7 @@ public class QuestsTests
     {
         GameStart.ToMainMenu();
         GameStart.PastTutorial();
-        HeroesTests.KeeperLevel(2);
+        Battle.KeeperLevel(FeatureUnlockType.Quests);
         Quest newHero = Profile.quests.GetStandardQuests().Single(quest => quest.QuestDef.questCode == QuestCode.NewHero);
         Assert.False(newHero.CanClaim());
 
@@ -54,19 +54,20 @@ public class QuestsTests
     {
         GameStart.ToMainMenu();
         GameStart.PastTutorial();
-        HeroesTests.KeeperLevel(2);
+        Battle.KeeperLevel(FeatureUnlockType.Quests);
         GameStart.Run(200);
         Assert.Empty(Profile.mailbox.GetAllMail()); // no account, no mail
 
         Menus.Instance.loginPromptDialog.Open();
-        Menus.Instance.loginPromptDialog.loginBtn.GetComponent<ManageAccountsButton>(); // the button's prefab has it
         Menus.Instance.loginPromptDialog.loginBtn.onClick.Invoke();
         GameStart.RunUntil(() => Profile.mailbox.GetAllMail().Count == 1, 3000, "the mail");
+        Assert.NotNull(TKProfileService.getSingleton().Player.LiNKAccount);
 
         MailPane pane = OpenQuestList(Menus.Instance.questsMenu.mailQuestsPane).GetComponentsInChildren<MailPane>().Single();
         pane.viewBtn.onClick.Invoke();
         MailDialog mail = Menus.Instance.mailDialog;
         Assert.True(Menus.Instance.IsMenuOnTop("MailDialog") && mail.collectBtn.gameObject.activeSelf);
+        Assert.Equal("Welcome, Keeper", mail.headingTxt.text); // the settings' welcome mail
         int gold = Profile.gold, gems = Profile.metal;
         mail.collectBtn.onClick.Invoke();
         ClickThroughRewards();
@@ -86,11 +87,14 @@ public class QuestsTests
     {
         GameStart.ToMainMenu();
         GameStart.PastTutorial();
-        HeroesTests.KeeperLevel(3);
+        Battle.KeeperLevel(FeatureUnlockType.DailyReward);
         Assert.True(Profile.dailyRewards.HasDailyReward());
 
+        // the running daily rewards event shows its pane in the event panel, whose button opens the dialog
+        GameStart.Run(40);
+        Menus.Instance.eventPanel.content.GetComponentsInChildren<DailyRewardsEventPane>().Single().goBtn.onClick.Invoke();
         DailyRewardsDialog dialog = Menus.Instance.dailyRewardsDialog;
-        dialog.Open();
+        Assert.True(Menus.Instance.IsMenuOnTop("DailyRewardsDialog"));
         Assert.True(dialog.collectBtn.gameObject.activeSelf);
         int gold = Profile.gold;
         dialog.collectBtn.onClick.Invoke();

@@ -76,7 +76,13 @@ public class SpecialModesTests
     {
         GameStart.ToMainMenu();
         GameStart.PastTutorial();
-        Battle.KeeperLevel(5);
+        // below the keeper level that unlocks the hall its button is refused
+        Battle.KeeperLevel(DataAsset.Instance.def.formulas.GetFeatureUnlockLordLevel(FeatureUnlockType.FeastHall) - 1);
+        Menus.Instance.mainMenu.feastHallBtn.btn.onClick.Invoke();
+        Assert.True(Menus.Instance.IsMenuOnTop("ConfirmDialog"));
+        Assert.False(Menus.Instance.IsMenuInStack("FeastHallMenu"));
+        Menus.Instance.confirmDialog.okBtn.onClick.Invoke();
+        Battle.KeeperLevel(FeatureUnlockType.FeastHall);
         Kitchen kitchen = PlayerProfile.Instance.kitchen;
         int food = kitchen.food, tp = PlayerProfile.Instance.trainingPoints, heroic = PlayerProfile.Instance.heroicMissions.pendingPoints;
 
@@ -103,7 +109,7 @@ public class SpecialModesTests
     {
         GameStart.ToMainMenu();
         GameStart.PastTutorial();
-        Battle.KeeperLevel(6);
+        Battle.KeeperLevel(FeatureUnlockType.HeroicMissions);
         HeroicMissions missions = PlayerProfile.Instance.heroicMissions;
         missions.AddPendingPoints(60); // earned in battles and feasts
         PlayerProfile.Instance.AddMetal(100);

@@ -25,7 +25,7 @@ public class TowerTests
         string device = GameStart.NewSaveFolder();
         GameStart.ToMainMenu(device);
         GameStart.PastTutorial();
-        Battle.KeeperLevel(4);
+        Battle.KeeperLevel(FeatureUnlockType.Tower);
         Menus.Instance.mainMenu.battleBtn.btn.onClick.Invoke();
         Menus.Instance.mainMenu.towerBtn.btn.onClick.Invoke();
         Assert.True(Menus.Instance.IsMenuOnTop("TowerMenuNew"));
@@ -47,7 +47,7 @@ public class TowerTests
     {
         GameStart.ToMainMenu(device);
         GameStart.PastTutorial();
-        Battle.KeeperLevel(5);
+        Battle.KeeperLevel(FeatureUnlockType.Tower);
         TKProfileService.getSingleton().Player.LiNKAccountController.LogPlayerIn(Servers.AccountService.SignIn("local", id, id));
         GameStart.Run(5);
         Menus.Instance.mainMenu.TowerClicked();
