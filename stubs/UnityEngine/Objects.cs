@@ -10,15 +10,12 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
-
     public class Object
     {
         static int nextId = 1;
         readonly int instanceId = nextId++;
         string objectName;
         internal bool destroyed;
-        public HideFlags hideFlags;
 
         public virtual string name { get { return objectName ?? ""; } set { objectName = value; } }
         public int GetInstanceID() { return instanceId; }
@@ -36,8 +33,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return !IsNull(o); }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, false); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, false); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Cloner.Clone(original, parent, worldPositionStays); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return Instantiate(original, position, rotation, null); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
@@ -47,8 +42,6 @@ namespace UnityEngine
             return copy;
         }
         public static Object Instantiate(Object original) { return Cloner.Clone(original, null, false); }
-        public static Object Instantiate(Object original, Transform parent) { return Cloner.Clone(original, parent, false); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Instantiate<Object>(original, position, rotation, null); }
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t)
@@ -92,27 +85,17 @@ namespace UnityEngine
         internal GameObject owner;
         public GameObject gameObject { get { return owner; } }
         public Transform transform { get { return owner == null ? null : owner.transform; } }
-        public string tag { get { return owner.tag; } set { owner.tag = value; } }
         public override string name { get { return owner == null ? base.name : owner.name; } set { if (owner != null) owner.name = value; else base.name = value; } }
         public bool CompareTag(string t) { return owner.CompareTag(t); }
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
-        public Component GetComponent(string type) { return owner.GetComponent(type); }
-        public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return owner.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { result.Clear(); result.AddRange(owner.GetComponentsInChildren<T>(includeInactive)); }
         public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
-        public T[] GetComponentsInParent<T>() { return owner.GetComponentsInParent<T>(); }
-        public T[] GetComponentsInParent<T>(bool includeInactive) { return owner.GetComponentsInParent<T>(includeInactive); }
         public void SendMessage(string methodName) { owner.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
-        public void SendMessageUpwards(string methodName, object value = null) { owner.SendMessageUpwards(methodName, value); }
-        public void BroadcastMessage(string methodName, object value = null) { owner.BroadcastMessage(methodName, value); }
 
         internal override void DestroyNow()
         {
@@ -147,7 +130,6 @@ namespace UnityEngine
     {
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal readonly List<EngineLoop.Invocation> invocations = new List<EngineLoop.Invocation>();
-        public bool useGUILayout = true;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -180,9 +162,6 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineLoop.AddInvocation(this, methodName, time, repeatRate); }
         public void CancelInvoke() { invocations.Clear(); }
         public void CancelInvoke(string methodName) { invocations.RemoveAll(i => i.method == methodName); }
-        public bool IsInvoking(string methodName) { return invocations.Any(i => i.method == methodName); }
-        public bool IsInvoking() { return invocations.Count > 0; }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class GameObject : Object
@@ -222,7 +201,6 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return this; } }
         public Transform transform { get { return ownTransform; } }
-        public Scene scene { get { return owningScene; } }
         public bool activeSelf { get { return activeSelfFlag; } }
         public bool activeInHierarchy
         {
@@ -233,7 +211,6 @@ namespace UnityEngine
                 return p == null || p.gameObject.activeInHierarchy;
             }
         }
-        public bool isStatic { get; set; }
         public bool CompareTag(string t) { return tag == t; }
 
         public void SetActive(bool value)
@@ -242,7 +219,6 @@ namespace UnityEngine
             activeSelfFlag = value;
             Lifecycle.RefreshTree(this);
         }
-        [Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type type)
@@ -274,9 +250,7 @@ namespace UnityEngine
                 return Placeholders.AddTo(this, type);
             return null;
         }
-        public Component GetComponent(string type) { return components.FirstOrDefault(c => c.GetType().Name == type); }
         public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
-        public Component[] GetComponents(Type type) { return components.Where(type.IsInstanceOfType).ToArray(); }
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive)
         {
@@ -306,12 +280,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var result = new List<T>();
-            for (var t = transform; t != null; t = t.parent) result.AddRange(t.gameObject.components.OfType<T>());
-            return result.ToArray();
-        }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
@@ -322,14 +290,6 @@ namespace UnityEngine
                 received |= Lifecycle.Call(c, methodName, value);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void SendMessageUpwards(string methodName, object value = null)
-        {
-            for (var t = transform; t != null; t = t.parent) t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-        }
-        public void BroadcastMessage(string methodName, object value = null)
-        {
-            foreach (var c in GetComponentsInChildren<MonoBehaviour>()) Lifecycle.Call(c, methodName, value);
         }
 
         public static GameObject Find(string name)
@@ -348,8 +308,6 @@ namespace UnityEngine
             return live.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
         public static GameObject FindGameObjectWithTag(string tag) { return live.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy); }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return live.Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
 
         internal override void DestroyNow()
         {
@@ -373,14 +331,12 @@ namespace UnityEngine
         public Vector3 localPosition;
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
-        public bool hasChanged;
 
         public Transform parent { get { return parentTransform; } set { SetParent(value, true); } }
         public Transform root { get { var t = this; while (t.parentTransform != null) t = t.parentTransform; return t; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentTransform) if (t == p) return true; return false; }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
@@ -408,7 +364,6 @@ namespace UnityEngine
         public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null); }
         public Transform Find(string n)
         {
             var t = this;
@@ -419,7 +374,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string n) { return Find(n); }
 
         public Vector3 position
         {
@@ -431,12 +385,8 @@ namespace UnityEngine
             get { return parentTransform == null ? localRotation : parentTransform.rotation * localRotation; }
             set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
         public Vector3 InverseTransformPoint(Vector3 p)
@@ -446,21 +396,13 @@ namespace UnityEngine
             return new Vector3(s.x == 0 ? 0 : local.x / s.x, s.y == 0 ? 0 : local.y / s.y, s.z == 0 ? 0 : local.z / s.z);
         }
         public Vector3 TransformVector(Vector3 v) { return rotation * Vector3.Scale(lossyScale, v); }
-        public Vector3 TransformDirection(Vector3 v) { return rotation * v; }
-        public Vector3 InverseTransformDirection(Vector3 v) { return Quaternion.Inverse(rotation) * v; }
         public void Translate(Vector3 v) { localPosition += v; }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-        public void Translate(Vector3 v, Space relativeTo) { if (relativeTo == Space.World) position += v; else position += TransformDirection(v); }
         public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
         public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
-        public void LookAt(Transform target) { LookAt(target.position); }
         public void LookAt(Vector3 worldPosition) { rotation = Quaternion.LookRotation(worldPosition - position); }
         public void LookAt(Vector3 worldPosition, Vector3 worldUp) { rotation = Quaternion.LookRotation(worldPosition - position, worldUp); }
-        public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
     }
-
-    public enum Space { World, Self }
 
     public class RectTransform : Transform
     {
@@ -469,24 +411,13 @@ namespace UnityEngine
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta = new Vector2(100f, 100f);
         public Vector2 offsetMin, offsetMax;
-        public enum Axis { Horizontal, Vertical }
-        public enum Edge { Left, Right, Top, Bottom }
 
         public Vector2 anchoredPosition
         {
             get { return new Vector2(localPosition.x, localPosition.y); }
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
-        public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
         public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            if (axis == Axis.Horizontal) sizeDelta = new Vector2(size, sizeDelta.y); else sizeDelta = new Vector2(sizeDelta.x, size);
-        }
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            SetSizeWithCurrentAnchors(edge == Edge.Left || edge == Edge.Right ? Axis.Horizontal : Axis.Vertical, size);
-        }
         public void GetWorldCorners(Vector3[] corners)
         {
             var r = rect;
@@ -495,13 +426,6 @@ namespace UnityEngine
             corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
             corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
         }
-        public void GetLocalCorners(Vector3[] corners)
-        {
-            var r = rect;
-            corners[0] = new Vector3(r.xMin, r.yMin); corners[1] = new Vector3(r.xMin, r.yMax);
-            corners[2] = new Vector3(r.xMax, r.yMax); corners[3] = new Vector3(r.xMax, r.yMin);
-        }
-        public void ForceUpdateRectTransforms() { }
     }
 
     public static class RectTransformUtility
@@ -512,13 +436,6 @@ namespace UnityEngine
             localPoint = new Vector2(p.x, p.y);
             return true;
         }
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam = null)
-        {
-            Vector2 local;
-            ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out local);
-            return rect.rect.Contains(local);
-        }
-        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) { return worldPoint; }
     }
 
     // Inspector attributes: kept for the reader, no effect here.
@@ -527,23 +444,14 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
     [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
     [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
-    [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
     [AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
-    [AttributeUsage(AttributeTargets.Class)] public class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; public int order; }
-    [AttributeUsage(AttributeTargets.Method)] public class ContextMenu : Attribute { public ContextMenu(string itemName) { } public ContextMenu(string itemName, bool isValidateFunction) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class ContextMenuItemAttribute : Attribute { public ContextMenuItemAttribute(string name, string function) { } }
-    [AttributeUsage(AttributeTargets.Method)] public class RuntimeInitializeOnLoadMethodAttribute : Attribute { }
+    [AttributeUsage(AttributeTargets.Method)] public class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute
     {
         public Type m_Type0, m_Type1, m_Type2;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
     }
 
     public interface ISerializationCallbackReceiver

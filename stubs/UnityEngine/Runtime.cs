@@ -78,7 +78,6 @@ namespace UnityEngine
         public static void LogError(object message) { Write(LogType.Error, message); }
         public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-
     }
 
     public class UnityException : Exception

@@ -94,7 +94,6 @@ namespace UnityEngine.EventSystems
         public bool IsPointerOverGameObject(int pointerId) { return false; }
         protected override void OnEnable() { if (currentSystem == null) currentSystem = this; }
     }
-
 }
 
 namespace UnityEngine.UI
