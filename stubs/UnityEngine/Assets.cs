@@ -18,7 +18,6 @@ namespace UnityEngine
     public class ScriptableObject : Object
     {
         public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-        public static ScriptableObject CreateInstance(string className) { return CreateInstance(Serialization.FindType(className)); }
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = Serialization.NewAsset(type);
@@ -26,14 +25,11 @@ namespace UnityEngine
             Lifecycle.CallMessage(so, "OnEnable");
             return so;
         }
-        public void SetDirty() { }
     }
 
     public class TextAsset : Object
     {
         public string text { get; private set; }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
-        public TextAsset() : this("") { }
         public TextAsset(string text) { this.text = text; }
         public override string ToString() { return text; }
     }
@@ -41,98 +37,52 @@ namespace UnityEngine
     public class Texture : Object
     {
         public int width = 1, height = 1;
-        public FilterMode filterMode;
-        public TextureWrapMode wrapMode;
     }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp, Mirror }
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { ARGB32 = 5 }
     public class Texture2D : Texture
     {
         Color[] pixels = new Color[1];
         public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
-        public static Texture2D whiteTexture { get { var t = new Texture2D(1, 1); t.SetPixel(0, 0, Color.white); return t; } }
         public void SetPixel(int x, int y, Color color) { pixels[y * width + x] = color; }
-        public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
-        public void SetPixels(Color[] colors) { pixels = (Color[])colors.Clone(); }
-        public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-        public void ReadPixels(Rect source, int destX, int destY) { }
         public void Apply() { }
         public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
-        public byte[] EncodeToPNG() { return new byte[0]; }
     }
     public class RenderTexture : Texture
     {
         public int depth;
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
-        public static RenderTexture active;
-        public bool Create() { return true; }
-        public void Release() { }
-        public bool IsCreated() { return true; }
     }
     public class Sprite : Object
     {
         public Texture2D texture = new Texture2D(1, 1);
         public Rect rect = new Rect(0, 0, 1, 1);
-        public Vector2 pivot;
-        public Bounds bounds;
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect, pivot = pivot }; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return Create(texture, rect, pivot); }
     }
-    public class Font : Object { }
-    public class Mesh : Object { }
     public class Shader : Object
     {
         public static Shader Find(string name) { return new Shader { name = name }; }
-        public static int PropertyToID(string name) { return name.GetHashCode(); }
         public static void EnableKeyword(string keyword) { }
-        public static void DisableKeyword(string keyword) { }
     }
     public class Material : Object
     {
-        readonly Dictionary<string, object> properties = new Dictionary<string, object>();
         public Shader shader;
         public Color color = Color.white;
-        public Texture mainTexture;
-        public int renderQueue;
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; }
         public Material() { }
-        public void SetFloat(string name, float value) { properties[name] = value; }
-        public void SetFloat(int id, float value) { properties[id.ToString()] = value; }
-        public float GetFloat(string name) { object v; return properties.TryGetValue(name, out v) ? (float)v : 0f; }
-        public void SetColor(string name, Color value) { properties[name] = value; }
-        public Color GetColor(string name) { object v; return properties.TryGetValue(name, out v) ? (Color)v : Color.white; }
-        public void SetTexture(string name, Texture value) { properties[name] = value; }
-        public void SetInt(string name, int value) { properties[name] = value; }
-        public void SetVector(string name, Vector4 value) { properties[name] = value; }
-        public bool HasProperty(string name) { return properties.ContainsKey(name); }
-        public void EnableKeyword(string keyword) { }
-        public void DisableKeyword(string keyword) { }
     }
     public class AudioClip : Object
     {
         public float length;
-        public int samples, frequency = 44100, channels = 1;
     }
     public class Motion : Object { }
     public class AnimationClip : Motion
     {
-        public float length = 1f;
-        public float frameRate = 30f;
-        public bool legacy;
-        public WrapMode wrapMode;
         public AnimationEvent[] events = new AnimationEvent[0];
-        public void AddEvent(AnimationEvent evt) { events = events.Concat(new[] { evt }).ToArray(); }
     }
-    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
     public sealed class AnimationEvent
     {
         public string functionName, stringParameter;
-        public float time, floatParameter;
+        public float floatParameter;
         public int intParameter;
-        public Object objectReferenceParameter;
     }
     public class RuntimeAnimatorController : Object
     {
@@ -143,13 +93,11 @@ namespace UnityEngine
         readonly Dictionary<string, AnimationClip> overrides = new Dictionary<string, AnimationClip>();
         public RuntimeAnimatorController runtimeAnimatorController;
         public AnimatorOverrideController() { }
-        public AnimatorOverrideController(RuntimeAnimatorController controller) { runtimeAnimatorController = controller; }
         public AnimationClip this[string name]
         {
             get { AnimationClip c; return overrides.TryGetValue(name, out c) ? c : null; }
             set { overrides[name] = value; }
         }
-        public AnimationClip this[AnimationClip clip] { get { return this[clip.name]; } set { this[clip.name] = value; } }
         [Obsolete]
         public AnimationClipPair[] clips
         {
@@ -186,12 +134,8 @@ namespace UnityEngine
             return bundle;
         }
         public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
-        public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
         public Object LoadAsset(string name, Type type) { string path; return assets.TryGetValue(name, out path) ? Resources.Load(path, type) : null; }
         public string[] GetAllAssetNames() { return assets.Keys.ToArray(); }
-        public bool Contains(string name) { return assets.ContainsKey(name); }
-        public void Unload(bool unloadAllLoadedObjects) { }
-        public static void UnloadAllAssetBundles(bool unloadAllObjects) { }
     }
 
     public static class Resources
@@ -218,8 +162,6 @@ namespace UnityEngine
             return Directory.GetFiles(dir).Select(f => Path.Combine(path, Path.GetFileNameWithoutExtension(f)))
                             .Distinct().Select(p => LoadFile(p, typeof(T)) as T).Where(o => o != null).ToArray();
         }
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return new ResourceRequest(Load(path, typeof(T))); }
-        public static ResourceRequest LoadAsync(string path) { return new ResourceRequest(Load(path)); }
         public static void UnloadAsset(Object asset) { }
         public static AsyncOperation UnloadUnusedAssets() { return AsyncOperation.Done(); }
 
@@ -242,12 +184,6 @@ namespace UnityEngine
             asset.name = Path.GetFileName(path);
             return asset;
         }
-    }
-
-    public class ResourceRequest : AsyncOperation
-    {
-        public Object asset { get; private set; }
-        internal ResourceRequest(Object asset) { this.asset = asset; Complete(); }
     }
 
     /// <summary>Unity's serialization rules: which fields it keeps, their defaults, and JSON for assets.</summary>
@@ -337,8 +273,6 @@ namespace UnityEngine
             Converters = { new AssetReferenceConverter() },
             ObjectCreationHandling = ObjectCreationHandling.Replace,
         };
-        /// <summary>Converters the game adds for its own field types (read with the assets).</summary>
-        public static IList<JsonConverter> Converters { get { return settings.Converters; } }
 
         internal static ScriptableObject ReadAsset(JObject json, Type type)
         {
