@@ -12,18 +12,14 @@ using System.Threading.Tasks;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
         internal string sceneName;
         internal int index;
         public string name { get { return sceneName ?? ""; } }
-        public int buildIndex { get { return index; } }
-        public string path { get { return "Assets/Scenes/" + name + ".unity"; } }
-        public bool isLoaded { get { return sceneName != null && SceneManager.loaded.Contains(sceneName); } }
         public bool IsValid() { return sceneName != null; }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
         public GameObject[] GetRootGameObjects()
         {
             var n = sceneName;
@@ -54,29 +50,19 @@ namespace UnityEngine.SceneManagement
             if (!order.Contains(sceneName)) order.Add(sceneName);
             builders[sceneName] = build;
         }
-        internal static bool IsRegistered(string sceneName) { return builders.ContainsKey(sceneName); }
 
-        public static int sceneCount { get { return loaded.Count; } }
-        public static int sceneCountInBuildSettings { get { return order.Count; } }
         public static Scene GetActiveScene() { return active; }
-        public static Scene GetSceneByName(string name) { return loaded.Contains(name) ? Make(name) : new Scene(); }
-        public static Scene GetSceneAt(int index) { return Make(loaded[index]); }
-        public static bool SetActiveScene(Scene scene) { var old = active; active = scene; if (activeSceneChanged != null) activeSceneChanged(old, scene); return true; }
         static Scene Make(string name) { return new Scene { sceneName = name, index = order.IndexOf(name) }; }
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-        public static void LoadScene(int sceneBuildIndex) { LoadScene(order[sceneBuildIndex]); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { Queue(sceneName, mode); }
         public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(order[sceneBuildIndex]); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return Queue(sceneName, mode); }
         public static AsyncOperation UnloadSceneAsync(string sceneName)
         {
             Unload(sceneName);
             return AsyncOperation.Done();
         }
-        public static AsyncOperation UnloadSceneAsync(Scene scene) { return UnloadSceneAsync(scene.name); }
-        [Obsolete] public static bool UnloadScene(string sceneName) { Unload(sceneName); return true; }
 
         static AsyncOperation Queue(string sceneName, LoadSceneMode mode)
         {
@@ -146,7 +132,6 @@ namespace UnityEngine.Networking
     {
         internal byte[] bytes = new byte[0];
         public byte[] data { get { return bytes; } }
-        public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
         public bool isDone { get; internal set; }
         public void Dispose() { }
     }
@@ -155,7 +140,6 @@ namespace UnityEngine.Networking
     {
         public AssetBundle assetBundle { get; internal set; }
         public DownloadHandlerAssetBundle(string url, uint crc) { }
-        public static AssetBundle GetContent(UnityWebRequest www) { return ((DownloadHandlerAssetBundle)www.downloadHandler).assetBundle; }
     }
     public class UploadHandler : IDisposable { public byte[] data; public string contentType; public void Dispose() { } }
     public class UploadHandlerRaw : UploadHandler { public UploadHandlerRaw(byte[] data) { this.data = data; } }
@@ -179,20 +163,13 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler;
         public UploadHandler uploadHandler;
         public int timeout;
-        public bool chunkedTransfer;
         public long responseCode { get; private set; }
         public string error { get; private set; }
         public bool isDone { get { return operation != null && operation.isDone; } }
         public bool isError { get { return error != null; } }
-        public bool isNetworkError { get { return error != null && responseCode == 0; } }
-        public bool isHttpError { get { return responseCode >= 400; } }
         public float downloadProgress { get { return isDone ? 1f : 0f; } }
-        public float uploadProgress { get { return isDone ? 1f : 0f; } }
-        public ulong downloadedBytes { get { return (ulong)(downloadHandler == null ? 0 : downloadHandler.data.Length); } }
-        public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST", kHttpVerbPUT = "PUT";
+        public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST";
 
-        public UnityWebRequest() { }
-        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
         {
             this.url = url; this.method = method; this.downloadHandler = downloadHandler; this.uploadHandler = uploadHandler;
@@ -204,15 +181,9 @@ namespace UnityEngine.Networking
             var r = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(form.data) { contentType = "application/x-www-form-urlencoded" });
             return r;
         }
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(System.Text.Encoding.UTF8.GetBytes(postData)) { contentType = "application/x-www-form-urlencoded" });
-        }
-        public static UnityWebRequest GetAssetBundle(string uri) { return GetAssetBundle(uri, 0u); }
         public static UnityWebRequest GetAssetBundle(string uri, uint crc) { return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerAssetBundle(uri, crc), null); }
         public static UnityWebRequest GetAssetBundle(string uri, uint version, uint crc) { return GetAssetBundle(uri, crc); }
         public void SetRequestHeader(string name, string value) { headers[name] = value; }
-        public string GetResponseHeader(string name) { return null; }
 
         [Obsolete] public AsyncOperation Send() { return SendWebRequest(); }
         public UnityWebRequestAsyncOperation SendWebRequest()
@@ -263,7 +234,6 @@ namespace UnityEngine.Networking
             operation.Finish();
         }
 
-        public void Abort() { error = "Request aborted"; if (operation != null && !operation.isDone) Done(); }
         public void Dispose() { }
     }
 }
