@@ -59,7 +59,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         ObscuredString(string value) { this.value = value; }
 
         public static implicit operator ObscuredString(string value) { return value == null ? null : new ObscuredString(value); }
-        public static implicit operator string(ObscuredString value) { return value == null ? null : value.value; }
 
         public override string ToString() { return value; }
         public override bool Equals(object obj) { return obj is ObscuredString other && other.value == value; }

@@ -129,7 +129,6 @@ namespace Renromex.LiNK.DataModels
     public class MyNK_ReceiptModel
     {
         public string uuid;
-        public int itemID;
     }
 }
 

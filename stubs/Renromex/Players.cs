@@ -86,7 +86,7 @@ namespace Renromex.Players
 
     public abstract class PlayerServiceComponent : MonoBehaviour
     {
-        public enum Compression { None, CompressionGzip }
+        public enum Compression { CompressionGzip = 1 }
 
         /// <summary>The service's trace of what it does; TraceEvent hands each line on.</summary>
         public static class Logger

@@ -81,13 +81,6 @@ namespace Com.Norbenia.Events
     {
         readonly Dictionary<string, Action<DBEvent>> listeners = new Dictionary<string, Action<DBEvent>>();
 
-        public void AddEventListener(string type, Action<DBEvent> listener)
-        {
-            Action<DBEvent> a;
-            listeners.TryGetValue(type, out a);
-            listeners[type] = a + listener;
-        }
-
         public void DispatchEvent(DBEvent e)
         {
             Action<DBEvent> a;
