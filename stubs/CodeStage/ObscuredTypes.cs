@@ -1,8 +1,8 @@
 // Stand-in for Code Stage Anti-Cheat Toolkit (CodeStage.AntiCheat.ObscuredTypes): ObscuredInt, ObscuredFloat,
 // ObscuredBool and ObscuredString hold their plain value (nothing is encrypted in memory) and convert to and from
-// it implicitly, so the game's arithmetic and comparisons run on the plain type; ToString gives the plain value's
-// text, which the game's Json converters (src/Newtonsoft/Json/Converters) write and parse. ObscuredPrefs keeps its
-// values in UnityEngine.PlayerPrefs under the same keys.
+// it implicitly (ObscuredString only from it), so the game's arithmetic and comparisons run on the plain type;
+// ToString gives the plain value's text, which the game's Json converters (src/Newtonsoft/Json/Converters) write
+// and parse. ObscuredPrefs keeps its values in UnityEngine.PlayerPrefs under the same keys.
 using UnityEngine;
 
 namespace CodeStage.AntiCheat.ObscuredTypes
