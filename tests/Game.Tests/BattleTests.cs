@@ -84,10 +84,10 @@ public class BattleTests
         CampaignPane pane = Menus.Instance.campaignMenu.content.GetComponentsInChildren<CampaignPane>().Single(p => p.CampaignData.campaignID == 1);
         GameStart.RunUntil(() => pane.unlockedAnimator.GetInteger("State") == 1, 120, "the campaign's unlock animation");
         pane.SendMessage("UnlockAnimationFinished"); // its end (the engine's animation event)
-        pane.GetComponent<UnityEngine.UI.Button>().Press(); // a tap: the pane takes it once unlocked
+        pane.GetComponent<UnityEngine.UI.Button>().OnPointerClick(null); // a tap: the pane takes it once unlocked
         Assert.True(Menus.Instance.IsMenuOnTop("MapPanel"));
         MapIcon icon = Menus.Instance.mapMenu.mapScrollRect.content.GetComponentsInChildren<MapIcon>().Single(i => i.advData.adventureID == 1);
-        icon.GetComponent<UnityEngine.UI.Button>().Press();
+        icon.GetComponent<UnityEngine.UI.Button>().OnPointerClick(null);
         Menus.Instance.playModeMenu.modePaneParent.GetComponentsInChildren<ModePane2>()[0].selectModeBtn.onClick.Invoke();
         Assert.True(Menus.Instance.IsMenuOnTop("PartyMenu"));
         Menus.Instance.partyMenu.playBtn.onClick.Invoke();
