@@ -137,6 +137,44 @@ public class HeroesTests
         Assert.True(Menus.Instance.IsMenuOnTop("ConfirmDialog"));
     }
 
+    /// <summary>Each rarity the shop rolls has a hero on offer, and the tab shows one in each of its slots.</summary>
+    static void AHeroInEachSlot(int exceptions)
+    {
+        GameStart.Run(3);
+        Assert.DoesNotContain(UnitCode.None, Profile.shopData.heroesForSale);
+        ShopHeroPane[] panes = Menus.Instance.shopItemMenu.itemParent.GetComponentsInChildren<ShopHeroPane>();
+        Assert.Equal(3, panes.Length);
+        for (int slot = 0; slot < panes.Length; slot++)
+            Assert.Equal(DataAsset.Instance.def.GetUnit(Profile.shopData.heroesForSale[slot]).UnitName, panes[slot].titleTxt.text);
+        Assert.Equal(exceptions, EngineLoop.exceptionCount);
+    }
+
+    [Fact]
+    public void TheHeroTabsOffersRefreshedWithGemsTwiceAndAfterADay_EachSlotOffersAHero()
+    {
+        GameStart.ToMainMenu();
+        GameStart.PastTutorial();
+        int exceptions = EngineLoop.exceptionCount;
+        Profile.AddMetal(1000);
+        OpenShopTab(Menus.Instance.shopMenu.heroesBtn);
+
+        // refreshed now with gems, twice, at the price the confirmation names
+        for (int refresh = 0; refresh < 2; refresh++)
+        {
+            int gems = Profile.metal, cost = Profile.shopData.GetRefreshHeroShopCost();
+            Menus.Instance.shopItemMenu.refreshHeroesBtn.onClick.Invoke();
+            Menus.Instance.buyConfirmDialog.buyBtn.onClick.Invoke();
+            Assert.Equal(gems - cost, (int)Profile.metal);
+            AHeroInEachSlot(exceptions);
+        }
+
+        // a day passes: the offers' reset time falls behind the clock and the next day's offers are rolled
+        Profile.shopData.heroResetTime = TimeUtils.ServerTimeUTC.AddMinutes(-1);
+        GameStart.Run(30);
+        Assert.True(Profile.shopData.heroResetTime > TimeUtils.ServerTimeUTC);
+        AHeroInEachSlot(exceptions);
+    }
+
     [Fact]
     public void ASkinForSaleStaysLockedWhenTheStoreAnswersUnpaid_AnOwnedSkinIsWornByTheHero()
     {
