@@ -41,6 +41,42 @@ public class TowerTests
         Assert.Equal(UnitCode.Fighter, PlayerProfile.Instance.tower.GetHeroOnFloor(0).unitCode);
     }
 
+    [Fact]
+    public void ASecondFloorIsRefusedBelowItsKeeperLevel_AndBoughtForItsGoldAtIt()
+    {
+        GameStart.ToMainMenu();
+        GameStart.PastTutorial();
+        int exceptions = EngineLoop.exceptionCount;
+        int floorLevel = DataAsset.Instance.def.formulas.GetFeatureUnlockLordLevel(FeatureUnlockType.Tower, 2);
+        Assert.True(floorLevel > 4, "the second floor unlocks at a keeper level past the tower's");
+        Battle.KeeperLevel(floorLevel - 1);
+        Menus.Instance.mainMenu.battleBtn.btn.onClick.Invoke();
+        Menus.Instance.mainMenu.towerBtn.btn.onClick.Invoke();
+        GameStart.Run(30);
+        FloorNavPanel floors = Menus.Instance.towerMenu.floorNavPanel;
+        Tower tower = PlayerProfile.Instance.tower;
+        int gold = PlayerProfile.Instance.gold;
+
+        // below its keeper level: refused with a notice, nothing bought
+        floors.addFloorBtn.onClick.Invoke();
+        Assert.True(Menus.Instance.IsMenuOnTop("ConfirmDialog"));
+        Assert.False(Menus.Instance.confirmDialog.yesBtn.gameObject.activeSelf);
+        Menus.Instance.confirmDialog.okBtn.onClick.Invoke();
+        Assert.Equal(1, tower.NumberOfUnlockedFloors());
+        Assert.Equal(gold, (int)PlayerProfile.Instance.gold);
+
+        // at it: bought for the first tower level's gold
+        Battle.KeeperLevel(floorLevel);
+        gold = PlayerProfile.Instance.gold;
+        int cost = DataAsset.Instance.def.GetUpgrade(UpgradeType.TowerLevel).GetUpgradeLevel(0).goldCost;
+        floors.addFloorBtn.onClick.Invoke();
+        Menus.Instance.confirmDialog.yesBtn.onClick.Invoke();
+        Assert.Equal(2, tower.NumberOfUnlockedFloors());
+        Assert.Equal(gold - cost, (int)PlayerProfile.Instance.gold);
+        Assert.Equal(1, floors.GetCurrFloor());
+        Assert.Equal(exceptions, EngineLoop.exceptionCount);
+    }
+
     /// <summary>A keeper on this device's account service: signed in, a hero in the tower's first floor, the tower
     /// hosted for raids as leaving the tower menu does.</summary>
     static void KeeperWithATower(string device, string id, UnitCode defender)
