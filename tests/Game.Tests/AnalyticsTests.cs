@@ -43,6 +43,33 @@ public class AnalyticsTests
     }
 
     [Fact]
+    public void AGoldPackBoughtWithGemsIsReportedAsGoldBought()
+    {
+        GameStart.ToMainMenu();
+        GameStart.PastTutorial();
+        PlayerProfile profile = PlayerProfile.Instance;
+        int gold = profile.gold, gems = profile.metal;
+        using (var log = new Log())
+        {
+            Menus.Instance.topBar.addGoldBtn.onClick.Invoke();
+            ShopGemGoldPane pack = Menus.Instance.shopItemMenu.itemParent.GetComponentsInChildren<ShopGemGoldPane>()[0];
+            pack.purchaseBtn.onClick.Invoke();
+            Menus.Instance.buyConfirmDialog.buyBtn.onClick.Invoke();
+            for (int i = 0; i < 10 && Menus.Instance.IsMenuOnTop("RewardItemsDialog"); i++)
+            {
+                Menus.Instance.rewardItemsDialog.DialogClicked();
+                GameStart.Run(3);
+            }
+
+            int bought = profile.gold - gold;
+            Assert.True(bought > 0);
+            string report = Assert.Single(log.Starting("Analytics: buyGold"));
+            Assert.Contains("{gold_amount=" + bought + ", gems_spent=" + (gems - profile.metal) + ",", report);
+            Assert.True(gems > profile.metal);
+        }
+    }
+
+    [Fact]
     public void AReportGoesToTheReporter_AppsFlyer_OrBoth_AsItsEventIsTracked_AndTheSessionStartsOnce()
     {
         using (var log = new Log())
