@@ -22,6 +22,7 @@ using UnityEngine.SceneManagement;
         {
             base.OnStateEnter(animator,stateInfo,layerIndex);
             animateTime = 0f;
+            tappyHandIsOn = false;
             // disable back and play button
             Menus.Instance.partyMenu.backBtn.interactable = false;
             Menus.Instance.partyMenu.playBtn.interactable = false;
