@@ -7,7 +7,9 @@ public class ACLogBehaviour : StateMachineBehaviour {
 
     override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex, AnimatorControllerPlayable controller) {
         base.OnStateEnter(animator, stateInfo, layerIndex, controller);
-        Debug.Log(msg);
+        if (enabled) {
+            Debug.Log(msg);
+        }
         bool hasNextState = AnimatorUtil.HasParameterOfType(animator, "NextState", AnimatorControllerParameterType.Trigger);
         if (hasNextState) {
             animator.SetTrigger(BUnitAnimationHashID.nextStateTrigger);
