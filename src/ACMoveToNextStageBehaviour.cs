@@ -41,6 +41,9 @@ public class ACMoveToNextStageBehaviour : StateMachineBehaviour
 
     override public void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
+        if (unitView == null){
+            return;
+        }
         unitView.state = BUnitState.MovingToNextStage;
         moveSpeed = 8f;
         unitView.transform.position = Vector3.MoveTowards(unitView.transform.position, moveTo, moveSpeed * Time.deltaTime);
