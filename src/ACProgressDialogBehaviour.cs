@@ -10,11 +10,14 @@ using UnityEngine.Assertions;
 		
 		override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 		{
+			hiding = false;
+			countdown = 3f;
 			BNewTutorialManager.Instance.tutorialProgressDialog.ShowProgress(progressIndex);
 			prevTransparentBlockActive = BNewTutorialManager.Instance.btnBlockClicks.gameObject.activeInHierarchy;
 			BNewTutorialManager.Instance.btnBlockClicks.gameObject.SetActive(true);
 
 
+			BNewTutorialManager.Instance.tutorialProgressDialog.skipDialogBtn.onClick.RemoveListener(SkipDialog);
 			BNewTutorialManager.Instance.tutorialProgressDialog.skipDialogBtn.onClick.AddListener(SkipDialog);
 			BNewTutorialManager.Instance.tutorialProgressDialog.skipDialogBtn.gameObject.SetActive(true);
 		}
@@ -29,6 +32,8 @@ using UnityEngine.Assertions;
 			if(countdown <=0)
 			{
                 BNewTutorialManager.Instance.tutorialProgressDialog.HideProgress();
+                BNewTutorialManager.Instance.tutorialProgressDialog.skipDialogBtn.onClick.RemoveListener(SkipDialog);
+                BNewTutorialManager.Instance.tutorialProgressDialog.skipDialogBtn.gameObject.SetActive(false);
                 hiding = true;
                 BNewTutorialManager.Instance.btnBlockClicks.gameObject.SetActive(prevTransparentBlockActive);
 				animator.SetTrigger(BUnitAnimationHashID.nextStateTrigger);
