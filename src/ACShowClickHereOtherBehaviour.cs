@@ -53,6 +53,8 @@ public class ACShowClickHereOtherBehaviour : StateMachineBehaviour {
 				{
 					if (buttonGameObject.name == skipIfButtonFoundName)
 					{			
+						disabledButtonGroup.EnableAll();
+						disabledButtonGroup = null;
 				        thisAnimator.SetTrigger(BUnitAnimationHashID.nextStateTrigger);
 						return;
 					}
@@ -79,7 +81,7 @@ public class ACShowClickHereOtherBehaviour : StateMachineBehaviour {
 
 	override public void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		if (selectedButton == null && waitUntilFound)
+		if (selectedButton == null && waitUntilFound && disabledButtonGroup != null)
 		{
 			SearchForButton();
 		}
