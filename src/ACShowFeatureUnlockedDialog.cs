@@ -4,9 +4,11 @@ using UnityEngine.UI;
 
 public class ACShowFeatureUnlockedDialog : StateMachineBehaviour {
 	bool prevState;
+	bool triggered;
 	override public void OnStateEnter (Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
 		prevState = BNewTutorialManager.Instance.processingTutorial;
+		triggered = false;
 		BNewTutorialManager.Instance.processingTutorial = false;
 
 		Menus.Instance.featureUnlockedDialog.Open();
@@ -20,8 +22,9 @@ public class ACShowFeatureUnlockedDialog : StateMachineBehaviour {
 	// This function is called every frame during the state.
 	override public void OnStateUpdate (Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		if(!Menus.Instance.IsMenuInStack("FeatureUnlockedDialog"))
+		if(!triggered && !Menus.Instance.IsMenuInStack("FeatureUnlockedDialog"))
 		{
+			triggered = true;
 			animator.SetTrigger(BUnitAnimationHashID.nextStateTrigger);
 			animator = null;
         }
