@@ -29,11 +29,11 @@ using Secure;
 
 		public override void OnStateUpdate (Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 		{
-			if(!Menus.Instance.IsMenuOnTop("WelcomeTKInfoDialog"))
+			if(this.animator != null && !Menus.Instance.IsMenuOnTop("WelcomeTKInfoDialog"))
             {
                 BNewTutorialManager.Instance.clickBlocker.ShowBlockBtn();
                 animator.SetTrigger(BUnitAnimationHashID.nextStateTrigger);
-                animator = null;
+                this.animator = null;
             }
 		}
     }
