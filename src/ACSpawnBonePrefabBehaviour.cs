@@ -9,14 +9,21 @@ public class ACSpawnBonePrefabBehaviour : StateMachineBehaviour {
     public Vector3 offset = new Vector3();
 
 
+    private bool spawned;
+
     public ACSpawnBonePrefabBehaviour() {
+    }
+
+    override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
+        spawned = false;
     }
 
     override public void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
         IUnitView view = ACBehaviourUtil.GetIUnitComponent(animator);
-        if (view == null || view.GetArmature() == null) {
+        if (spawned || view == null || view.GetArmature() == null) {
             return;
         }
+        spawned = true;
 
         Vector3 worldPosOffset = offset;
 
