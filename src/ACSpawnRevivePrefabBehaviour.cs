@@ -20,7 +20,7 @@ using UnityEngine.Assertions;
             
 
             var vfx = Transform.Instantiate(prefab,pos, Quaternion.identity);
-            vfx.SetParent(uView.GetParticleContainer(),false);
+            vfx.SetParent(uView.GetParticleContainer(),true);
             vfx.rotation = Quaternion.identity;
             
             var uView2 = ACBehaviourUtil.GetOwnerView(animator);
