@@ -34,6 +34,7 @@ public class ACWaitForFirstLevelUpDialogToCloseBehaviour : StateMachineBehaviour
         {
             if( instance != null )
                 GameObject.Destroy( instance.gameObject );
+            btn.onClick.RemoveListener (OnClick);
 			animator.SetTrigger(BUnitAnimationHashID.nextStateTrigger);
         } 
     }
