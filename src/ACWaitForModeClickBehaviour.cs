@@ -19,7 +19,10 @@ public class ACWaitForModeClickBehaviour : StateMachineBehaviour
 			return;
 
 		ModePane2[] modepanes = GameObject.FindObjectsOfType<ModePane2>();
-		selected = modepanes [2];
+		if( modepanes.Length < 3 )
+			return;
+		System.Array.Sort( modepanes, (a, b) => a.transform.GetSiblingIndex().CompareTo( b.transform.GetSiblingIndex() ) );
+		selected = modepanes [0];
 		btn = selected.selectModeBtn;
 		btn.onClick.AddListener (OnClick);
 		
