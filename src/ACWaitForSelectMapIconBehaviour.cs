@@ -21,7 +21,7 @@ public class ACWaitForSelectMapIconBehaviour : StateMachineBehaviour
 			 return;
 		
 		MapIcon[] icons = GameObject.FindObjectsOfType<MapIcon>();
-		if( icons.Length < 1 )
+		if( icons.Length < 1 || mapNum < 1 || mapNum > icons.Length )
 			return;
 		
 		selected = icons[icons.Length - mapNum];
