@@ -10,7 +10,7 @@ public class ACWaitForTrainClickBehaviour : StateMachineBehaviour {
     Transform instance;
 
     public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
-        if (initTP != (int)Secure.PlayerProfile.Instance.trainingPoints) {
+        if (instance != null && initTP != (int)Secure.PlayerProfile.Instance.trainingPoints) {
             GameObject.Destroy(instance.gameObject);
             instance = null;
             animator.SetTrigger(BUnitAnimationHashID.nextStateTrigger);
