@@ -9,6 +9,7 @@ public class ACWaitForUnitLevelUpBehaviour : StateMachineBehaviour {
     public UnitCode unitCode;
     BarracksPaneMob barracksPane;
     public int unitLevel = 2;
+    bool triggered;
 
     void BtnClicked() {
         if (barracksPane != null) {
@@ -22,14 +23,19 @@ public class ACWaitForUnitLevelUpBehaviour : StateMachineBehaviour {
     }
 
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
+        triggered = false;
         int currentUnitLevel = (int)Secure.PlayerProfile.Instance.GetHero(unitCode).level;
         if (currentUnitLevel >= unitLevel) {
+            triggered = true;
             BtnClicked();
             animator.SetTrigger(BUnitAnimationHashID.nextStateTrigger);
         }
     }
 
     public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
+        if (triggered) {
+            return;
+        }
 
         if (barracksPane == null) {
             barracksPane = Menus.Instance.barracksMenu.GetSpecificBarracksPane(unitCode);
@@ -55,6 +61,7 @@ public class ACWaitForUnitLevelUpBehaviour : StateMachineBehaviour {
         if (currentUnitLevel >= unitLevel) {
             BtnClicked();
             BNewTutorialManager.Instance.clickBlocker.EndBlock();
+            triggered = true;
             animator.SetTrigger(BUnitAnimationHashID.nextStateTrigger);
         }
     }
