@@ -64,7 +64,7 @@ public class AdventureModeData
     {
         if( preRequisiteDef.preReqAdvID == -1 )
         {
-            return Localization.Instance.GetText( "PlayModeDlg.NoPrerequisite\uFEFF" );
+            return Localization.Instance.GetText( "PlayModeDlg.NoPrerequisite" );
         }
 
         //Find the campaign ( which holds the adventure ) and the adventure ( which holds the preReqMode)
