@@ -180,6 +180,7 @@ public class AnalyticsManager : Singleton<AnalyticsManager>
 
     public void AttackBossEnd( int bossStage, int damageDealt ) {
         AnalyticsReport report = new AnalyticsReport("attackBossEnd");
+        report.addProperty("boss_stage", bossStage);
         report.addProperty("damage_dealt", damageDealt);
         AddHeadersAndSend( report );
     }
@@ -839,7 +840,7 @@ public class AnalyticsManager : Singleton<AnalyticsManager>
         if (roundIndex < teamStages.Count) {
             formation = teamStages [roundIndex].formation;
         }
-        var units = teamStages [roundIndex].units;
+        var units = roundIndex < teamStages.Count ? teamStages [roundIndex].units : null;
 
         AnalyticsReport report = new AnalyticsReport("startHeroBattle");
         combatID = profile.combatCount;
@@ -922,8 +923,8 @@ public class AnalyticsManager : Singleton<AnalyticsManager>
 
     public void TutorialComplete() {
         AnalyticsReport report = new AnalyticsReport( "af_tutorial_completion" );
-        report.addProperty( "af_success ", true );
-        report.addProperty( "af_content_id ", string.Empty );
+        report.addProperty( "af_success", true );
+        report.addProperty( "af_content_id", string.Empty );
         AddHeadersAndSend( report, true, true );
     }
 
