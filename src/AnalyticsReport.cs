@@ -64,6 +64,6 @@ public class AnalyticsReport
 			sb.Append(properties[i][1]);
 			sb.Append(")");
 		}
-		return string.Format(sb.ToString());
+		return sb.ToString();
 	}
 }
