@@ -54,10 +54,9 @@ public class BActiveTurn {
 
     public List<IUnitView> GetTargets(int targetSetIndex) {
         var ret = new List<IUnitView>();
-        foreach (var applyToSet in turn.applyToSet) {
-            foreach (var unitAction in applyToSet.unitActions) {
-                ret.Add(gc.GetUnitView(unitAction.unitModel));
-            }
+        var applyToSet = turn.applyToSet[targetSetIndex];
+        foreach (var unitAction in applyToSet.unitActions) {
+            ret.Add(gc.GetUnitView(unitAction.unitModel));
         }
 
         return ret;
@@ -65,10 +64,9 @@ public class BActiveTurn {
 
     public List<BUnitView> GetTargetViews(int targetSetIndex) {
         var ret = new List<BUnitView>();
-        foreach (var applyToSet in turn.applyToSet) {
-            foreach (var unitAction in applyToSet.unitActions) {
-                ret.Add(gc.GetUnitView(unitAction.unitModel));
-            }
+        var applyToSet = turn.applyToSet[targetSetIndex];
+        foreach (var unitAction in applyToSet.unitActions) {
+            ret.Add(gc.GetUnitView(unitAction.unitModel));
         }
 
         return ret;
