@@ -547,7 +547,7 @@ public class BApplySkillModelBuilder
         float updatedAttacker = DataAsset.Instance.def.formulas.UpdateAttackerAttack(attacker.level, defender.level, attackerAttack);
 
         // Attack/Def damage multiplier
-        float attackDefenseMultiplier = DataAsset.Instance.def.formulas.CalcAttackDefenseDamageMultiplier(attackerAttack, defenderDefense);
+        float attackDefenseMultiplier = DataAsset.Instance.def.formulas.CalcAttackDefenseDamageMultiplier(updatedAttacker, defenderDefense);
         attacker.CombatModel.DebugMessage("Attack/Def Damage Multiplier: " + (attackDefenseMultiplier + 1).ToString("0.0%"));
 
         float paramPenetration = attacker.stats.penetration.GetRes(damageType) + CalcFieldParamValue(skill, effect, EffectModelParamType.Penetration);
@@ -622,7 +622,7 @@ public class BApplySkillModelBuilder
 	            bool reflectHighResistance;
 	            DamageType reflectDamageType = (reflect.damageType == DamageType.None) ? damageType : reflect.damageType;
 	            float paramReflectDamagePenetration = attacker.stats.penetration.GetRes(reflectDamageType);
-                reflectedDamageAmount = attacker.CalcRes(reflectedDamageAmount, damageType,
+                reflectedDamageAmount = attacker.CalcRes(reflectedDamageAmount, reflectDamageType,
                                                          out reflectHighResistance, paramReflectDamagePenetration);
 
 	            dealDamageCommand.AddReflectDamage(Mathf.CeilToInt(reflectedDamageAmount), reflectDamageType);
@@ -637,7 +637,7 @@ public class BApplySkillModelBuilder
                 DamageType reflectDamageType = (reflect.damageType == DamageType.None) ? damageType : reflect.damageType;
                 float paramReflectDamagePenetration = attacker.stats.penetration.GetRes(reflectDamageType);
 
-                reflectedDamageAmount = attacker.CalcRes(reflectedDamageAmount, damageType,
+                reflectedDamageAmount = attacker.CalcRes(reflectedDamageAmount, reflectDamageType,
                                                             out reflectHighResistance, paramReflectDamagePenetration);
 
                 dealDamageCommand.AddReflectDamage(Mathf.CeilToInt(reflectedDamageAmount), reflectDamageType);
@@ -1127,7 +1127,7 @@ public class BApplySkillModelBuilder
 			{
 	                BSummonCommand cmd = new BSummonCommand();
 	                int level = caster.level - 2;
-	                if(level < 0) {
+	                if(level < 1) {
 	                    level = 1;
 	                }
                 TeamMemberDef member = cmd.BuildTombstoneTeamMemberDef(level, UnitCode.Zombie, caster);
