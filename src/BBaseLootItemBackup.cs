@@ -36,6 +36,14 @@ public class BBaseLootItemBackup : MonoBehaviour, IPointerExitHandler, IPointerD
 
     private bool showBonusTxtAnimation = false;
 
+    private bool qtyLayoutSaved = false;
+    private TextAlignmentOptions qtyAlignment;
+    private float qtyFontSize;
+    private float qtyCharacterSpacing;
+    private float qtyLineSpacing;
+    private Vector2 qtyAnchoredPosition;
+    private Vector2 qtySizeDelta;
+
     private float messagePopupDistance = 110f;
 
     public GameObject scaleMeObj;
@@ -134,8 +142,28 @@ public class BBaseLootItemBackup : MonoBehaviour, IPointerExitHandler, IPointerD
 
         LootType lootType = reward.GetLootType();
 
+        if (!qtyLayoutSaved)
+        {
+            qtyAlignment = itemQtyTxt.alignment;
+            qtyFontSize = itemQtyTxt.fontSize;
+            qtyCharacterSpacing = itemQtyTxt.characterSpacing;
+            qtyLineSpacing = itemQtyTxt.lineSpacing;
+            qtyAnchoredPosition = itemQtyTxt.rectTransform.anchoredPosition;
+            qtySizeDelta = itemQtyTxt.rectTransform.sizeDelta;
+            qtyLayoutSaved = true;
+        }
+
+        itemQtyTxt.alignment = qtyAlignment;
+        itemQtyTxt.fontSize = qtyFontSize;
+        itemQtyTxt.characterSpacing = qtyCharacterSpacing;
+        itemQtyTxt.lineSpacing = qtyLineSpacing;
+        itemQtyTxt.rectTransform.anchoredPosition = qtyAnchoredPosition;
+        itemQtyTxt.rectTransform.sizeDelta = qtySizeDelta;
+
         itemQtyTxt.text = LootUtil.FormatQty(reward);
         itemQtyTxt.gameObject.SetActive(!string.IsNullOrEmpty(itemQtyTxt.text));
+
+        showBonusTxtAnimation = false;
 
         if (reward.GetBonusQuantity() > 0)
         {
