@@ -46,9 +46,9 @@ public class BCameraShake : MonoBehaviour
             offset.y = Mathf.PerlinNoise(0, shakeCountdown * frequency) * yShakeAmount * start;
 
 			camTransform.localPosition = originalPos + offset;
-            // Dividing by timeScale turns the scaled delta back into real time, so slow motion
+            // Using the unscaled delta counts down in real time, so slow motion
             // does not lengthen the shake.
-            shakeCountdown -= Time.deltaTime / Time.timeScale;
+            shakeCountdown -= Time.unscaledDeltaTime;
 
             if (shakeCountdown <= 0)
             {
