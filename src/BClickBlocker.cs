@@ -8,7 +8,7 @@ public class BClickBlocker : MonoBehaviour {
 
     Button displayedBtn;
     List<Transform> viewItems = new List<Transform>();
-    List<Transform> viewCloneItems;
+    List<Transform> viewCloneItems = new List<Transform>();
 
     public void ShowBlockBtn() {
         btnBlock.gameObject.SetActive(true);
