@@ -131,7 +131,7 @@ public class BCombatModel
         p2Team.soulSkillCharge.GameTimeUpdate(duration);
 
 
-        if (turnDurations.Count > maxTurnDurations)
+        if (turnDurations.Count >= maxTurnDurations)
         {
             turnDurations.RemoveAt(0);
         }
@@ -429,10 +429,12 @@ public class BCombatModel
             if(alive == 0)
             {
                 Debug.LogError("TimestepUntilReadySkillsFound You killed everyone with active skills. Some units without skills still exist (debugging)");
+                break;
             }
             if (iterations > 300)
             {
                 Debug.LogError("TimestepUntilReadySkillsFound index");
+                break;
             }
             iterations++;
         }
@@ -548,6 +550,8 @@ public class BCombatModel
         else // otherwise get the next regular skill
         {
             skill = GetNextSkill();
+            if (skill == null)
+                return null;
             skill.StartCooldown();
         }
 
@@ -585,6 +589,8 @@ public class BCombatModel
         while (turn == null)
         {
             skill = GetNextSkill();
+            if (skill == null)
+                return null;
             skill.StartCooldown();
             turn = turnBuilder.BuildFromSkillModel(skill);
             if (iterations > 30)
@@ -603,7 +609,8 @@ public class BCombatModel
         
         if(turn.skillAsset.skillType == SkillType.Soul)
         {
-            turn.owner.usedSoulSkillCount++;
+            if (!applyingRequestedSoulSkill)
+                turn.owner.usedSoulSkillCount++;
             turn.owner.team.soulSkillCharge.UsedSoulSkill(turn.owner.unitAsset.soulSkillCost);
         }
         else
