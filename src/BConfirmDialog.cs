@@ -132,6 +132,7 @@ public class BConfirmDialog : BMenu{
 	
 	protected void PositionBackBtn(){
 		//Depends on dialog's anchors and pivots, so this code shouldn't break if anchors / pivots are changed.
+		backBtn.gameObject.SetActive(true);
 		Canvas.ForceUpdateCanvases();
 		
 		RectTransform resizeableBGRectTransform = resizeableBG.GetComponent<RectTransform>();
