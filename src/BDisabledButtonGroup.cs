@@ -112,7 +112,11 @@ public class BDisabledButtonGroup
             }
         }
         foreach (Toggle tog in disabledToggles) {
-			tog.interactable = true;
+			if (!tog.IsDestroyed()) {
+				tog.interactable = true;
+			}
 		}
+        disabledButtons.Clear();
+        disabledToggles.Clear();
     }
 }
