@@ -789,7 +789,7 @@ public class BGameControllerView : MonoBehaviour
 	        if (stageIndex != 0 && !IsReplay()) {
 				BTurnData turnData = CreateMultiplayerTurn();
 				turnData.requestedSoulSkillIndex = 255;
-				multiplayerController2.SendTurn( CreateMultiplayerTurn() );
+				multiplayerController2.SendTurn( turnData );
 	        }
 
             if (!IsReplay())
