@@ -57,7 +57,7 @@ public class BHPBarBuff {
 	
 	public void Dec() {
 		count--;
-		if (count == 0 && icon != null) {
+		if (count == 0 && !hasFixed && icon != null) {
 			icon.gameObject.SetActive(false);
 		}
 	}
