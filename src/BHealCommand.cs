@@ -16,8 +16,10 @@ public class BHealCommand : BBaseCommand {
 	public override void Apply (BUnitModel target) { 			
 		float healAmount2 = healAmount;
 
-		healAmount2 += skill.owner.stats.extraHealHP;
-		healAmount2 *= (1f + skill.owner.stats.extraHealPercent);
+		if (skill != null) {
+			healAmount2 += skill.owner.stats.extraHealHP;
+			healAmount2 *= (1f + skill.owner.stats.extraHealPercent);
+		}
 
 		healAmount2 = PvpSyncUtil.FixFloat(healAmount2);
 
