@@ -34,7 +34,7 @@ public class BHealthRegenCommand : BRepeatTurnsCommand {
 		int healAmount2 = Mathf.CeilToInt(finalHealAmount);
 
 		healAmount = target.Heal(skill.owner, healAmount2);
-		healAmounts.Add(healAmount2);
+		healAmounts.Add(healAmount);
 
 		target.TriggerProcessCommand(this);
 
