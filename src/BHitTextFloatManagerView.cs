@@ -257,7 +257,7 @@ public class BHitTextFloatManagerView : MonoBehaviour
 		var hitText = GetPooledItem();
 
 		Vector3 pos = actor.armature.transform.position;
-		pos.y += actor.unitAsset.bounds.height;
+		pos.y += actor.unitAsset.bounds.height + yOffset;
 
 		hitText.Display(hitTextTimer, type, pos, msg, damageType, isCrit, isResist, isSub, GetTheme(type));
 	}
