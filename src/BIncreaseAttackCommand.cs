@@ -83,7 +83,7 @@ public class BIncreaseAttackCommand : BBaseCommand {
 					+ " " + skill.stats.increaseAttackEffect.ToString("0%"), true);
 			}
 
-			target.TriggerProcessCommand(this);
+			target.TriggerUndoCommand(this);
 		}
 	}
 
