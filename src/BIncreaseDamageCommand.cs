@@ -61,7 +61,7 @@ public class BIncreaseDamageCommand : BBaseCommand
 						continue;
 					}
 
-					before = skill.stats.increaseDamage;
+					before = skill.stats.damageMultiplier;
 					skill.stats.damageMultiplier += damageIncrease;
 					target.CombatModel.DebugCmdMessage(this, target, "Start Inc Damage (" + skillCode + ") " + before.ToString("0%") + " => " + skill.stats.damageMultiplier.ToString("0%"));
 				}
@@ -120,7 +120,7 @@ public class BIncreaseDamageCommand : BBaseCommand
 						continue;
 					}
 
-					before = skill.stats.increaseDamage;
+					before = skill.stats.damageMultiplier;
 					skill.stats.damageMultiplier -= damageIncrease;
 					target.CombatModel.DebugCmdMessage(this, target, "End Inc Damage (" + skillCode + ") " + before.ToString("0%") + " => " + skill.stats.damageMultiplier.ToString("0%"));
 				}
