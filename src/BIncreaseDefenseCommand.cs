@@ -81,7 +81,7 @@ public class BIncreaseDefenseCommand : BBaseCommand
 				s.stats.increaseDefenseEffect -= defenseIncrease;
 				target.CombatModel.DebugCmdMessage(this, target, " Dec " + code + " " + s.stats.increaseDefenseEffect.ToString("0%"));
 			}
-			target.TriggerProcessCommand(this);
+			target.TriggerUndoCommand(this);
 		}
 	}
 
