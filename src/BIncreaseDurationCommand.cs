@@ -63,11 +63,11 @@ public class BIncreaseDurationCommand : BBaseCommand
 			skill.stats.increaseDuration -= durationIncrease;
 			target.CombatModel.DebugCmdMessage(this, target, "Dec duration " + skillCode + " " + durationIncrease + " seconds");
 		}
-		target.TriggerProcessCommand(this);
+		target.TriggerUndoCommand(this);
 	}
 
 	public override bool IsBuff { get	{ return true; } }
-	public override string FormatBuff() { return Localization.Instance.GetFormatedText("Combat.Info.IncreaseSkillDuration", "Value", durationIncrease.ToString("0%")); }
+	public override string FormatBuff() { return Localization.Instance.GetFormatedText("Combat.Info.IncreaseSkillDuration", "Value", durationIncrease.ToString("0.0")); }
 	public override CommandBuffType BuffType { get { return CommandBuffType.Time; } }
 	public override void UpdateDebugInfo()
 	{
