@@ -17,6 +17,7 @@ public class BMatchPosition : MonoBehaviour
         }
         else if (unit.unitAsset.IsMainBoss())
         {
+            this.target = null;
             this.targetPos = unit.defaultPosition;
         }
         else
