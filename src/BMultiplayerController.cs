@@ -219,7 +219,8 @@ public class BMultiplayerController
                     
                         DestroyRelay();
 
-                        OnCancel(this);
+                        if (OnCancel != null)
+                            OnCancel(this);
                         return;
                     }
 
@@ -305,7 +306,8 @@ public class BMultiplayerController
 
             DestroyRelay();
             
-            OnCancel(this);
+            if (OnCancel != null)
+                OnCancel(this);
         }
 	}
 
