@@ -14,7 +14,7 @@ public class BPassiveSkillHPTrigger
 	
 	public void UnitHPChanged(float hpPercent)
 	{
-		if (!this.isOn && hpPercent < triggerOnHpLessThanPercent)
+		if (!this.isOn && hpPercent < triggerOnHpLessThanPercent && hpPercent > 0)
 		{
 			isOn = true;
 			cmd.Apply(owner);
