@@ -105,6 +105,7 @@ public class BPassiveSkillModelBuilder
                 foreach (EffectModelDef effect in group.effects)
                 {
                     
+                    cmd = null;
                     switch (effect.op)
                     {
                         case EffectModelOp.IncreaseDodgeChance:
