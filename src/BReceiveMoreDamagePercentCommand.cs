@@ -80,7 +80,7 @@ public class BReceiveMoreDamagePercentCommand : BBaseCommand
                 skill.stats.receiveMoreDamagePercent -= receiveMoreDamagePercent;
                 target.CombatModel.DebugCmdMessage(this, target, "End receiveMoreDamagePercent effect (" + skillCode + ") " + startValue.ToString("0%") + " => " + skill.stats.receiveMoreDamagePercent.ToString("0%"), true);
             }            
-            target.TriggerProcessCommand(this);
+            target.TriggerUndoCommand(this);
         }
     }
 
