@@ -85,7 +85,7 @@ public class BReduceAttackCommand : BBaseCommand
                 skill.stats.reduceAttackPercent -= reduceAttackAmount;
                 target.CombatModel.DebugCmdMessage(this, target, "End reduceAttackPercent effect (" + skillCode + ") " + startValue.ToString("0%") + " => " + skill.stats.reduceAttackPercent.ToString("0%"), true);
             }            
-            target.TriggerProcessCommand(this);
+            target.TriggerUndoCommand(this);
         }
     }
 
