@@ -24,7 +24,7 @@ public class BReduceDefenseCommand : BBaseCommand
         this.defenseDec = defenseDec - (defenseDec * skill.stats.reduceDefenseEffectPercent);
         if (this.defenseDec < 0)
         {
-            this.defenseDec = 1.0f;
+            this.defenseDec = 0f;
         }
     }
 
