@@ -111,7 +111,7 @@ public class BReplay
         int stages = 0;
         foreach (var state in roundStates)
         {
-            bool won = (controlLeftSide && state == RoundState.P1Won) || (!controlLeftSide && state != RoundState.P2Won);
+            bool won = (controlLeftSide && state == RoundState.P1Won) || (!controlLeftSide && state == RoundState.P2Won);
             if (won)
             {
                 stages++;
