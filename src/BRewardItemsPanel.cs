@@ -125,7 +125,7 @@ public class BRewardItemsPanel : MonoBehaviour
 			} 
 
 			//disable unused pool items
-			lootItems[i].gameObject.SetActive(i < rewards.Count);
+			lootItems[i].gameObject.SetActive(i < maxItemsPerScreen && i < rewards.Count - rewardIndex);
 		}
 
 		//set new pool values
