@@ -74,6 +74,7 @@ public class BSkillStackUI : MonoBehaviour
 		if (refreshCountdown < 0.0f)
 		{
 			refreshCountdown = 1.0f / refreshRate;	
+			DisplayStack();
 		}
 	}
 
