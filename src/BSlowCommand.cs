@@ -17,6 +17,7 @@ public class BSlowCommand : BBaseCommand
 		BSlowCommand c = new BSlowCommand();
 		c.cooldownSlowAmount = cooldownSlowAmount;
 		c.isPercent = isPercent;
+		c.skillTest = skillTest;
         c.initialCooldownDurationDeltas = new List<float>();
         c.initialCooldownDurationDeltas.AddRange(initialCooldownDurationDeltas);
         c.recoveryDurationDeltas = new List<float>();
