@@ -340,7 +340,7 @@ public class BTargetingModel
             rowCounts[validUnit] = 0;
             foreach (BUnitModel unit in allTargets)
             {
-                if (unit.teamMember.column == validUnit.teamMember.column && validUnit.IsAlive())
+                if (unit.teamMember.column == validUnit.teamMember.column && unit.IsAlive())
                 {
                     rowCounts[validUnit]++;
                 }
