@@ -329,7 +329,7 @@ public class BTeamModel
                     return true;
                 }
 
-                if (!checkDeadUnits && !unit.IsAlive() && unit.unitAsset.unitType != UnitType.Summon && !unit.IsInGraveyard())
+                if (checkDeadUnits && !unit.IsAlive() && unit.unitAsset.unitType != UnitType.Summon && !unit.IsInGraveyard())
                 {
                     row = r;
                     col = c;
