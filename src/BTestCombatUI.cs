@@ -30,6 +30,10 @@ public class BTestCombatUI : MonoBehaviour
             instance = this;
             DontDestroyOnLoad(this.gameObject);
         }
+        else if (instance != this)
+        {
+            Destroy(this.gameObject);
+        }
     }
 
     public void StartTest ()
