@@ -336,6 +336,12 @@ public class BTurnDataByteList
                 frameCount.Add(repeatFrameCount);
                 repeatFrameCount = 1;
             }
+            else if (repeatFrameCount == 255)
+            {
+                dataList.Add(data);
+                frameCount.Add(repeatFrameCount);
+                repeatFrameCount = 1;
+            }
             else
             {
                 repeatFrameCount++;
