@@ -129,7 +129,7 @@ public class BUIBossHUD : MonoBehaviour
 				bracketCount = 1;
 			lblPrevHpCount.text = hpBarCount.ToString();
 			lblHpCount.text = bracketCount.ToString();
-			hpBarCount = bracketCount;
+			hpBarCount = GetBracketCount();
 			hudAnimator.SetTrigger("HeartBreak");
 		}
 	}
