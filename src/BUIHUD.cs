@@ -666,7 +666,7 @@ public class BUIHUD : MonoBehaviour
         {
             if (gameController.isMultiplayer && gameController.turnIndex >= 1 || (gameController.gameMode == GameMode.AttackTower || (gameController.gameMode == GameMode.WizardsTower && SessionData.Instance.isWizardTowerBossFight) || gameController.gameMode == GameMode.BossPortal))
             {
-                if(!gameController.isMultiplayer && startRealtimeSinceStartup == 0) // Just started playing
+                if(!gameController.isMultiplayer && !enableCountdownTimer) // Just started playing
                 {
                     enableCountdownTimer = true;
                     startRealtimeSinceStartup = Time.realtimeSinceStartup; // For the timer to start countdown on turn index 1, for tower
