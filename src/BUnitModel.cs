@@ -667,19 +667,19 @@ public int ApplyDamage(BUnitModel attacker, BSkillModel skill, DamageType damage
 	}
 	this.hp -= damageAmount;
 	
-	if(this.hero != null)
+	if(attacker.hero != null)
 	{
-		this.hero.lifetimeStats.totalDamageDealt += damageAmount;
+		attacker.hero.lifetimeStats.totalDamageDealt += damageAmount;
 		
-		if(damageAmount > this.hero.lifetimeStats.biggestHit)
+		if(damageAmount > attacker.hero.lifetimeStats.biggestHit)
 		{
-			this.hero.lifetimeStats.biggestHit = damageAmount;
+			attacker.hero.lifetimeStats.biggestHit = damageAmount;
 		}
 	}
 	
-	if(attacker.hero != null)
+	if(this.hero != null)
 	{
-		attacker.hero.lifetimeStats.totalDamageReceived += damageAmount;
+		this.hero.lifetimeStats.totalDamageReceived += damageAmount;
 	}
 	attacker.team.soulSkillCharge.AttackTarget(skill, attacker, damageAmount);
 	this.team.soulSkillCharge.Attacked(this, damageAmount);

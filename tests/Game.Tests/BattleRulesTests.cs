@@ -69,6 +69,13 @@ public class BattleRulesTests
         int crit = Strike((fighter, ogre) => fighter.stats.critChance = 1f);
         Assert.InRange(crit, hit * 2 - 1, hit * 2 + 1); // critDamageMultiplier 2
         Assert.True(Strike((fighter, ogre) => ogre.stats.defense += 100) < hit);
+
+        // with the profile's hero behind the unit, as the battle screen puts it, the hero's lifetime stats count the hit
+        Hero hero = Secure.PlayerProfile.Instance.GetHero(UnitCode.Fighter);
+        int dealt = Strike((fighter, ogre) => fighter.hero = hero);
+        Assert.Equal(dealt, hero.lifetimeStats.totalDamageDealt);
+        Assert.Equal(dealt, hero.lifetimeStats.biggestHit);
+        Assert.Equal(0, hero.lifetimeStats.totalDamageReceived);
     }
 
     [Fact]
