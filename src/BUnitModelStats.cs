@@ -624,6 +624,8 @@ public class BUnitModelStats {
 		ret.damageMultiplier = damageMultiplier;
 		ret.damageBonus = damageBonus;
 		ret.nextAttackExtraDamageAmount = nextAttackExtraDamageAmount;
+		ret.nextAttackExtraDamagePercent = nextAttackExtraDamagePercent;
+		ret.critDamageMultiplier = critDamageMultiplier;
 		ret.reduceNextAttackDamagePercent = reduceNextAttackDamagePercent;
 		ret.nextTurnIncreasesDodgeChance = nextTurnIncreasesDodgeChance;
 		ret.agroCount = agroCount;
@@ -674,6 +676,10 @@ public class BUnitModelStats {
 		foreach (var item in increaseAttackDamageForTargetList)
 		{
 			ret.increaseAttackDamageForTargetList.Add(item.Clone(cloneCombat));
+		}
+		foreach (var item in damageTypeCounters)
+		{
+			ret.AddDamageTypeCounter(item.conditionDamageTypes, item.minDamage, item.maxDamage, item.counterDamageType);
 		}
 		ret.receiveMoreDamagePercent = receiveMoreDamagePercent;
 		ret.reduceTargetsDefenceOnAttackPercent = reduceTargetsDefenceOnAttackPercent;
