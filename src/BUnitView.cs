@@ -142,17 +142,17 @@ public class BUnitView : MonoBehaviour, IUnitView
 			{
 				case DamageType.Poison:
 					poisonDOTEffect.AddEffect();
-					aliments.End(BUnitViewColorEffectType.Poison);
+					aliments.Start(BUnitViewColorEffectType.Poison);
 					break;
 				case DamageType.Shadow:
 					shadowDOTEffect.AddEffect();
-					aliments.End(BUnitViewColorEffectType.Shadow);
+					aliments.Start(BUnitViewColorEffectType.Shadow);
 					break;
 				case DamageType.Physical:
-					aliments.End(BUnitViewColorEffectType.PhysicalDOT);
+					aliments.Start(BUnitViewColorEffectType.PhysicalDOT);
 					break;
 				default:
-					aliments.End(BUnitViewColorEffectType.PhysicalDOT);
+					aliments.Start(BUnitViewColorEffectType.PhysicalDOT);
 					break;
 			}
 		}
@@ -1062,7 +1062,10 @@ public class BUnitView : MonoBehaviour, IUnitView
 			Debug.LogError("Missing prefab");
 		}
 		Transform transform = UnityEngine.Object.Instantiate(prefab, position, Quaternion.identity);
-		transform.SetParent(localTransform);
+		if (attach)
+		{
+			transform.SetParent(localTransform);
+		}
 		BParticleSystemAutoDestroy bParticleSystemAutoDestroy = transform.gameObject.GetComponent<BParticleSystemAutoDestroy>();
 		if (bParticleSystemAutoDestroy == null)
 		{
@@ -1092,7 +1095,8 @@ public class BUnitView : MonoBehaviour, IUnitView
 	
 	public void StartStageHACK()
 	{
-		for (int i = 0; i < unitModel.passiveSkills.Count; i++)
+		int count = unitModel.passiveSkills.Count;
+		for (int i = 0; i < count; i++)
 		{
 			BSkillModel bSkillModel = unitModel.passiveSkills[i];
 			foreach (SkillApplyToGroup item in bSkillModel.skillAsset.applyTo)
@@ -1100,6 +1104,8 @@ public class BUnitView : MonoBehaviour, IUnitView
 				if (item.team == TeamFilter.Enemy)
 				{
 					unitModel.passiveSkills.RemoveAt(i);
+					i--;
+					count--;
 					BPassiveSkillModelBuilder.CreatePassiveSkills(unitModel, bSkillModel.skillAsset, bSkillModel.skillLevel);
 					break;
 				}
