@@ -81,7 +81,9 @@ public class BUnitViewColorEffect {
 			return;
 		}
 
-		aliments.RemoveAt(aliments.Count - 1);
+		if (!aliments.Remove(aliment)) {
+			return;
+		}
 
 		if (aliments.Count > 0) {
 			owner.armature.baseColor = GetColor(aliments[aliments.Count - 1]);
@@ -92,6 +94,7 @@ public class BUnitViewColorEffect {
 
 	public void Cure() {
 		owner.armature.baseColor = GetBaseColor();
+		aliments.Clear();
 		StunDelta( -totalStunCount);
 	}
 }
