@@ -56,7 +56,7 @@ public class BattleHistoryDialog : Menu {
     /// </summary>
     public bool ProcessLoot() {
         if(rewards != null && rewards.HasLoot()) {
-            Menus.Instance.rewardItemsDialog.Open(rewards, Localization.Instance.GetText("BattleHistoryDlg.ClaimRewardsHeading\uFEFF"));
+            Menus.Instance.rewardItemsDialog.Open(rewards, Localization.Instance.GetText("BattleHistoryDlg.ClaimRewardsHeading"));
             rewards = null;
             Secure.PlayerProfile.Instance.Save(true);
             return true;
@@ -123,7 +123,7 @@ public class BattleHistoryDialog : Menu {
         }
         
         winsIcon.sprite = winsSprites[1];
-        titleTxt.text = Localization.Instance.GetText("BattleHistoryDlg.TowerAttacked\uFEFF");
+        titleTxt.text = Localization.Instance.GetText("BattleHistoryDlg.TowerAttacked");
         winsLabelTxt.text = Localization.Instance.GetText("BattleHistoryDlg.SuccessfullyDefended");
         totalWinsTxt.text = wins + "/" + history.Count;
 
