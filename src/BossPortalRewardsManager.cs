@@ -234,8 +234,11 @@ public class BossPortalRewardsManager : MonoBehaviour
 
 		this.pnlRecordScroller.Display(rewardDatas.ToArray());
 
-		int scrollTo = gameEvent.claimedMilestoneCount;
-		this.pnlRecordScroller.ScrollToRecordIndex(scrollTo);
+		if (gameEvent != null)
+		{
+			int scrollTo = gameEvent.claimedMilestoneCount;
+			this.pnlRecordScroller.ScrollToRecordIndex(scrollTo);
+		}
 	}
 
 	public List<BossPortalRewardPane> GetBossPortalRewardPanes()
