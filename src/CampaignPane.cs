@@ -69,6 +69,10 @@ public class CampaignPane : MonoBehaviour
     /// it.
     /// </summary>
     bool timerEnabled = false;
+    /// <summary>
+    /// Texture created by the last dynamic icon load, released when replaced or on destroy.
+    /// </summary>
+    private Texture2D loadedTexture;
 
 
     //Cache stuff
@@ -113,6 +117,12 @@ public class CampaignPane : MonoBehaviour
 	void OnDisable(){
 		timerEnabled = false;
 		CancelInvoke("UpdateEventTimer");
+	}
+
+	void OnDestroy(){
+		if(loadedTexture != null){
+			Destroy(loadedTexture);
+		}
 	}
 	
 	void UpdateEventTimer(){
@@ -201,7 +211,7 @@ public class CampaignPane : MonoBehaviour
 			UpdateChests(true);
 			
 			//Make it clear to the player why the campaign is locked, and never mention the sku
-			popupDisplayer.titleStr = Localization.Instance.GetText("Campaign.Locked\uFEFF", null);
+			popupDisplayer.titleStr = Localization.Instance.GetText("Campaign.Locked", null);
             popupDisplayer.messageStr = campaign.GetLockedReason();
         }
     }
@@ -288,6 +298,10 @@ public class CampaignPane : MonoBehaviour
 			Texture2D texture = new Texture2D(1, 1, TextureFormat.ARGB32, false);
 			texture.LoadImage((byte[])bytes);
 			dynamicImg.texture = texture;
+			if(loadedTexture != null){
+				Destroy(loadedTexture);
+			}
+			loadedTexture = texture;
 		}, reason => {
 			//Silently ignore when no img is found
 		}).Then(() => {
