@@ -91,7 +91,6 @@ public class CampaignPanel : Menu
             CampaignPane pane = campaigns[i];
             if (pane.gameObject == null || pane.deleteMe) {
                 campaigns.Remove(pane);
-                i--;
             }
         }
 
