@@ -271,6 +271,11 @@ public class CatacombsMenu : Menu
 		}
 
 		string metric = currentGameEvent.eventID;
+		if (GameController.Instance.profile.LiNKAccount == null)
+		{
+			Menus.Instance.confirmDialog.ShowOk(Localization.Instance.GetText("Catacombs.LeaderboardDlg.Error"));
+			return;
+		}
 		// Requests the scores around the player's own in the metric named by the event ID, with 3
 		// passed as it stands. On error the message and error text are shown. Otherwise the above,
 		// equal and below groups are listed in that order, one score and its metadata per line.
