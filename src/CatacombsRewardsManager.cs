@@ -93,10 +93,13 @@ public class CatacombsRewardsManager : MonoBehaviour
 
         pnlRecordScroller.Display(minigameRewards.ToArray());
 
-        int claimedReward1 = gameEvent.claimedMilestoneCount;
-        // Uses the claimed count as the record index. Since records are in bracket order, this
-        // lands on the first unclaimed bracket.
-        pnlRecordScroller.ScrollToRecordIndex(claimedReward1);
+        if (gameEvent != null)
+        {
+            int claimedReward1 = gameEvent.claimedMilestoneCount;
+            // Uses the claimed count as the record index. Since records are in bracket order, this
+            // lands on the first unclaimed bracket.
+            pnlRecordScroller.ScrollToRecordIndex(claimedReward1);
+        }
     }
 
     public List<CatacombsRewardPane> GetCatacombsRewardPanes()
