@@ -156,7 +156,7 @@ public class CharacterTrainingPanel : MonoBehaviour
 
         if (hero.level >= Secure.PlayerProfile.Instance.lordLevel)
         {
-            return Localization.Instance.GetText("HeroDlg.Train.HigherKeeperLevelRequired");
+            return Localization.Instance.GetText("Heroes.HeroDlg.Train.HigherKeeperLevelRequired");
         }
 
         if (Secure.PlayerProfile.Instance.trainingPoints <= 0)
