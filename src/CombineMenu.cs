@@ -171,6 +171,12 @@ public class CombineMenu : Menu
 		// combineItem.
 		SetCombineItem(forItem);
 
+		foreach(CombineInventoryPane pane in inventoryItemPanes)
+		{
+			Destroy(pane.gameObject);
+		}
+		inventoryItemPanes.Clear();
+
 		inventoryItems = GetInventoryForType();
 		inventoryItems.Sort(DefaultSort);
 		
@@ -181,6 +187,8 @@ public class CombineMenu : Menu
 		// Clears slots left from an earlier opening; passing combineItem keeps the slot bonus
 		// checks on the new target.
 		ClearCombinerPanes();
+		UpdateCombineVis();
+		FilterInventoryItems();
 
 
         BNewTutorialManager.Instance.EnterCombineMenu();
