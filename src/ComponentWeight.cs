@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 [Serializable]
@@ -59,14 +60,14 @@ public class ComponentWeight
         string[] chanceParts = data.Split("+".ToCharArray());
         if (chanceParts.Length == 2)
         {
-            this.chanceBonus = float.Parse(chanceParts[0].Trim());
+            this.chanceBonus = float.Parse(chanceParts[0].Trim(), CultureInfo.InvariantCulture);
             data = chanceParts[1];
         }
 
         string[] advLevelMultiParts = data.Split("*".ToCharArray());
         if (advLevelMultiParts.Length == 2)
         {
-            this.advLevelMulti = float.Parse(advLevelMultiParts[1]);
+            this.advLevelMulti = float.Parse(advLevelMultiParts[1], CultureInfo.InvariantCulture);
         }
         else
         {
