@@ -109,9 +109,10 @@ public class ConfirmDialog : Menu
 			YesClickedEvent();
 		}
 
-		if (YesAction != null) YesAction();
-
+		Action action = YesAction;
 		RemoveEvents();
+
+		if (action != null) action();
 	}
 
 	public event ConfirmDialogEventHandler NoClickedEvent;
@@ -128,9 +129,10 @@ public class ConfirmDialog : Menu
 			NoClickedEvent();
 		}
 		
-		if (NoAction != null) NoAction();
-
+		Action action = NoAction;
 		RemoveEvents();
+
+		if (action != null) action();
 	}
 
 public event ConfirmDialogEventHandler OkClickedEvent;
@@ -147,9 +149,10 @@ public event ConfirmDialogEventHandler OkClickedEvent;
 		}
 
 		// The OK button runs the no action, because there is no separate OK action.
-		if (NoAction != null) NoAction();
-
+		Action action = NoAction;
 		RemoveEvents();
+
+		if (action != null) action();
 	}
 
 	/// <summary>
@@ -168,8 +171,9 @@ public event ConfirmDialogEventHandler OkClickedEvent;
 			OkClickedEvent();
 		}
 		
-		if (NoAction != null) NoAction();
-
+		Action action = NoAction;
 		RemoveEvents();
+
+		if (action != null) action();
 	}
 }
