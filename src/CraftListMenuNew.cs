@@ -50,8 +50,8 @@ public class CraftListMenuNew : Menu
     public GameObject content;
   
     /// <summary>
-    /// Panels are kept for the life of the menu and reused on later refreshes. They are looked up
-    /// by category number.
+    /// Panels are kept while the crafting type stays the same and reused on later refreshes. They
+    /// are looked up by category number.
     /// </summary>
     private List<CategoryPanel> categoryPanels = new List<CategoryPanel>();
     private CraftingType currentType = CraftingType.None;
@@ -99,6 +99,12 @@ public class CraftListMenuNew : Menu
     public void Open(CraftingType type)
     {
         showForHero = null;
+        if (currentType != type)
+        {
+            foreach (CategoryPanel panel in categoryPanels)
+                Destroy(panel.gameObject);
+            categoryPanels.Clear();
+        }
         // Set before Show because RefreshList and the icon and name lookups all read currentType.
         currentType = type;	
         SoundManager.PlaySFX(AudioEffectType.UI_CLICK1);	
@@ -462,7 +468,7 @@ public class CraftListMenuNew : Menu
     {
         // first find the index of the category
         int index = 0;
-        // Only weapon categories are searched. Armor and defence always give page 0.
+        // Weapon and armor categories are searched. Defence always gives page 0.
         switch (currentType)
         {
             case CraftingType.Weapon:
@@ -471,7 +477,8 @@ public class CraftListMenuNew : Menu
                 index = PlayerProfile.Instance.crafting.weaponCategoryRecipes.IndexOf(PlayerProfile.Instance.crafting.weaponCategoryRecipes.Find((WeaponCategoryRecipes recipe) => ((int)recipe.category) == categoryType));
                 break;
             case CraftingType.Armor:
-                return 0;
+                index = PlayerProfile.Instance.crafting.armorCategoryRecipes.IndexOf(PlayerProfile.Instance.crafting.armorCategoryRecipes.Find((ArmorCategoryRecipes recipe) => ((int)recipe.category) == categoryType));
+                break;
             case CraftingType.Defence:
                 return 0;
         }
@@ -491,11 +498,13 @@ public class CraftListMenuNew : Menu
     public void ShowForHero(Hero hero)
     {
         showForHero = hero;
-        // For Defence, showForCategory keeps its previous value.
+        // For Defence, no category is marked.
         if (currentType == CraftingType.Weapon)
             showForCategory = (int)(showForHero.unitAsset.weaponClassType);
         else if (currentType == CraftingType.Armor)
             showForCategory = (int)(showForHero.unitAsset.armorClassType);
+        else
+            showForCategory = -1;
 
         // The hero must be set before this call, because ShowCurrentPage uses it to decide which
         // banner gets the bubble.
