@@ -145,7 +145,7 @@ public class CraftedItemMenu : Menu
             // If no hero can use the item, a message is shown and the menu stays open.
             if (heroesEquippableOn.Count == 0)
             {
-                Menus.Instance.confirmDialog.ShowOk(Localization.Instance.GetText("CraftedItemDlg.EquipNoHeroes\uFEFF"));
+                Menus.Instance.confirmDialog.ShowOk(Localization.Instance.GetText("CraftedItemDlg.EquipNoHeroes"));
                 return;
             }
 
@@ -157,7 +157,7 @@ public class CraftedItemMenu : Menu
 				heroCodes.Add (asset.unitCode);
 			}
             // UnitSelectedToEquipOn is passed as the callback for the unit the player picks.
-            Menus.Instance.chooseUnitDialog.Open(Localization.Instance.GetText("CraftedItemDlg.EquipChooseHero\uFEFF"), 
+            Menus.Instance.chooseUnitDialog.Open(Localization.Instance.GetText("CraftedItemDlg.EquipChooseHero"), 
 			                                     UnitSelectedToEquipOn, 
 			                                     true,
 				                                 heroCodes,
