@@ -236,6 +236,7 @@ public class Crafting
 
     List<T> ValidateRecipes<T>(List<Recipe> recipes)
     {
+        recipes.Sort(SortByUnlockOrder);
         for(int i = 1; i < recipes.Count; i++) {
             Recipe cur = recipes[i];
             Recipe prev = recipes[i - 1];
@@ -248,7 +249,6 @@ public class Crafting
                 r.found = true;
         }
 
-        recipes.Sort(SortByUnlockOrder);
         allRecipes.AddRange(recipes);
         return recipes.OfType<T>().ToList();
     }
@@ -333,7 +333,7 @@ public class Crafting
             return -1;
         }
 
-        return 1;
+        return a.craftingRecipe.unlockOrder > b.craftingRecipe.unlockOrder ? 1 : 0;
     }
 
     //---Sorting into categorised recipes stuff
@@ -646,11 +646,12 @@ public class Crafting
             return;
         }
 
+        int gemCost = GetGemCostToFinishLearningRecipe(recipe);
         recipe.SetLearnt(profile, false);
         learningRecipeIDs[recipeType] = null;
         profile.quests.LearnCraftingRecipe();
 
-        Singleton<AnalyticsManager>.singleton.InstaLearnRecipe(RecipeToType(recipe).ToString(), recipe.Name, GetGemCostToFinishLearningRecipe(recipe));
+        Singleton<AnalyticsManager>.singleton.InstaLearnRecipe(RecipeToType(recipe).ToString(), recipe.Name, gemCost);
     }
 
     public void StopLearningRecipe(Recipe recipe)
@@ -782,7 +783,7 @@ public class Crafting
 			Singleton<AnalyticsManager>.singleton.forgeItem (((item as Unit).unitAsset.unitCode).ToString(), lvlToCraft, AnalyticsManager.ItemTypes.Defense, goldSpent);
         }
 
-        int pointsToAdd = Mathf.RoundToInt(data.def.heroicData.GetHeroicPoints(HeroicPointsType.CraftAnItem).points * lvlToCraft / (int)profile.lordLevel);
+        int pointsToAdd = Mathf.RoundToInt((float)(data.def.heroicData.GetHeroicPoints(HeroicPointsType.CraftAnItem).points * lvlToCraft) / (int)profile.lordLevel);
         Secure.PlayerProfile.Instance.heroicMissions.AddPendingPoints(pointsToAdd);
         profile.Save();
 
