@@ -173,7 +173,7 @@ public class DEAdventure
 
 	public void Write(BinaryWriter writer)
 	{
-		writer.Write(name);
+		writer.Write(name ?? string.Empty);
 		// shorts
 		writer.Write((short)order);
 		writer.Write((short)advLevel);
