@@ -89,9 +89,11 @@ public class DECampaign
 	{
 		DECampaign c = new DECampaign();
 		c.uniqueID = this.uniqueID;
+		c.dayTimestamp = this.dayTimestamp;
+		c.dateCrated = this.dateCrated;
 		c.campaignName = this.campaignName;
 		c.maxPartySize = this.maxPartySize;
-		c.requiredHeroes = this.requiredHeroes;
+		c.requiredHeroes = new List<UnitCode>(this.requiredHeroes);
 		c.maxHeroes = this.maxHeroes;
 		c.minKeeperLevel = this.minKeeperLevel;
 		c.maxMonsters = this.maxMonsters;
@@ -100,7 +102,10 @@ public class DECampaign
 		c.icon = this.icon;
 		c.lockedIcon = this.lockedIcon;
 		c.backgroundType = this.backgroundType;
+		c.defaultAdvBackgroundType = this.defaultAdvBackgroundType;
 		c.bgMusic = this.bgMusic;
+		c.customUnits = new List<DEUnit>(this.customUnits);
+		c.customUnitIDIndex = this.customUnitIDIndex;
 
 		c.adventures = new List<DEAdventure>();
 		foreach(DEAdventure adv in this.adventures)
@@ -351,17 +356,20 @@ public class DECampaign
 		maxPartySize   = reader.ReadInt16();
 		// version 6  - added new maxpartysize settings
 
-		int requiredHeroesCount = reader.ReadInt16();
-		requiredHeroes = new List<UnitCode>();
-		for(int i = 0; i < requiredHeroesCount; i++)
+		if(version >= 6)
 		{
-			requiredHeroes.Add((UnitCode)reader.ReadInt16());
-		}
+			int requiredHeroesCount = reader.ReadInt16();
+			requiredHeroes = new List<UnitCode>();
+			for(int i = 0; i < requiredHeroesCount; i++)
+			{
+				requiredHeroes.Add((UnitCode)reader.ReadInt16());
+			}
 
-		maxHeroes     = reader.ReadInt16();
-		minKeeperLevel     = reader.ReadInt16();
-		maxMonsters   = reader.ReadInt16();
-		maxMachines   = reader.ReadInt16();
+			maxHeroes     = reader.ReadInt16();
+			minKeeperLevel     = reader.ReadInt16();
+			maxMonsters   = reader.ReadInt16();
+			maxMachines   = reader.ReadInt16();
+		}
 		//---------------------
 		defaultAdvIconURL  = reader.ReadString();
 		icon  = reader.ReadString();
