@@ -200,7 +200,7 @@ public class DESkill
 		{
 			Debug.LogError("Different apply to counts not supported yet");
 		}
-		for(int i = 0;i < skillAsset.applyTo.Count;++i)
+		for(int i = 0;i < Math.Min(skillAsset.applyTo.Count, applyToGroups.Count);++i)
 		{
 			if(!applyToGroups[i].IsEqual(skillAsset.applyTo[i]))
 			{
