@@ -451,7 +451,7 @@ public class DEUnit
 	//This resets the unit stats and then fills in the overridden ones
 	public void ReadOverride(BinaryReader reader, int version)
 	{
-		baseUnitCode = (UnitCode)reader.ReadInt32();
+		SetUnitCode((UnitCode)reader.ReadInt32());
 		UnitAsset unitAsset = BaseUnitAsset;
 		
 		int numDisabledBaseSkills = reader.ReadByte();
