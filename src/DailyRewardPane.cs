@@ -30,6 +30,8 @@ public class DailyRewardPane : MonoBehaviour
 
     private Action CallOnEnd;
 
+    private Texture2D loadedTexture;
+
     private static float CACHE_TIME_MINUTES = 44640; // 31 days in minutes
     /// <summary>
     /// Static, so every tile shares one cache and a key fetched by one tile is reused by the
@@ -64,6 +66,11 @@ public class DailyRewardPane : MonoBehaviour
             // A 1x1 placeholder; LoadImage replaces its size and pixels with the decoded image.
             Texture2D texture = new Texture2D(1, 1, TextureFormat.ARGB32, false);
             texture.LoadImage((byte[])bytes);
+            if (loadedTexture != null)
+            {
+                Destroy(loadedTexture);
+            }
+            loadedTexture = texture;
             image.texture = texture; // sets texture
         }, reason => {
         })
@@ -77,7 +84,7 @@ public class DailyRewardPane : MonoBehaviour
         dayTxt.text = Localization.Instance.GetFormatedText("DailyRewardsDlg.Item.Day", titleStr,day.ToString());
 
         // set drop contents
-        chestPopupDisplayer.chestName =Localization.Instance.GetFormatedText("DailyRewardsDlg.Item.Popup\uFEFF", titleStr , day.ToString());
+        chestPopupDisplayer.chestName =Localization.Instance.GetFormatedText("DailyRewardsDlg.Item.Popup", titleStr , day.ToString());
         // The popup reads its name and loot set from these fields, so they must be set before it
         // opens.
         chestPopupDisplayer.lootSet = skuDailyReward.GetLootSet();
