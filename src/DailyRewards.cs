@@ -40,6 +40,10 @@ public class DailyRewards
             {
                 this.currentMonthEvent = (SKUDailyRewardEvent)monthlyEvents[0];
             }
+            else
+            {
+                this.currentMonthEvent = null;
+            }
         }
 
         if(currentMonthEvent == null)
