@@ -63,6 +63,9 @@ public class DamageTypeUtil
 		if (b == DamageType.PhysicalAndElements)
 			return IsPhysicalOrElementType(a);
 
+		if (b == DamageType.Elements || b == DamageType.Magic)
+			return IsElementType(a);
+
 		return false;
 	}
 
