@@ -28,6 +28,7 @@ public class DebugReporter : IAnalyticsReporter
 		}
 		d = d.Remove(d.Length - 1);
 		d += "}";
+		Debug.Log("DebugReporter -> SendReport() " + d);
 	}
 	#endregion
 }
