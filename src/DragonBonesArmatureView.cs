@@ -253,6 +253,7 @@ public class DragonBonesArmatureView : MonoBehaviour, IDragonBonesArmature
         {
             this.animations = armature.Animation.AnimationList;
             // Goto the last animation we expected
+            this.ValidateAnimationIndex();
             string sAnim = this.animations[(int)this.animationIndex];
             this.armature = armature;
             this.ValidateAnimationIndex();
