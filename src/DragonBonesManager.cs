@@ -88,6 +88,10 @@ public class DragonBonesManager
         // folder.
         Texture2D textureAtlasData = ResourcesHelper.Load<Texture2D>(path + "/" + armatureName + "/" + armatureName);
         var textureAtlasAsset = ResourcesHelper.Load<TextAsset>(path + "/" + armatureName + "/texture.json");
+        if (textureAtlasAsset == null)
+        {
+            return null;
+        }
         TextReader tr = new StringReader(textureAtlasAsset.text);
         Dictionary<string, object> textureAtlasObject = Json.Deserialize(tr) as Dictionary<string, object>;
         AtlasData textureAtlasRawData = AtlasDataParser.ParseAtlasData(textureAtlasObject);
@@ -114,6 +118,7 @@ public class DragonBonesManager
         if (armature == null)
         {
             Debug.LogError("BuildArmature failed " + armatureName);
+            return;
         }
         // A zero-length advance updates the armature once before the callback receives it.
         armature.AdvanceTime(0f);
