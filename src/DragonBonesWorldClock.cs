@@ -6,19 +6,23 @@ public class DragonBonesWorldClock : MonoBehaviour {
 	public int animationStatePoolCount;
 	public int gotoAndPlayCount;
 	public int instanceCount;
+	private static int liveInstanceCount;
 
 	public Transform target;
 
 	void Awake () {
-		instanceCount++;
+		liveInstanceCount++;
+		instanceCount = liveInstanceCount;
 	}
 
 	void OnDestroy() {
-		instanceCount--;
+		liveInstanceCount--;
+		instanceCount = liveInstanceCount;
 	}
 
 
 	void Update () {
+		instanceCount = liveInstanceCount;
 		DragonBones.Animation.WorldClock.Clock.AdvanceTime(Time.deltaTime);
 	}
 }
