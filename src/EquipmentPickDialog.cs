@@ -49,6 +49,7 @@ public class EquipmentPickDialog : Menu
 	
 	public void Open(Hero hero, List<EquippableItem> itemOrder, bool weaponsList)
 	{
+		sellMode = false;
 		sellBtn.gameObject.SetActive(false);
 		sellModeOnObj.SetActive(false);
         this.itemOrder = itemOrder;
