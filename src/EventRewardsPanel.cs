@@ -71,7 +71,7 @@ public class EventRewardsPanel : MonoBehaviour
                 }
             }
 
-            int threshholdIndex = isMilestone ? actualIndex + 1: actualIndex;
+            int threshholdIndex = isMilestone ? actualIndex + 1: rewardIndex;
 
             for (int i = rewardBrackets.Count - 1; i >= 0; i--)
             {
