@@ -164,6 +164,7 @@ public class FindMatchMenu : Menu
             mp.OnMatchNotFound -= C_OnMatchNotFound;
             mp.OnMatchFound -= C_OnMatchFound;
             mp.OnDisconnected -= C_OnDisconnected;
+            mp.OnCancel -= C_OnCancel;
         }
     }
 
@@ -287,7 +288,8 @@ public class FindMatchMenu : Menu
         aiBtn.gameObject.SetActive(false);
         lblMsg.text = Localization.Instance.GetText("FindMatchMenu.CanelSearch");
         state = FindMatchState.CancelSearch;
-        mp.CancelSearch();
+        if (mp != null)
+            mp.CancelSearch();
         float duration = restartSearchDuration - (Time.realtimeSinceStartup - startSearchTime);
         if (oldState != FindMatchState.Searching)
             duration = 0;
