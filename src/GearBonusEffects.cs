@@ -54,7 +54,7 @@ public class GearBonusEffects
 	static float ParseFirstNumber (string data)
 	{
 		var array = data.Split (" ".ToCharArray ());
-		return float.Parse (array [0]);
+		return float.Parse (array [0], System.Globalization.CultureInfo.InvariantCulture);
 	}
 	
 	static float ParseFirstPercent (string data, float defaultValue = -10000)
@@ -63,7 +63,7 @@ public class GearBonusEffects
 		var value = array [0].Replace ("%", string.Empty);
 		
 		try {
-			return float.Parse (value) / 100;
+			return float.Parse (value, System.Globalization.CultureInfo.InvariantCulture) / 100;
 		} catch (Exception){
 			if (defaultValue == -10000)
 				Debug.LogError ("Parse failed " + data);
