@@ -212,7 +212,7 @@ public class GiftMessageModel
 		{
 			return false;
 		}
-		if (dictionary["currencies"] != null)
+		if (dictionary.ContainsKey("currencies") && dictionary["currencies"] != null)
 		{
 			List<object> list = dictionary["currencies"] as List<object>;
 			foreach (object item in list)
@@ -374,7 +374,7 @@ public class GiftMessageModel
 		{
 			return false;
 		}
-		if (dictionary["message"] != null)
+		if (dictionary.ContainsKey("message") && dictionary["message"] != null)
 		{
 			message = dictionary["message"].ToString();
 		}

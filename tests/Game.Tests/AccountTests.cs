@@ -53,10 +53,19 @@ public class AccountTests
         Menus.Instance.optionsDialog.Open();
         Assert.True(Menus.Instance.optionsDialog.LoggedIn.activeSelf);
         string account = Player.LiNKAccount.ID;
+        // a gift to the account's inbox that carries only currencies
+        Servers.AccountService.Publish(Player.LiNKAccount.SessionID, new[] { "inbox" }, "{\"currencies\":[{\"name\":\"gold\",\"value\":250}]}", 0, 0, true);
 
         GameStart.ToMainMenu(device);
         Assert.Equal(account, Player.LiNKAccount.ID);
         Assert.True(PlayerProfile.Instance._prevLoggedIn);
+        BaseMail gift = null;
+        GameStart.RunUntil(() => (gift = PlayerProfile.Instance.mailbox.GetAllMail().Find(mail => mail.heading == "Gift")) != null, 200, "the gift");
+        int gold = PlayerProfile.Instance.gold;
+        Menus.Instance.mailDialog.Open(gift); // the mail pane's view button
+        Menus.Instance.mailDialog.collectBtn.onClick.Invoke();
+        for (int i = 0; i < 10 && Menus.Instance.IsMenuOnTop("RewardItemsDialog"); i++) Menus.Instance.rewardItemsDialog.DialogClicked();
+        Assert.Equal(gold + 250, (int)PlayerProfile.Instance.gold);
     }
 
     [Fact]
