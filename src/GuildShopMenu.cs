@@ -341,7 +341,7 @@ public class GuildShopMenu : Menu {
 							}
 						} else {
 							SetInteractable (true);
-							Menus.Instance.confirmDialog.ShowOk (Localization.Instance.GetText ("GuildShop.UnableToLoadItemBalance\uFEFF"));
+							Menus.Instance.confirmDialog.ShowOk (Localization.Instance.GetText ("GuildShop.UnableToLoadItemBalance"));
 						}
 					});
 				}
