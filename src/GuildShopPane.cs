@@ -62,6 +62,7 @@ public class GuildShopPane : MonoBehaviour {
 	/// fetched icon within 60 minutes.
 	/// </summary>
 	private static Cache cache = new PromiseCache();
+	private Texture2D iconTex;
 
 	private void Awake() {
 		lblClaimBtn.text       = Localization.Instance.GetText  ("GuildShop.ClaimBtn");
@@ -91,8 +92,12 @@ public class GuildShopPane : MonoBehaviour {
 				.Then(delegate(object bytes) {
 					// The 1x1 size is only a placeholder; LoadImage resizes the texture to the
 					// decoded image.
+					if (iconTex != null) {
+						Destroy(iconTex);
+					}
 					var tempTex = new Texture2D(1, 1, TextureFormat.ARGB32, false);
 					tempTex.LoadImage((byte[]) bytes);
+					iconTex = tempTex;
 					backgroundImg.texture = tempTex;
 				}, delegate(System.Exception reason) {
 				})
@@ -115,6 +120,13 @@ public class GuildShopPane : MonoBehaviour {
 	
 	private void OnDisable() {
 		CancelInvoke("UpdateTimer");
+	}
+
+	private void OnDestroy() {
+		if (iconTex != null) {
+			Destroy(iconTex);
+			iconTex = null;
+		}
 	}
 	private void UpdateTimer() {
 		if(guildShopItem == null)
