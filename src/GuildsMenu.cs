@@ -119,10 +119,10 @@ public class GuildsMenu : Menu
 	{
 		guildListSpinner.SetActive(value: true);
 		sortBtnTxt.text = getSortDescription();
-		bool forceUpdate = true;
+		bool forceUpdate = false;
 		if (lastSyncTimeForSortOption[(int)currSortOption] + TimeSpan.FromMinutes(minsUntilNextSync) < TimeUtils.ServerTimeUTC)
 		{
-			forceUpdate = false;
+			forceUpdate = true;
 			lastSyncTimeForSortOption[(int)currSortOption] = TimeUtils.ServerTimeUTC;
 		}
 		if (currSortOption == GuildSortOption.TopRanking)
