@@ -20,7 +20,7 @@ public class HeroBattlePartyPanel : MonoBehaviour
 
     void Awake()
     {
-        lblLocked.text = Localization.Instance.GetText("HeroBattlesDlg.Party.Locked\uFEFF");
+        lblLocked.text = Localization.Instance.GetText("HeroBattlesDlg.Party.Locked");
     }
 
     public void SetParty(Party party)
