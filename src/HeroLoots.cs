@@ -209,7 +209,10 @@ public class HeroLoots
         foreach (HeroLoot heroLoot in heroLoots)
         {
             if (heroLoot == null)
+            {
                 UnityEngine.Debug.LogError("HeroLoots::ClaimHeroLoot() heroLoot is null");
+                continue;
+            }
 
             if (heroLoot.adventureId == adventureId &&
                 heroLoot.diff == diff)
