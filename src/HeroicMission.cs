@@ -180,7 +180,7 @@ public class HeroicMission : Collectable
 
 		missionAreaID = def.heroicData.GetRandomHeroicMissionAreaForType(lootType).uid;
 
-		this.areaDef = data.def.heroicData.GetHeroicMissionArea(missionAreaID);
+		this.areaDef = def.heroicData.GetHeroicMissionArea(missionAreaID);
 		status = HeroicMissionStatus.Unassigned;
 		newDayRollOver = false;
 		heroAssigned = UnitCode.None;
