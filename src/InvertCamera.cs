@@ -7,12 +7,17 @@ using UnityEngine;
 public class InvertCamera : MonoBehaviour {
     public Camera thisCamera;
     public bool XFlip = false;
+    private bool flipped = false;
  
     void OnPreCull () {
         if (XFlip) {
             thisCamera.ResetWorldToCameraMatrix ();
             thisCamera.ResetProjectionMatrix ();
             thisCamera.projectionMatrix = thisCamera.projectionMatrix * Matrix4x4.Scale (new Vector3 (-1, 1, 1));
+            flipped = true;
+        } else if (flipped) {
+            thisCamera.ResetProjectionMatrix ();
+            flipped = false;
         }
     }
  
