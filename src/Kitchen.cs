@@ -123,7 +123,7 @@ public class Kitchen
 		if(specificLordLevel != -1) { heroLevel = specificLordLevel; }
 
 		float baseStorage = 150;
-		float multiplier = 1;
+		float multiplier = doubleMaxFoodStorage ? 2 : 1;
 		float buildingContribution = 75 * (buildingLevel - 1);
 		float heroContribution = 5 * (heroLevel - 1);
 		

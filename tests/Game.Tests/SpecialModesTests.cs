@@ -102,6 +102,11 @@ public class SpecialModesTests
         Menus.Instance.buyConfirmDialog.buyBtn.onClick.Invoke();
         Assert.Equal(level + 1, (int)kitchen.level);
         Assert.True(PlayerProfile.Instance.gold < gold);
+
+        // the larder upgrade (shop item 120) doubles the storage, as TheHonestMerchant applies its purchase
+        int storage = kitchen.GetFoodStorageSize();
+        kitchen.SetDoubleMaxFoodStorage(true);
+        Assert.Equal(2 * storage, kitchen.GetFoodStorageSize());
     }
 
     [Fact]
