@@ -95,7 +95,7 @@ namespace Konversi {
         public void On<T>(string name, Events.IEventTrigger trigger) {
             string id = this.ToEventID(name);
 
-            if (!_eventTriggers.ContainsValue(trigger))
+            if (!_eventTriggers.ContainsKey(id))
                 _eventTriggers.Add(id, trigger);
 
             this.socketClient.On<T>(id, delegate (string e, Message<T> msg) {
@@ -106,7 +106,7 @@ namespace Konversi {
         public void OnError(Events.IEventTrigger trigger) {
             string id = this.ToEventID(EVENT_ERROR);
 
-            if (!_eventTriggers.ContainsValue(trigger))
+            if (!_eventTriggers.ContainsKey(id))
                 _eventTriggers.Add(id, trigger);
 
             this.socketClient.OnError(id, delegate (string e, ErrorMessage msg) {
