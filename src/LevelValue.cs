@@ -43,6 +43,12 @@ public class LevelValue
 
 		string[] split = value.Split("+".ToCharArray());
 
+		if (split.Length < 2)
+		{
+			result.baseValue = int.Parse(split[0], CultureInfo.InvariantCulture);
+			return result;
+		}
+
 		string baseString = split[0];
 		string perLevelString = split[1];
 		perLevelString = perLevelString.Substring(0, perLevelString.Length - 1);
