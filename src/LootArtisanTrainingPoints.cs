@@ -54,6 +54,7 @@ public class LootArtisanTrainingPoints : ILoot
     {
         LootArtisanTrainingPoints data = (LootArtisanTrainingPoints)combine;
         ap += data.ap;
+        bonusAP += data.bonusAP;
         return true;
     }
 
