@@ -53,6 +53,9 @@ public class LootEventPoints : ILoot
     public bool Merge(ILoot combine)
     {
         LootEventPoints data = (LootEventPoints)combine;
+        if (data.eventType != this.eventType) {
+            return false;
+        }
         points += data.points;
         return true;
     }

@@ -89,4 +89,26 @@ public class EventsTests
         Assert.Equal(0, Profile.passiveEvents.GetClaimableRewardCount(PassiveEventType.SkillScrolls));
         Assert.False(menu.claimBtn.interactable);
     }
+
+    [Fact]
+    public void AMailHoldingPointsOfTwoEvents_GivesEachEventItsOwnPoints()
+    {
+        GameStart.ToMainMenu();
+        GameStart.PastTutorial();
+        GameEvent catacombs = Profile.gameEventManager.GetActiveGameEvent(SKUEventType.Catacombs);
+        GameEvent tower = Profile.gameEventManager.GetActiveGameEvent(SKUEventType.WizardsTower);
+        int catacombsScore = catacombs.score, towerScore = tower.score;
+
+        LootSet loot = new LootSet(false, AnalyticsManager.LootSources.Gift);
+        loot.AddEventPoints(SKUEventType.Catacombs, 5);
+        loot.AddEventPoints(SKUEventType.WizardsTower, 3);
+        BaseMail mail = new BaseMail();
+        mail.Init("Event points", "", loot);
+        Profile.mailbox.AddRewardMail(mail);
+        Menus.Instance.mailDialog.Open(mail); // the mail pane's view button
+        Menus.Instance.mailDialog.collectBtn.onClick.Invoke();
+        for (int i = 0; i < 10 && Menus.Instance.IsMenuOnTop("RewardItemsDialog"); i++) Menus.Instance.rewardItemsDialog.DialogClicked();
+        Assert.Equal(catacombsScore + 5, (int)catacombs.score);
+        Assert.Equal(towerScore + 3, (int)tower.score);
+    }
 }
