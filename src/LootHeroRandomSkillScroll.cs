@@ -94,7 +94,7 @@ public class LootHeroRandomSkillScroll : ILoot {
             LootItemSpriteLayout.HeroIconBg,
             LootItemSpriteLayout.HeroIcon
         };
-        ret[0] = skillScrollType == SkillScrollType.Ancient ? LootItemSpriteLayout.HeroIconBg : LootItemSpriteLayout.HeroIcon;
+        ret[0] = skillScrollType == SkillScrollType.Ancient ? LootItemSpriteLayout.AncientSkillScrollBG : LootItemSpriteLayout.StandardSkillScrollBG;
         return ret;
     }
 
