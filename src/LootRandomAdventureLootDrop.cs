@@ -134,6 +134,7 @@ public class LootRandomAdventureLootDrop : ILoot
             case LootRollType.EquipmentRecipe:
                 {
                     Debug.LogError("Can't roll equipment recipe");
+                    RollRandomLoot(newLS, config);
                     break;
                 }
             case LootRollType.Equipment:
