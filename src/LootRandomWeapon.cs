@@ -94,7 +94,7 @@ public class LootRandomWeapon : ILoot
         }
         else
         {
-            return Localization.Instance.GetFormatedText("LootItem.RandomWeapon.Message", "LootItem.RandomWeapon.Message",
+            return Localization.Instance.GetFormatedText("LootItem.RandomWeapon.Message", "Random [Rarity] Weapon",
             "Rarity", RarityParser.ToString(rarity));
         }
 
