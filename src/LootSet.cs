@@ -24,7 +24,7 @@ public class LootSet {
     }
 
     public LootSet Clone() {
-        LootSet clone = new LootSet( true, lootSource );
+        LootSet clone = new LootSet( isRawData, lootSource );
         foreach (ILoot rewardData in loot) {
             clone.loot.Add( rewardData.ToRewardDef().ToTypedReward() );
         }
