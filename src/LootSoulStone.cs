@@ -144,7 +144,7 @@ public class LootSoulStone : ILoot {
             }
 
 
-            var heroAsset = GetHero();
+            var heroAsset = DataAsset.Instance.def.GetUnit(heroCodeToConvertTo);
             var qtyForGold = qty - soulStonesUntilMax;
             var sellValue = SoulStoneDef.GetSoulStoneSellValue(heroAsset.rarity);
             newRS.AddGold(sellValue * qtyForGold, 0);
@@ -188,7 +188,7 @@ public class LootSoulStone : ILoot {
         var unit = GetHero();
         return new Sprite[]
         {
-         assets.soulStone,unit.smallIcon
+         assets.soulStone,unit != null ? unit.smallIcon : null
         };
     }
 

@@ -213,6 +213,12 @@ public class QuestsTests
         Assert.Contains(converted.loot, item => item.GetLootType() == LootType.Hero);
         Assert.Contains(converted.loot, item => item.GetLootType() == LootType.SoulStone && item.GetQuantity() == 1);
 
+        // a soul stone dropped for an owned hero who already holds the stones for every soul level is sold for gold
+        foreach (Hero hero in Profile.heroes) Profile.AddSoulStone(hero.unitCode, DataAsset.Instance.def.formulas.soulStone.GetTotalSoulStonesToMaxSoulLevel());
+        LootSet sold = RollAdventureDrops(300);
+        Assert.Contains(sold.loot, item => item.GetLootType() == LootType.Gold);
+        Assert.DoesNotContain(sold.loot, item => item is LootSoulStone stone && stone.qty > 0 && Profile.HasHero(stone.heroCode));
+
         ComponentWeight hardwood = loot.componentWeights[0];
         Assert.Equal(4, hardwood.GetQty(12)); // 1 + 12/5, rounded up
         Assert.Equal(hardwood.maxQty, hardwood.GetQty(500));
