@@ -54,6 +54,7 @@ public class LootTrainingPoints : ILoot
     {
         var reward = (LootTrainingPoints)combine;
         this.tp = this.tp + reward.tp;
+        this.bonusTP = this.bonusTP + reward.bonusTP;
         return true;
     }
 
