@@ -88,7 +88,7 @@ public class Main : NKSingleton<Main>
     {
         initialiseSucceeded = null;
         initialiseProgress = 0.09F;
-        initialiseStage = Localization.Instance.GetText("TitleMenu.Status.Loading\uFEFF");
+        initialiseStage = Localization.Instance.GetText("TitleMenu.Status.Loading");
         yield return null;
 
         // Explicitly initialise BestHTTP's HTTPManager before attempting any HTTP transfer.
@@ -271,7 +271,7 @@ public class Main : NKSingleton<Main>
                 var user = $.cookie('user');
                 var name = $.cookie('name');
                 var token = $.cookie('token');
-                var sendMe = '1:'+user+':'+name+':'+token;
+                var sendMe = '1:'+encodeURIComponent(user)+':'+encodeURIComponent(name)+':'+encodeURIComponent(token);
                 SendMessage('TKMain', 'InjectLoginData', sendMe);
             }}
         ");
@@ -281,11 +281,11 @@ public class Main : NKSingleton<Main>
             return null;
         else
         {
-            TKProfileService.nkUserID = sections[1];
+            TKProfileService.nkUserID = Uri.UnescapeDataString(sections[1]);
             NKWebsiteToken token = new NKWebsiteToken();
-            token.UserID = sections[1];
-            token.DisplayName = sections[2];
-            token.Token = sections[3];
+            token.UserID = Uri.UnescapeDataString(sections[1]);
+            token.DisplayName = Uri.UnescapeDataString(sections[2]);
+            token.Token = Uri.UnescapeDataString(sections[3]);
             return token;
         }
     }
