@@ -58,9 +58,10 @@ public class MapIcon : MonoBehaviour {
 	}
 	
 	public void UpdateVis() {
-		if(advData.IsUnlocked(Difficulty.Normal)) 
+		if(advData.IsUnlocked(Difficulty.Normal)) {
 			unlocked = true;
-		else {
+			msgPopup.active = false;
+		} else {
 			unlocked = false;
 			msgPopup.active = true;
 			msgPopup.titleStr = Localization.Instance.GetText("CampaignMapDlg.Prerequisite");
@@ -111,6 +112,8 @@ public class MapIcon : MonoBehaviour {
 			if(advData.adventureDef.bossCode != UnitCode.None) {
 				if(!advData.IsModeCompleted(Difficulty.Normal)) {
 					chestImg.gameObject.SetActive(false);
+					glowObj.SetActive(false);
+					smallerGlowObj.SetActive(false);
 					chestVisible = false;
 				}
 			}
