@@ -29,6 +29,7 @@ public class MapPanel : Menu {
 
 	private CampaignData campaign;
 	private List<GameObject> mapIcons;
+	private List<Texture2D> dynamicTextures = new List<Texture2D>();
 
 	private GameObject daMap;
 
@@ -74,6 +75,10 @@ public class MapPanel : Menu {
 		if(daMap != null) {
 			Destroy(daMap);
 		}
+		foreach(Texture2D dynTex in dynamicTextures) {
+			Destroy(dynTex);
+		}
+		dynamicTextures.Clear();
 
 		// Instantiate new map
 		string mapPath = "MenusMobile/Maps/" + (campaign.IsEvent ? mapPrefabNames[0] : mapPrefabNames[campaign.campaignID]);
@@ -146,6 +151,7 @@ public class MapPanel : Menu {
 			DynamicCampaignAsset dynaCampaign = campaign.campaignDef as DynamicCampaignAsset;
 
 			string defaultIcon = dynaCampaign.deCampaign.defaultAdvIconURL;
+			List<GameObject> icons = mapIcons;
 			foreach(DynamicAdventureDef adv in dynaCampaign.adventures) {
 				// Get url
 				string iconURL = adv.deAdventure.mapIconUrl;
@@ -163,7 +169,12 @@ public class MapPanel : Menu {
 					Texture2D tex = new Texture2D(1, 1, TextureFormat.ARGB32, false);
 					tex.LoadImage((byte[])bytes);
 					int index = dynaCampaign.adventures.IndexOf(adv);
-					GameObject icon = mapIcons[index];
+					GameObject icon = icons[index];
+					if(icon == null) {
+						Destroy(tex);
+						return;
+					}
+					dynamicTextures.Add(tex);
 					MapIcon mapIcon = icon.GetComponent<MapIcon>();
 					mapIcon.iconImg.enabled = false;
 					mapIcon.dynamicImg.enabled = true;
