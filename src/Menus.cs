@@ -59,6 +59,10 @@ public class Menus : MonoBehaviour
     void OnDestroy()
     {
         _instance = null;
+        if (menuRenderTexture != null) {
+            menuRenderTexture.Release();
+            Destroy(menuRenderTexture);
+        }
     }
 
     #region Loading menu prefabs from cache
