@@ -74,10 +74,10 @@ public class MilestoneRewardsPanel : MonoBehaviour
 
             if (displayOverflow)
             {
-                displayStartingValue = rewardBrackets.Count - displayRewardCount;
+                displayStartingValue = Mathf.Max(0, rewardBrackets.Count - displayRewardCount);
             }
 
-            for (int i = 0; i < displayRewardCount; i++)
+            for (int i = 0; i < Mathf.Min(displayRewardCount, rewardBrackets.Count); i++)
             {
                 bool disableNext = false;
 
