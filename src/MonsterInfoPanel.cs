@@ -120,7 +120,7 @@ public class MonsterInfoPanel : Menu
         msgPopup.titleStr = unit.Name;
         msgPopup.messageStr = unit.Description;
 
-        levelTxt.text = Localization.Instance.GetFormatedText("\uFEFFMonsterInfoDlg.MonsterLevel", "Level", unit.level.ToString());
+        levelTxt.text = Localization.Instance.GetFormatedText("MonsterInfoDlg.MonsterLevel", "Level", unit.level.ToString());
         
         rarityBanner.sprite = DataAsset.Instance.def.globalAssets.rarityBannerSprites[(int)unit.unitAsset.rarity];
         rarityGemImg.sprite = DataAsset.Instance.def.globalAssets.rarityGemSprites[(int)unit.unitAsset.rarity];
