@@ -41,6 +41,7 @@ public class NKAnalyticsReporter : MonoBehaviour, IAnalyticsReporter
 		}
 		UnityWebRequest www = UnityWebRequest.Post(url, form);
 		yield return www.Send();
+		www.Dispose();
 	}
 
 	public void Close ()
