@@ -75,7 +75,8 @@ public class NewItemNotification : MonoBehaviour {
 
             if (newItemCountTxt != null) {
                 newItemCountTxt.text = displayCount;
-            }  else  if (newItemCountTxtPro != null) {
+            }
+            if (newItemCountTxtPro != null) {
                 newItemCountTxtPro.text = displayCount;
             }
         }
