@@ -31,6 +31,6 @@ public class ParseUtil
 		string stringHPPerLevel = hpparts[1];
 		stringHPPerLevel = stringHPPerLevel.Substring(0, stringHPPerLevel.Length - 1);
 		baseHP = int.Parse(stringBaseHP);
-		hpPerLevel = float.Parse(stringHPPerLevel);
+		hpPerLevel = float.Parse(stringHPPerLevel, System.Globalization.CultureInfo.InvariantCulture);
 	}
 }
