@@ -139,7 +139,7 @@ public class PartyMenu : Menu
 		int partySize = party.PartySize();
 		if (partySize <= 0)
 		{
-			Menus.Instance.confirmDialog.ShowOk(Localization.Instance.GetText("PartyDlg.OneHeroRequired\uFEFF"));
+			Menus.Instance.confirmDialog.ShowOk(Localization.Instance.GetText("PartyDlg.OneHeroRequired"));
 			return false;
 		}
 		
@@ -158,7 +158,7 @@ public class PartyMenu : Menu
 			return false;
 		}
 		
-		if (gameMode == GameMode.WizardsTower && Secure.PlayerProfile.Instance.wizardsTower.wizardTowerTickets < 0)
+		if (gameMode == GameMode.WizardsTower && Secure.PlayerProfile.Instance.wizardsTower.wizardTowerTickets <= 0)
 		{
 			Menus.Instance.confirmDialog.ShowOk(Localization.Instance.GetText("PartyDlg.WizardTicketsRequired"));
 			return false;
@@ -295,7 +295,7 @@ public class PartyMenu : Menu
 				Hide();
 				Secure.PlayerProfile.Instance.tower.EndTowerMatch(); // Couldn't find match
 				Menus.Instance.towerAttackMenu.Refresh();
-				Menus.Instance.confirmDialog.ShowOk(Localization.Instance.GetText("PartyDlg.FailedToJoinMatch\uFEFF"));
+				Menus.Instance.confirmDialog.ShowOk(Localization.Instance.GetText("PartyDlg.FailedToJoinMatch"));
 			}
 		);
 	}

@@ -14,13 +14,18 @@ public class SpecialModesTests
     /// <summary>The party menu open: the keeper's heroes dropped into its slots, and play.</summary>
     public static BGameControllerView PlayFromThePartyMenu()
     {
+        PressPlay();
+        if (Menus.Instance.confirmDialog.gameObject.activeSelf) Menus.Instance.confirmDialog.yesBtn.onClick.Invoke();
+        return Battle.Fight();
+    }
+
+    static void PressPlay()
+    {
         PartyPanel party = Menus.Instance.partyMenu.partyPanel;
         for (int i = 0; i < PlayerProfile.Instance.heroes.Count && i < party.partyPanes.Count; i++)
             party.partyPanes[i].SetUnit(PlayerProfile.Instance.heroes[i]); // what dropping the hero on the slot does
         party.SaveParty();
         Menus.Instance.partyMenu.playBtn.onClick.Invoke();
-        if (Menus.Instance.confirmDialog.gameObject.activeSelf) Menus.Instance.confirmDialog.yesBtn.onClick.Invoke();
-        return Battle.Fight();
     }
 
     [Fact]
@@ -50,6 +55,13 @@ public class SpecialModesTests
         GameEvent tower = PlayerProfile.Instance.gameEventManager.GetActiveGameEvent(SKUEventType.WizardsTower);
 
         Menus.Instance.wizardsTowerMenu.EnterTower();
+        PressPlay();
+        Assert.Equal(Localization.Instance.GetText("PartyDlg.WizardTicketsRequired"), Menus.Instance.confirmDialog.descTxt.text); // no ticket yet
+        Menus.Instance.confirmDialog.okBtn.onClick.Invoke();
+        PlayerProfile.Instance.wizardsTower.nextFreeTicketDate = System.DateTime.MinValue; // the free ticket is due
+        GameStart.Run(1);
+        Assert.Equal(1, (int)PlayerProfile.Instance.wizardsTower.wizardTowerTickets);
+
         BGameControllerView battle = PlayFromThePartyMenu();
         Assert.Equal(GameMode.WizardsTower, battle.gameMode);
         Assert.True(battle.playerTeam.IsAlive(), "the first floor is won");
