@@ -33,7 +33,7 @@ public class PvPTierUpDialog : Menu
 		Secure.PlayerProfile.Instance.Save (false);
 
 		BattleTierData data = DataAsset.Instance.def.formulas.GetBattleTier (Secure.PlayerProfile.Instance.heroBattleData.battleTierSeen );
-		labelTxt.text = Localization.Instance.GetFormatedText("PvPTierUpDlg.ReachedTier\uFEFF", "Tier", data.tierNumber.ToString());
+		labelTxt.text = Localization.Instance.GetFormatedText("PvPTierUpDlg.ReachedTier", "Tier", data.tierNumber.ToString());
 		string str = Localization.Instance.GetText (data.locCode);
 		str = str.Replace ("[X]", data.tierNumber.ToString ());
 		descTxt.text = str;
