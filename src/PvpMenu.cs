@@ -204,7 +204,7 @@ public class PvpMenu : Menu
 			Menus.Instance.towerAttackMenu.Open();
 			return;
 		}
-		string text = Localization.Instance.GetText("PvpDlg.AttackTower.ConfirmTowerSetup.Message\ufeff");
+		string text = Localization.Instance.GetText("PvpDlg.AttackTower.ConfirmTowerSetup.Message");
 		Menus.Instance.confirmDialog.ShowYesNo(text, Localization.Instance.GetText("PvpDlg.AttackTower.ConfirmTowerSetup.Yes"), Localization.Instance.GetText("PvpDlg.AttackTower.ConfirmTowerSetup.No"));
 		// Both handlers are attached for each prompt and each handler removes both, so after
 		// either answer neither stays subscribed and repeated clicks do not pile up handlers.
@@ -324,7 +324,7 @@ public class PvpMenu : Menu
 			heroBattlesLocked = true;
 			// The required level comes from the formulas for FeatureUnlockType.HeroBattles and
 			// fills the KeeperLevel placeholder.
-			text += "\n- " + Localization.Instance.GetFormatedText("PvpDlg.HeroBattles.ToUnlockKeeperLevel\ufeff", "KeeperLevel", DataAsset.Instance.def.formulas.GetFeatureUnlockLordLevel(FeatureUnlockType.HeroBattles).ToString());
+			text += "\n- " + Localization.Instance.GetFormatedText("PvpDlg.HeroBattles.ToUnlockKeeperLevel", "KeeperLevel", DataAsset.Instance.def.formulas.GetFeatureUnlockLordLevel(FeatureUnlockType.HeroBattles).ToString());
 		}
 		if (!PlayerProfile.Instance.guildData.IsInGuild())
 		{
@@ -337,7 +337,7 @@ public class PvpMenu : Menu
 		// message it already had.
 		if (heroBattlesLocked)
 		{
-			msgPopupDisplayer.messageStr = Localization.Instance.GetText("PvpDlg.HeroBattles.LockedPopup\ufeff");
+			msgPopupDisplayer.messageStr = Localization.Instance.GetText("PvpDlg.HeroBattles.LockedPopup");
 		}
 	}
 
@@ -363,6 +363,7 @@ public class PvpMenu : Menu
 		// battles are unlocked.
 		doubleRewardsEventOnObj.SetActive(false);
 		doubleRewardsEventOffObj.SetActive(false);
+		doubleRewaredSKUEvent = null;
 		SKUHeroBattleRewardEvent skuHeroBattleRewardEvent = (SKUHeroBattleRewardEvent)SKUSettings.Instance.GetNextActiveEvent(SKUEventType.HeroBattlesRewardEvent);
 		if (skuHeroBattleRewardEvent != null && TimeUtils.ServerTimeUTC + TimeSpan.FromHours(SKUSettings.Instance.eventPanel.heroBattlesRewardEventPreviewHours) >= skuHeroBattleRewardEvent.startDate)
 		{
