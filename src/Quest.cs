@@ -265,6 +265,7 @@ public class Quest : Collectable, ISerializationCallbackReceiver
         if (lootSet == null)
         {
             Debug.LogError("Serialization failed for quest");
+            lootSet = new LootSet(true, AnalyticsManager.LootSources.Quest);
         }
 
         // Replaces lootSet with its conversion under the quest configuration.
@@ -288,9 +289,9 @@ public class Quest : Collectable, ISerializationCallbackReceiver
         // Reported only while connected to the account service and when the def has a positive
         // nkID; the call is asynchronous, errors are only logged, and the save below does not wait
         // for it.
-        if (TKProfileService.onNK && (questDef.nkID > 0))
+        if (TKProfileService.onNK && (QuestDef.nkID > 0))
         {
-            TKProfileService.getSingleton().Player.LiNK.MyNK_SetAchievement.Call(TKProfileService.nkUserID, (int)questDef.nkID, "Tower Keepers", 100, (HttpError error, MyNK_SetAchievementResponse response) =>
+            TKProfileService.getSingleton().Player.LiNK.MyNK_SetAchievement.Call(TKProfileService.nkUserID, (int)QuestDef.nkID, "Tower Keepers", 100, (HttpError error, MyNK_SetAchievementResponse response) =>
             {
                 if (error != null)
                 {
