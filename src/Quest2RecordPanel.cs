@@ -116,7 +116,8 @@ public class Quest2RecordPanel : BaseRecordPane
 			btnActionCollect.gameObject.SetActive(true);
 			btnActionCollect.interactable = true;
 			btnActionGo.gameObject.SetActive(false);
-			lblProgress.text = string.Empty;
+			if (lblProgress != null)
+				lblProgress.text = string.Empty;
 			sldProgressBar.gameObject.SetActive(false);
 		}
 		else
