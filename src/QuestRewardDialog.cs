@@ -39,6 +39,8 @@ public class QuestRewardDialog : Menu
 	{
 		Show();
 
+		collectBtn.interactable = true;
+
 		this.quest = quest;
 		this.loot = loot;
 
