@@ -298,6 +298,7 @@ public class Quests
 		// Bugzid: Count num of artisans max level
 		RefreshTrainAllArtisansToLevel ();
 		
+		profile.TPChangedEvent -= Instance_TPChangedEvent;
 		profile.TPChangedEvent += Instance_TPChangedEvent;
     }
 
@@ -460,12 +461,14 @@ public class Quests
 				
 				if(allMaxed)
 				{
-					MaxedHeroActiveAndPassiveSkills();
+					numMaxed++;
 				}
 			}
 		}
 		
 		SetProgress(QuestCondition.TrainSkillToLevel, highestSkill);
+		SetProgress(QuestCondition.MaxHeroActiveAndPassiveSkills, numMaxed);
+		PostUpdate();
 	}
 	
 	public void TrainHeroTP(UnitCode unitCode, int tp)
