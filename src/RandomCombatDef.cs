@@ -67,7 +67,7 @@ public class RandomCombatDef
                 {
                     possFrontRowMonsters.Add(monster);
                 }
-                else if ((monster.placing == UnitPlacing.Either) || (monster.placing == UnitPlacing.Back))
+                if ((monster.placing == UnitPlacing.Either) || (monster.placing == UnitPlacing.Back))
                 {
                     possBackRowMonsters.Add(monster);
                 }
@@ -91,7 +91,7 @@ public class RandomCombatDef
                     {
                         possFrontRowMonsters.Add(monster);
                     }
-                    else if ((monster.placing == UnitPlacing.Either) || (monster.placing == UnitPlacing.Back))
+                    if ((monster.placing == UnitPlacing.Either) || (monster.placing == UnitPlacing.Back))
                     {
                         possBackRowMonsters.Add(monster);
                     }
@@ -310,8 +310,11 @@ public class RandomCombatDef
         {
             foreach (TeamMemberDef teamMember in floorTeam)
             {
-                teamMember.level++;
-                remander--;
+                if (remander > 0)
+                {
+                    teamMember.level++;
+                    remander--;
+                }
             }
         }
         foreach (TeamMemberDef teamMember in floorTeam)
