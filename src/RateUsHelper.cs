@@ -29,8 +29,8 @@ public class RateUsHelper : NKDontDestroySingleton<RateUsHelper> {
 	{
 		//if the player played ? missions after the last rating popup and the player has not rated yet
 		bool hasPlayedParticularMissionCountAfterLastPrompt = NKDontDestroySingleton<Renromex.Framework.ThingToSaveSpendingAndMissions>.getSingleton().MissionPlayedCount % 10 == 0;
-		// When the count is not a multiple of ten (say 13), nothing runs and the callback is never
-		// called. A count of 0 passes the test.
+		// When the count is not a multiple of ten (say 13), the callback gets false at once.
+		// A count of 0 passes the test.
 		if (hasPlayedParticularMissionCountAfterLastPrompt)
 		{
 			//pop the rating dialog request
@@ -45,6 +45,10 @@ public class RateUsHelper : NKDontDestroySingleton<RateUsHelper> {
 			} else {
 				callback.Invoke(false);
 			}
+		}
+		else
+		{
+			callback.Invoke(false);
 		}
 	}
 
