@@ -44,6 +44,7 @@ public class RecordScroller<RecordData, RecordPanel>
 		size.y = (recordPanelHeight * recordNumber);
 		recordContainer.sizeDelta = size;
 
+		prevDisplayedStartRecord = -1;
 		UpdateView();
 	}
 
