@@ -98,6 +98,7 @@ public class RecordScrollerPanel : MonoBehaviour
         foreach(BaseRecordPane pane in recordPanelPool)
         {
             pane.recordIndex = -1;
+            pane.gameObject.SetActive(false);
         }
 
         prevDisplayedStartRecord = -1;
