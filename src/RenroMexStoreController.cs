@@ -214,6 +214,12 @@ public class RenroMexStoreController : ITKStoreController
     {
         bool hold = true;
 
+        if (DataAsset.Instance.def.shopItems.Find(i => i.nkID == item.id) == null)
+        {
+            UnityEngine.Debug.LogWarning("Ninja Kiwi: Failed to find matching item: " + item.id);
+            yield break;
+        }
+
         NKDontDestroySingleton<TKProfileService>.getSingleton().Player.LiNK.MyNK_ItemConsume.Call(TKProfileService.nkUserID, item.uuid,
         (HttpError error, bool response) =>
         {
