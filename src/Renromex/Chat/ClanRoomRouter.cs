@@ -69,7 +69,7 @@ namespace Renromex.Chat {
                     
                     // retrace history
                     foreach (string record in msg.body) {
-                        string[] member = record.Split(DELIMITER_MEMBER);
+                        string[] member = record.Split(new char[] { DELIMITER_MEMBER }, (int)MEMBER.CONTENT + 1);
                         if (disallowOwnJoinEvent(member[(int)MEMBER.EVENT_ID], member[(int)MEMBER.FROM]))
                             continue;
 
