@@ -49,7 +49,7 @@ namespace Renromex.EldeRix
         public EldeRixBasicWebSocketConnector(string host, int port)
         {
             this.Host = host;
-            this.Port = 443;
+            this.Port = port;
         }
 
         public void WebGLUpdate()
