@@ -141,7 +141,8 @@ namespace Renromex.EldeRix
                                 {
 
                                     // Something's up with the connection attempt.
-                                    // Return a message to the callee.
+                                    // Release the socket and return a message to the callee.
+                                    socket.Close();
                                     onConnected(ex.Message, null);
                                 }
                             }, null);
