@@ -25,7 +25,7 @@ namespace Renromex.EldeRix
         /// <summary>
         /// The port number used when connecting to the EldeRixMaster.
         /// </summary>
-        /// <remarks>This value, by default, is 80.</remarks>
+        /// <remarks>This value is set by the constructor.</remarks>
         public int Port;
 
 
@@ -44,7 +44,7 @@ namespace Renromex.EldeRix
         public EldeRixWebSocketConnector(string host, int port)
         {
             this.Host = host;
-            this.Port = 80;
+            this.Port = port;
         }
 
 
@@ -113,7 +113,7 @@ namespace Renromex.EldeRix
                             string serverAddressStr = serverAddress.ToString();
 
                             // Construct a URI for the web-socket.
-                            UriBuilder uriBuilder = new UriBuilder("ws", serverAddressStr, 80);
+                            UriBuilder uriBuilder = new UriBuilder("ws", serverAddressStr, this.Port);
                             Uri uri = uriBuilder.Uri;
 
                             // Create a new  web-socket.
