@@ -135,7 +135,7 @@ namespace UnityEngine
     public static class QualitySettings { public static int vSyncCount; }
 
     public enum KeyCode { Escape = 27 }
-    public enum TouchPhase { Began, Ended = 3 }
+    public enum TouchPhase { Began, Ended = 3, Canceled }
     public struct Touch { public int fingerId; public TouchPhase phase; }
     /// <summary>No player at the keys: every query answers that nothing is pressed or touched.</summary>
     public static class Input

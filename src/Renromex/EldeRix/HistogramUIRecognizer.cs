@@ -91,6 +91,7 @@ namespace Renromex.EldeRix
                             break;
 
                         case TouchPhase.Ended:
+                        case TouchPhase.Canceled:
                             this.LastTime = OFF;
                             break;
                     }
