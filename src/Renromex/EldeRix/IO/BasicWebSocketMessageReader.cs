@@ -140,7 +140,7 @@ namespace Renromex.EldeRix.IO
 							}
 						}
 
-					} while(numRead > 0);
+					} while(numRead > 0 || ms.Position < length);
 					// making sure we didn't read zero bytes
 					return null;
 				}
