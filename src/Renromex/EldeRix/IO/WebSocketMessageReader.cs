@@ -139,7 +139,7 @@ namespace Renromex.EldeRix.IO
 								return currentRelayMessage.Message;
 							}
 						}
-					} while(numRead > 0);
+					} while(numRead > 0 || ms.Position < length);
 					// making sure we didn't read zero bytes
 					return null;
 				}
@@ -148,8 +148,10 @@ namespace Renromex.EldeRix.IO
 		
 		public void Dispose() 
 		{
-			// Disposes only the buffer; the socket and the OnBinary subscription stay with the
+			// Disposes the buffer and drops the OnBinary subscription; the socket stays with the
 			// caller.
+			socket.OnBinary -= OnBinaryMessageReceived;
+			m_Messages.Clear();
 			using(buffer) {}
 		}
 
