@@ -26,6 +26,8 @@ namespace Renromex.EldeRix
 
         private GUIStyle textStyle;
 
+        private Texture2D columnTexture;
+
         private HistogramUIRecognizer displayToggle;
 
         // Use this for initialization
@@ -67,7 +69,8 @@ namespace Renromex.EldeRix
 
         private void DrawColumn(Vector2 pos, float w, float h, Color? color = null)
         {
-            var tex = new Texture2D(1, 1);
+            if (this.columnTexture == null) this.columnTexture = new Texture2D(1, 1);
+            var tex = this.columnTexture;
             tex.SetPixel(0, 0, color ?? Color.green);
             tex.Apply();
             GUI.skin.box.normal.background = tex;
