@@ -38,7 +38,7 @@ namespace Renromex.EldeRix
             {
                 writer.Write(this.Timestamp);
                 writer.Write(this.PeerID);
-                writer.Write(0);
+                writer.Write(this.IsReply ? 1 : 0);
 
                 return stream.ToArray();
             }
