@@ -63,6 +63,11 @@ namespace Renromex.Framework.AssetBundles
 
             Screen.sleepTimeout = oldTimeOut;
             Debug.Log("finish download default hd player assets. " + url + " " + defaultVersion + " " + defaultCRC);
+            if (assetBundle == null)
+            {
+                // Not done: the download is blocking, and the title shows GetStatus's error.
+                yield break;
+            }
             CacheFullPath();
             _isDone = true;
             uwr.Dispose();
@@ -101,7 +106,7 @@ namespace Renromex.Framework.AssetBundles
                         shortName = parts.Substring(0, extIndex);
                     }
                 }
-                if (shortName != null)
+                if (shortName != null && !_cachedFullPath.ContainsKey(shortName))
                 {
                     _cachedFullPath.Add(shortName, tmppath);
                 }
