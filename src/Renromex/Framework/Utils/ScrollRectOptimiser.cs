@@ -205,15 +205,15 @@ namespace Renromex.Framework.Utils
                 int count = start + _totalCount;
 
                 // The window moved forward, so only indices from the old start up to the new end
-                // are visited. Those at or before the new start are hidden, and the rest in that
+                // are visited. Those before the new start are hidden, and the rest in that
                 // range are shown. The clamps keep the indices inside the list.
                 if (start > _prevStart)
                 {
                     int start1 = Mathf.Max(_prevStart, 0);
-                    int count1 = Mathf.Min(count, _elements.Count);
+                    int count1 = Mathf.Min(count + 1, _elements.Count);
                     for (int i = start1; i < count1; i++)
                     {
-                        if (i <= start)
+                        if (i < start)
                         {
                             _elements[i].gameObject.SetActive(false);
                         }
@@ -226,13 +226,13 @@ namespace Renromex.Framework.Utils
                 else
                 {
                     // The window moved back or stayed put, so indices from the new start up to the
-                    // old end are visited. Those at or past the new end are hidden and the others
+                    // old end are visited. Those past the new end are hidden and the others
                     // shown.
                     int start1 = Mathf.Max(start, 0);
-                    int count1 = Mathf.Min(_prevEnd, _elements.Count);
+                    int count1 = Mathf.Min(_prevEnd + 1, _elements.Count);
                     for (int i = start1; i < count1; i++)
                     {
-                        if (i >= count)
+                        if (i > count)
                         {
                             _elements[i].gameObject.SetActive(false);
                         }
