@@ -45,7 +45,7 @@ public class SKUShopSaleEvent : SKUEvent
 		{
 			string applyToInt = (string)md["ApplyTo"];
 			
-			if(applyToInt == "all")
+			if(string.Equals(applyToInt, "all", System.StringComparison.OrdinalIgnoreCase))
 			{
 				applyToAll = true;
 			}
@@ -55,7 +55,7 @@ public class SKUShopSaleEvent : SKUEvent
 
 			
 			string Parsed = System.Text.RegularExpressions.Regex.Match(applyToInt, @"^\d+").ToString();
-			applyToo = int.Parse(Parsed);
+			int.TryParse(Parsed, out applyToo);
 			}
 		}
 		
