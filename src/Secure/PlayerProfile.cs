@@ -1985,7 +1985,7 @@ namespace Secure
                 var ancientScroll = GetSkillScroll(skill.skillCode, SkillScrollType.Ancient);
                 if (standardScroll.quantity < 1 && ancientScroll.quantity < 1)
                 {
-                    reason = Localization.Instance.GetFormatedText("CanLearnSkillScroll.ScrollRequired\uFEFF"
+                    reason = Localization.Instance.GetFormatedText("CanLearnSkillScroll.ScrollRequired"
                         , "ScrollName", standardScroll.GetName());
                     return false;
                 }
@@ -2354,7 +2354,7 @@ namespace Secure
             // this difficulty, divided by the lord level, then rounded. For example, 10 points at
             // adventure level 7 with lord level 3 gives 70 / 3, about 23, and the result is only
             // queued as pending points.
-            int heroicPoints = Mathf.RoundToInt((float)(data.def.heroicData.GetHeroicPoints(HeroicPointsType.WinCampaignMission).points * adv.adventureDef.GetAdventureLevel(diff) / (int) lordLevel));
+            int heroicPoints = Mathf.RoundToInt((float)(data.def.heroicData.GetHeroicPoints(HeroicPointsType.WinCampaignMission).points * adv.adventureDef.GetAdventureLevel(diff)) / (int) lordLevel);
             heroicMissions.AddPendingPoints(heroicPoints);
         }
 
