@@ -38,6 +38,12 @@ public class SelectPotionMenu : Menu
 	public void Open(int equippedPotionSlot, System.Action closedCallback) {
 		this.closedCallback = closedCallback;
 		this.equippedPotionSlot = equippedPotionSlot;
+		if (potionRowPanels != null) {
+			foreach (PotionRowPanel oldRow in potionRowPanels) {
+				oldRow.OnPotionSelected -= Row_OnPotionSelected;
+				Destroy(oldRow.gameObject);
+			}
+		}
 		potionRowPanels = new List<PotionRowPanel>();
 		System.Array values = System.Enum.GetValues(typeof(PotionType));
 		foreach (PotionType p in values) {
