@@ -87,6 +87,9 @@ public class ShopData {
 
 		if (heroesForSale == null) {
 			heroesForSale = new List<UnitCode>();
+			for (int i = 0; i < HeroRarityCount; i++) {
+				heroesForSale.Add(UnitCode.None);
+			}
 			RefreshHeroes();
 		}
 
