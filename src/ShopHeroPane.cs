@@ -130,6 +130,7 @@ public class ShopHeroPane : MonoBehaviour
         }
         else
         {
+            hero = null;
             buttonTxt.text = Localization.Instance.GetText("ShopItemDlg.HeroItem.HireBtn");
             heroObj.SetActive(true);
             soulStoneObj.SetActive(false);
@@ -297,7 +298,7 @@ public class ShopHeroPane : MonoBehaviour
         }
         else
         {
-            Menus.Instance.confirmDialog.ShowOk(Localization.Instance.GetText("ShopItemDlg.HeroItem.HireBtn"));
+            Menus.Instance.confirmDialog.ShowOk(Localization.Instance.GetText("Heroes.ShopHeroPane.SoldOutTxt"));
         }
     }
 
