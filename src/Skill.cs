@@ -231,7 +231,7 @@ public class Skill
 		{
 			if (ss.skillCode == skillCode)
 			{
-				for (int i = 1; i < ss.quantity; i++)
+				for (int i = 0; i < ss.quantity; i++)
 				{
 					if (futureXp < GetXPForLevelCap())
 					{
