@@ -238,7 +238,7 @@ public class SkillApplyToGroup
 		{
 			Debug.LogError("Different effect counts not supported yet");
 		}
-		for(int i=0; i<effects.Count; i++)
+		for(int i=0; i<Mathf.Min(effects.Count, baseApply.effects.Count); i++)
 		{
 			if(!effects[i].IsEqual(baseApply.effects[i]))
 			{
