@@ -100,6 +100,8 @@ public class SkillAsset : ScriptableObject
 		clone.damageTypes.AddRange(damageTypes);
 		clone.initialCooldown = initialCooldown.Clone();
 		clone.recovery = recovery.Clone();
+		clone.audioClipSets = new List<AudioClipSet>();
+		clone.audioClipSets.AddRange(audioClipSets);
 		
 		clone.potionRarity = potionRarity;
 		clone.potionType = potionType;
