@@ -154,7 +154,8 @@ public class EffectModelDef
 		
 		c.damageType = damageType;
 		c.conditionDamageTypes = new List<DamageType>();
-		c.conditionDamageTypes.AddRange(conditionDamageTypes);
+		if(conditionDamageTypes != null)
+			c.conditionDamageTypes.AddRange(conditionDamageTypes);
 		return c;
 	}
 	
