@@ -49,8 +49,8 @@ public class SkillScroll : Collectable
         {
             Debug.LogWarning("SkillScroll: InitDataDef(): skill scroll (" + skillCode + ") data did not find a matching heroDef, did you remove a skill recently?");
         }
-        skillDef = tempHeroDef.GetSkill(skillCode);
-        unitCode = tempHeroDef.unitCode;
+        skillDef = tempHeroDef != null ? tempHeroDef.GetSkill(skillCode) : null;
+        unitCode = tempHeroDef != null ? tempHeroDef.unitCode : default(UnitCode);
 
         // A scroll flagged as new but with no quantity left has the flag cleared, so empty stacks
         // do not stay marked as new.
