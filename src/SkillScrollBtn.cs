@@ -184,7 +184,7 @@ public class SkillScrollBtn : MonoBehaviour
 
 		if (canLevelUp)
 		{
-			wholePanelPopup.messageStr = Localization.Instance.GetText("SkillsInfoDlg.SkillScrollBtn.LevelUpInfo\uFEFF");
+			wholePanelPopup.messageStr = Localization.Instance.GetText("SkillsInfoDlg.SkillScrollBtn.LevelUpInfo");
 		}
 	}
 
