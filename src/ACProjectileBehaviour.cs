@@ -348,7 +348,7 @@ public class ACSpawnCasterPrefabBehaviour : StateMachineBehaviour
         IUnitView owner = ACBehaviourUtil.GetOwnerView(animator);
         Vector3 hpBarPos = owner.GetTransform().position + owner.GetAttachToOffset(attachTo);
         Transform particle = GameObject.Instantiate<Transform>(prefab, hpBarPos+offset, Quaternion.identity);
-        particle.SetParent(owner.GetParticleContainer(), false);
+        particle.SetParent(owner.GetParticleContainer(), true);
         particle.rotation = Quaternion.identity;
         IUnitView caster = ACBehaviourUtil.GetOwnerView(animator);
         if (!caster.IsFacingRight())
