@@ -96,7 +96,7 @@ public class BProjectileViewUtil {
 
 	
 		Transform inst = (Transform)GameObject.Instantiate(projectilePrefab, location, rotation);
-		inst.SetParent(unit.gameControllerView.particleContainer, false);
+		inst.SetParent(unit.gameControllerView.particleContainer, true);
 
 		BProjectileView projectile = null;
 
