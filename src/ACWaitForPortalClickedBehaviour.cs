@@ -3,9 +3,11 @@ using UnityEngine;
 public class ACWaitForPortalClickedBehaviour : StateMachineBehaviour {
 
     private bool prevState;
+    bool triggered;
 	public override void OnStateEnter( Animator animator, AnimatorStateInfo stateInfo, int layerIndex )
 	{
 		prevState = BNewTutorialManager.Instance.processingTutorial;
+		triggered = false;
 		BNewTutorialManager.Instance.processingTutorial = false;
 		BNewTutorialManager.Instance.btnBlockClicks.gameObject.SetActive (false);
 	}
@@ -17,8 +19,9 @@ public class ACWaitForPortalClickedBehaviour : StateMachineBehaviour {
 
 	public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		if( !Menus.Instance.IsMenuInStack("HeroPortalDialog") )
+		if( !triggered && !Menus.Instance.IsMenuInStack("HeroPortalDialog") )
 		{
+			triggered = true;
 			animator.SetTrigger(BUnitAnimationHashID.nextStateTrigger);
 			animator = null;
 		}
