@@ -5,9 +5,11 @@ public class ACWaitForNewHeroUnlockedDialogCloseBehaviour : StateMachineBehaviou
 	public Transform clickHerePrefab;
 	private Transform instance = null;
 	private bool prevState;
+	bool triggered;
 	public override void OnStateEnter( Animator animator, AnimatorStateInfo stateInfo, int layerIndex )
 	{
 		prevState = BNewTutorialManager.Instance.processingTutorial;
+		triggered = false;
 
 		BNewTutorialManager.Instance.clickBlocker.HideBlockBtn();
 		BNewTutorialManager.Instance.btnTransparentBlock.gameObject.SetActive( true );
@@ -41,8 +43,9 @@ public class ACWaitForNewHeroUnlockedDialogCloseBehaviour : StateMachineBehaviou
 			instance.gameObject.SetActive(true);
 		}
 
-		if( !Menus.Instance.IsMenuOnTop("NewHeroUnlockedDialog") )
+		if( !triggered && !Menus.Instance.IsMenuOnTop("NewHeroUnlockedDialog") )
 		{
+			triggered = true;
 			BNewTutorialManager.Instance.btnTransparentBlock.gameObject.SetActive(true);
 			animator.SetTrigger(BUnitAnimationHashID.nextStateTrigger);
 			animator = null;
