@@ -72,7 +72,7 @@ public class BReduceReduceDefenseCommand : BBaseCommand
                 skill.stats.reduceDefenseEffectPercent -= reduceDefenseEffect;
                 target.CombatModel.DebugCmdMessage(this, target, " Dec " + applyToSkill + " " + skill.stats.reduceDefenseEffectPercent.ToString("0%"), true);
             }
-            target.TriggerProcessCommand(this);
+            target.TriggerUndoCommand(this);
         }
     }
 
