@@ -37,7 +37,7 @@ public class BFixedHealthRegenCommand : BRepeatTurnsCommand {
 		int healAmount2 = Mathf.CeilToInt(finalHealAmount);
 			
 		healAmount = target.Heal(skill.owner, healAmount2);
-		healAmounts.Add(healAmount2);
+		healAmounts.Add(healAmount);
 		target.TriggerProcessCommand(this);
 			
 		target.CombatModel.DebugCmdMessage(this, target, "Health Regen " + healAmount2 + " hp", true);
