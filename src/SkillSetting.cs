@@ -335,16 +335,16 @@ public class SkillCalcSetting
                 else if (part.Contains("S"))
                 {
                     part = part.Replace("S", string.Empty);
-                    skillLevelMod = mod * float.Parse(part);
+                    skillLevelMod = mod * float.Parse(part, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 else
                     if (part.Contains("L"))
                     {
                         part = part.Replace("L", string.Empty);
-                        unitLevelMod = mod * float.Parse(part);
+                        unitLevelMod = mod * float.Parse(part, System.Globalization.CultureInfo.InvariantCulture);
                     }
                     else
-                        baseValue = mod * float.Parse(part);
+                        baseValue = mod * float.Parse(part, System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 
@@ -460,7 +460,7 @@ public class SkillSetting
 
     protected void ParseRange(string part)
     {
-        range = float.Parse(part);
+        range = float.Parse(part, System.Globalization.CultureInfo.InvariantCulture);
     }
 
     protected void ParseFormat(string part)
@@ -504,16 +504,16 @@ public class SkillSetting
                 else if (part.Contains("S"))
                 {
                     part = part.Replace("S", string.Empty);
-                    skillLevelMod = mod * float.Parse(part);                    
+                    skillLevelMod = mod * float.Parse(part, System.Globalization.CultureInfo.InvariantCulture);                    
                 }
                 else
                     if (part.Contains("L"))
                     {
                         part = part.Replace("L", string.Empty);
-                        unitLevelMod = mod * float.Parse(part);
+                        unitLevelMod = mod * float.Parse(part, System.Globalization.CultureInfo.InvariantCulture);
                     }
                     else
-                        baseValue = mod * float.Parse(part);
+                        baseValue = mod * float.Parse(part, System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 
