@@ -167,6 +167,10 @@ public class UnitPreview : MonoBehaviour {
         SkeletonData skeletonData = DragonBones.Objects.ObjectDataParser.ParseSkeletonData(jsonObject);
 
         assetSkeleton = ResourcesHelper.Load<TextAsset>(path + "/" + armatureName + "/texture.json");
+		if (assetSkeleton == null) {
+			callback(null);
+			return;
+		}
         tr = new StringReader(assetSkeleton.text);
 
         jsonObject = Json.Deserialize(tr) as Dictionary<string, object>;
