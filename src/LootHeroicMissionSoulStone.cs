@@ -97,7 +97,7 @@ public class LootHeroicMissionSoulStone : ILoot {
         LootRewardTheme lootRewardTheme = DataAsset.Instance.def.globalAssets.lootRewardTheme;
         Sprite[] ret = {
             lootRewardTheme.soulStone,
-            GetHero().smallIcon
+            GetHero() != null ? GetHero().smallIcon : null
         };
         return ret;
     }
