@@ -12,7 +12,7 @@ public class EventPaneNew : MonoBehaviour
 
     void Awake()
     {
-        this.lblGoBtn.text = Localization.Instance.GetText("EventsDlg.GoBtn\uFEFF", null);
+        this.lblGoBtn.text = Localization.Instance.GetText("EventsDlg.GoBtn", null);
         this.goBtn.onClick.AddListener(this.GoBtnClicked);
     }
 
