@@ -203,13 +203,13 @@ public class HeroPrison : MonoBehaviour {
 			//if the hero was at max soul level when this soul event ocurred
 		} else if(hero.IsMaxSoulLevel()) {
 			//Text at max soul level
-			soulTxt.text = Localization.Instance.GetText("PortalDlg.MaxStarLevel\uFEFF");
+			soulTxt.text = Localization.Instance.GetText("PortalDlg.MaxStarLevel");
 			soulBarFill.fillAmount = 1f;
 
 			//tell the player they got gold
 			goldGotAnimator.SetTrigger("FadeText");
 			int goldVal = SoulStoneDef.GetSoulStoneSellValue( hero.Rarity );
-			goldGotAnimator.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = Localization.Instance.GetFormatedText("PortalDlg.MaxStarLevelToGold\uFEFF", "Gold", goldVal.ToString());
+			goldGotAnimator.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = Localization.Instance.GetFormatedText("PortalDlg.MaxStarLevelToGold", "Gold", goldVal.ToString());
 		}
 	}
 
