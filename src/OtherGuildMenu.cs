@@ -168,7 +168,7 @@ public class OtherGuildMenu : Menu
         else if (guild.guildID == Secure.PlayerProfile.Instance.guildData.kickedGuildID &&
             Secure.PlayerProfile.Instance.guildData.cantJoinKickedGuildUntil > TimeUtils.ServerTimeUTC)
         {
-            string message = Localization.Instance.GetText("OtherGuildDlg.CantRejoinGuild\uFEFF");
+            string message = Localization.Instance.GetText("OtherGuildDlg.CantRejoinGuild");
             Menus.Instance.confirmDialog.ShowOk(message);
         }
         else 
@@ -186,7 +186,7 @@ public class OtherGuildMenu : Menu
                 }
                 else if (guild.IsFull())
                 {
-                    Menus.Instance.confirmDialog.ShowOk(Localization.Instance.GetText("OtherGuildDlg.GuildFull\uFEFF"));
+                    Menus.Instance.confirmDialog.ShowOk(Localization.Instance.GetText("OtherGuildDlg.GuildFull"));
 
                     ShowViewerContext();
                     SetWholeMenuProcessing(false);
@@ -200,7 +200,7 @@ public class OtherGuildMenu : Menu
                 }
                 else if(guild.status != oldStatus)
                 {
-                    Menus.Instance.confirmDialog.ShowOk(Localization.Instance.GetText("\uFEFFOtherGuildDlg.JoinStatusChanged"));
+                    Menus.Instance.confirmDialog.ShowOk(Localization.Instance.GetText("OtherGuildDlg.JoinStatusChanged"));
 
                     ShowViewerContext();
                     SetWholeMenuProcessing(false);
@@ -213,7 +213,7 @@ public class OtherGuildMenu : Menu
                         {
                             if (guildFull)
                             {
-                                Menus.Instance.confirmDialog.ShowOk(Localization.Instance.GetText("OtherGuildDlg.GuildFull\uFEFF"));
+                                Menus.Instance.confirmDialog.ShowOk(Localization.Instance.GetText("OtherGuildDlg.GuildFull"));
                             }
                             else
                             {
