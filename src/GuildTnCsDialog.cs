@@ -23,15 +23,15 @@ public TMPro.TextMeshProUGUI lblEnterGuildsBtn;
 	private void Awake()
 	{
 		Localization instance = Localization.Instance;
-		lblTitle.text = instance.GetText("GuildTermsDlg.Title\uFEFF");
-		lblAge.text = instance.GetText("GuildTermsDlg.Age\uFEFF");
-		lblChatStorage.text = instance.GetText("GuildTermsDlg.ChatStorage\uFEFF");
-		lblTermsOfService.text = instance.GetText("GuildTermsDlg.TermsOfService\uFEFF");
-		lblAge13OrOlder.text = instance.GetText("GuildTermsDlg.Age13OrOlder\uFEFF");
-		lblAge12OrYounger.text = instance.GetText("GuildTermsDlg.Age12OrYounger\uFEFF");
-		lblConsentInfo.text = instance.GetText("GuildTermsDlg.ConsentInfo\uFEFF");
-		lblPrivacyPolicy.text = instance.GetText("GuildTermsDlg.PrivacyPolicy\uFEFF");
-		lblEnterGuildsBtn.text = instance.GetText("GuildTermsDlg.EnterGuildsBtn\uFEFF");
+		lblTitle.text = instance.GetText("GuildTermsDlg.Title");
+		lblAge.text = instance.GetText("GuildTermsDlg.Age");
+		lblChatStorage.text = instance.GetText("GuildTermsDlg.ChatStorage");
+		lblTermsOfService.text = instance.GetText("GuildTermsDlg.TermsOfService");
+		lblAge13OrOlder.text = instance.GetText("GuildTermsDlg.Age13OrOlder");
+		lblAge12OrYounger.text = instance.GetText("GuildTermsDlg.Age12OrYounger");
+		lblConsentInfo.text = instance.GetText("GuildTermsDlg.ConsentInfo");
+		lblPrivacyPolicy.text = instance.GetText("GuildTermsDlg.PrivacyPolicy");
+		lblEnterGuildsBtn.text = instance.GetText("GuildTermsDlg.EnterGuildsBtn");
 		backBtn.onClick.AddListener(BackClicked);
 		enterGuildsBtn.onClick.AddListener(EnterGuildsClicked);
 		termsBtn.onClick.AddListener(TermsClicked);
@@ -69,7 +69,7 @@ public TMPro.TextMeshProUGUI lblEnterGuildsBtn;
 			if (!PlayerProfile.Instance.guildData.is13OrOlder)
 			{
 				Menus.Instance.confirmDialog.OkClickedEvent += ContinueToGuilds;
-				Menus.Instance.confirmDialog.ShowOk(Localization.Instance.GetText("GuildTermsDlg.AgeLessThan13Restrictions\uFEFF"));
+				Menus.Instance.confirmDialog.ShowOk(Localization.Instance.GetText("GuildTermsDlg.AgeLessThan13Restrictions"));
 			}
 			else
 			{
