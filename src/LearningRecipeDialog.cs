@@ -73,7 +73,7 @@ public class LearningRecipeDialog : Menu
         CraftingType craftingType = PlayerProfile.Instance.crafting.RecipeToType(recipe);
 
         string str = CraftingTypeParser.ToString(craftingType);
-        descTxt.text = Localization.Instance.GetFormatedText("LearningRecipeDlg.CanOnlyLearnOneAtATime\uFEFF", "RecipeType", str);
+        descTxt.text = Localization.Instance.GetFormatedText("LearningRecipeDlg.CanOnlyLearnOneAtATime", "RecipeType", str);
 
         recipeItemImg.sprite = recipe.Image;
         recipeBorderImg.sprite = DataAsset.Instance.def.globalAssets.rarityIconBorders[(int)recipe.Rarity];
@@ -158,7 +158,7 @@ public class LearningRecipeDialog : Menu
     {
         SoundManager.PlaySFX(AudioEffectType.UI_CLICK2);
 
-        string text = Localization.Instance.GetFormatedText("LearningRecipeDlg.ConfirmStopLearning\uFEFF", "RecipeName", recipe.Name);
+        string text = Localization.Instance.GetFormatedText("LearningRecipeDlg.ConfirmStopLearning", "RecipeName", recipe.Name);
         Menus.Instance.confirmDialog.YesClickedEvent += ConfirmStopLearning;
         Menus.Instance.confirmDialog.NoClickedEvent += CancelStopLearning;
 
