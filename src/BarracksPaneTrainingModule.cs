@@ -118,7 +118,7 @@ public class BarracksPaneTrainingModule : MonoBehaviour
 			xpTxt.text = Localization.Instance.GetText("Heroes.HeroesDlg.Train.MaxLevel");
 			xpBar.fillAmount = 1;
 
-			msgPopup.messageStr = Localization.Instance.GetText("Heroes.HeroesDlg.Train.MaxLevelPopup\uFEFF");
+			msgPopup.messageStr = Localization.Instance.GetText("Heroes.HeroesDlg.Train.MaxLevelPopup");
 			return;
 		}
 
@@ -137,7 +137,7 @@ public class BarracksPaneTrainingModule : MonoBehaviour
 			if (hero.level < Secure.PlayerProfile.Instance.lordLevel && hero.level < Hero.HeroMaxLevel)
 			{
 				SetGemBtnActive();
-				msgPopup.messageStr = Localization.Instance.GetText("Heroes.HeroesDlg.Train.UseGems\uFEFF");
+				msgPopup.messageStr = Localization.Instance.GetText("Heroes.HeroesDlg.Train.UseGems");
 			}
 		}
 		else
@@ -320,7 +320,7 @@ public class BarracksPaneTrainingModule : MonoBehaviour
 		SoundManager.PlaySFX(AudioEffectType.UI_CLICK1);
 
 		Menus.Instance.buyConfirmDialog.AddPurchaseSuccessEvent(BuyLevelPurchaseSuccess);
-		Menus.Instance.buyConfirmDialog.ShowPurchase(Localization.Instance.GetText("Heroes.HeroesDlg.Train.PurchaseTrainingPointsWithGems\uFEFF"), DataAsset.Instance.def.formulas.GetGemsNeededToLevelUpHero(hero.GetExperienceRemainingToLevel()), CurrencyType.Metal, false, AnalyticsManager.VideoRewardType.Interstitial, 15, ShopTab.None);
+		Menus.Instance.buyConfirmDialog.ShowPurchase(Localization.Instance.GetText("Heroes.HeroesDlg.Train.PurchaseTrainingPointsWithGems"), DataAsset.Instance.def.formulas.GetGemsNeededToLevelUpHero(hero.GetExperienceRemainingToLevel()), CurrencyType.Metal, false, AnalyticsManager.VideoRewardType.Interstitial, 15, ShopTab.None);
 	}
 
 	void BuyLevelPurchaseSuccess()
