@@ -112,7 +112,7 @@ public class GuildOptionsPanel : Menu {
 		myGuild.LeaveGuild (error => {
 			SetWholeMenuProcessing (false);
 			if (error) {
-				Menus.Instance.confirmDialog.ShowOk (Localization.Instance.GetText ("GuildOptionsDlg.Error\uFEFF"));
+				Menus.Instance.confirmDialog.ShowOk (Localization.Instance.GetText ("GuildOptionsDlg.Error"));
 			} else {
 				GuildChatController.Instance.SendEventMessage ( GuildEventMessageType.LeftGuild, NKDontDestroySingleton<TKProfileService>.getSingleton ().Player.LiNKAccount.ID, Localization.Instance.GetFormatedText ("GuildOptionsDlg.MemberLeftGuild", "MemberName", NKDontDestroySingleton<TKProfileService>.getSingleton ().Player.LiNKAccount.DisplayName) );
 
@@ -134,7 +134,7 @@ public class GuildOptionsPanel : Menu {
 		myGuild.LeaveGuild (error => {
 			SetWholeMenuProcessing(false);
 			if (error) {
-				Menus.Instance.confirmDialog.ShowOk(Localization.Instance.GetText("GuildOptionsDlg.Error\uFEFF"));
+				Menus.Instance.confirmDialog.ShowOk(Localization.Instance.GetText("GuildOptionsDlg.Error"));
 			} else {
 				PlayerProfile.Instance.guildData.SetGuildID(null, false);
 				Close ();
