@@ -112,6 +112,7 @@ public class SkillSlot : MonoBehaviour
         else
         {
             noSkill = true;
+            skill = null;
             DisableInfoBtn();
 
             //turn off the skill display
@@ -233,7 +234,10 @@ public class SkillSlot : MonoBehaviour
         Secure.PlayerProfile.Instance.Save(false);
 
         //update the UI shiz
+        noSkill = false;
+        skillDisplay.gameObject.SetActive(true);
         skillDisplay.SetSkill(skill);
+        UpdateButtonStates();
     }
 
     //when this slot is clicked

@@ -124,6 +124,21 @@ public class HeroesTests
         int bonus = (int)healthy.skillDef.GetStatBonus(fighter.level, healthy.level, SkillStatsType.IncHealth);
         Assert.True(bonus > 0);
 
+        // Cleave learnt but left out of its slot: the hero shown again slots it, and the slot opens its info
+        Profile.AddSkillScroll(SkillCode.Fighter_Cleave, SkillScrollType.Ancient);
+        SkillSlot activeSlot = character.skillSlotManager.GetComponentsInChildren<SkillSlot>()[1];
+        activeSlot.skillBtn.onClick.Invoke();
+        Menus.Instance.skillPickDialog.GetSpecificSkillPickPane(SkillCode.Fighter_Cleave).pickBtn.onClick.Invoke();
+        Menus.Instance.skillInfoDialog.skillTrainBtn.trainBtn.onClick.Invoke();
+        Skill cleave = fighter.GetSkill(SkillCode.Fighter_Cleave);
+        GameStart.RunUntil(() => cleave.level == 1, 300, "the skill learnt");
+        Menus.Instance.skillInfoDialog.BackClicked();
+        character.SetHero(UnitCode.Fighter);
+        Assert.Equal(SkillCode.Fighter_Cleave, fighter.GetAssignedSkill(AssignedSlot.active2));
+        activeSlot.skillBtn.onClick.Invoke();
+        Assert.True(Menus.Instance.IsMenuOnTop("SkillInfoDialog"));
+        Menus.Instance.skillInfoDialog.BackClicked();
+
         // the stats panel, the hero opened again from the barracks, shows the bonus on the hero's health
         character.BackClicked();
         Menus.Instance.barracksMenu.GetSpecificBarracksPane(UnitCode.Fighter).GetComponent<Button>().onClick.Invoke();
