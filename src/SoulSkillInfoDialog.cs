@@ -62,7 +62,7 @@ public class SoulSkillInfoDialog : Menu
 
 		if (!hero.IsMaxSoulLevel())
 		{
-			skillDesc.text += "\n\n<color=#78DF5A>" + Localization.Instance.GetFormatedText("SoulSkillInfoDlg.Next", "Description", skillAsset.GetSkillDesc((int)hero.level + 1, (int)hero.soulLevel + 1)) + "</color>";
+			skillDesc.text += "\n\n<color=#78DF5A>" + Localization.Instance.GetFormatedText("SoulSkillInfoDlg.Next", "Description", skillAsset.GetSkillDesc((int)hero.level, (int)hero.soulLevel + 1)) + "</color>";
 		}
 	}
 
