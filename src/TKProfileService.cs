@@ -172,7 +172,6 @@ public class TKProfileService : PlayerService<TKProfile, string>
 		};
 
 		Logger.TraceEvent += storeLog;
-		Logger.TraceEvent -= storeLog;
 	}
 	
 	
