@@ -275,6 +275,10 @@ public class TestLootPanel : MonoBehaviour
             // RollComponentType takes the adventure level, so the tallied shares depend on it.
             ComponentType rollValue = this.dataAsset.def.loot.RollComponentType(advLevel);
             rolls[rollValue]++;
+            if (showRollDetails)
+            {
+                stats += rollValue.ToString() + ", ";
+            }
         }
 
         if (showRollDetails)
