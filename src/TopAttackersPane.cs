@@ -24,6 +24,8 @@ public class TopAttackersPane : MonoBehaviour
         keeperLevelTxt.text = keeperLevel == -1 ? string.Empty : keeperLevel.ToString();
         trophiesTxt.text = trophies.ToString("N0");
 
+        trophyImg.gameObject.SetActive(true);
+        keeperLevelImg.gameObject.SetActive(true);
         switch (eventType) {
             case SKUEventType.AttackTower: {
                 trophyImg.sprite = trophyImages[0];
