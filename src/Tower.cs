@@ -553,7 +553,7 @@ public class Tower
 	public void GainMaxAttacks()
 	{
 		attacksLeft = GetMaxAttacks ();
-		attacksLeftRefreshTime = DateTime.MaxValue;
+		attacksLeftRefreshTime = TimeUtils.ServerTimeUTC;
 	}
 
 	public void SubtractAttackRefreshTime(int timeMins)
