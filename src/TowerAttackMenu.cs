@@ -141,8 +141,10 @@ public class TowerAttackMenu : Menu
             progressTxt.text = Localization.Instance.GetText("AttackTowerDlg.Searching");
 
             towerPVP.AttackTower(delegate(TowerSessionData sessionData) {
-                SetMatchFound(true);
-                ViewMatch(sessionData);
+                if (!isDestroyed) {
+                    SetMatchFound(true);
+                    ViewMatch(sessionData);
+                }
                 Secure.PlayerProfile.Instance.Save(false);
             }, delegate(string errMsg) {
                 if (isDestroyed) {
