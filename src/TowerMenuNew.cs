@@ -182,7 +182,7 @@ public class TowerMenuNew : Menu
                     },
                     delegate(string err)
                     {
-
+                        Debug.LogError("Tower host refresh failed: " + err);
                     }
                 );    
             }
@@ -196,7 +196,7 @@ public class TowerMenuNew : Menu
                     },
                     delegate(string err)
                     {
-                        
+                        Debug.LogError("Tower host refresh failed: " + err);
                     }
                 );    
             }
