@@ -327,6 +327,27 @@ public class TowerUnitPanel2 : MonoBehaviour
 
     public void CheckForRemovedUnits()
     {
+        List<Unit> profileHeroes = Secure.PlayerProfile.Instance.heroes.ConvertAll<Unit>((hero) => { return hero; });
+        heroes.AddRange(profileHeroes.Except(heroes).ToList());
+        monsters.AddRange(Secure.PlayerProfile.Instance.monsters.Except(monsters).ToList());
+        defences.AddRange(Secure.PlayerProfile.Instance.towerDefenses.Except(defences).ToList());
+
+        if (heroes.Count != profileHeroes.Count)
+        {
+            List<Unit> difference = heroes.Except(profileHeroes).ToList();
+            foreach (Unit removedUnit in difference)
+            {
+                heroes.Remove(removedUnit);
+
+                UnitPane removedPane = heroUnitPanes.Find(pane => pane.unit == removedUnit);
+                if (removedPane != null)
+                {
+                    heroUnitPanes.Remove(removedPane);
+                    Destroy(removedPane.gameObject);
+                }
+            }
+        }
+
         if (monsters.Count != Secure.PlayerProfile.Instance.monsters.Count)
         {
             List<Unit> difference = monsters.Except(Secure.PlayerProfile.Instance.monsters).ToList();
