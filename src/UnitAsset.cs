@@ -347,11 +347,11 @@ public class UnitAsset : ScriptableObject
                     _skillAssets = new List<SkillAsset>();
                     foreach (UnitSkillDef skillDef in skillDefs)
                     {
-                        _skillAssets.Add(skillDef.skillAsset);
+                        if (skillDef.skillAsset != null) _skillAssets.Add(skillDef.skillAsset);
                     }
                     foreach (UnitSkillDef skillDef in passiveSkillDefs)
                     {
-                        _skillAssets.Add(skillDef.skillAsset);
+                        if (skillDef.skillAsset != null) _skillAssets.Add(skillDef.skillAsset);
                     }
                     if (soulSkillDef.skillAsset != null)
                     {
@@ -614,7 +614,7 @@ public class UnitAsset : ScriptableObject
                 {
                     Debug.LogError("Clip not found " + baseClip.name);
                 }
-                res.Add(newRef);
+                if (newRef != null) res.Add(newRef);
             }
             return res;
         }
