@@ -62,6 +62,9 @@ public class UnitPaneVis : MonoBehaviour {
             notificationVis = Instantiate(notificationVisPrefab);
             notificationVis.transform.SetParent(this.transform, false);
         }
+
+        if(notificationVis != null)
+            notificationVis.gameObject.SetActive(value);    //show or hide the vis
     }
 
     public void FlipImage(bool value)
