@@ -142,7 +142,8 @@ public class UnitPreview : MonoBehaviour {
     IEnumerator VictoryTimer() {
         yield return new WaitForSeconds(0.75f);
         playingVictory = false;
-        armature.Animation.GotoAndPlay("Idle", -1.0f, -1.0f, float.NaN, 0, null, "sameLayerAndGroup", true, true, true);
+        if (armature != null)
+            armature.Animation.GotoAndPlay("Idle", -1.0f, -1.0f, float.NaN, 0, null, "sameLayerAndGroup", true, true, true);
     }
 
     public void ReturnIdleAnim() {
