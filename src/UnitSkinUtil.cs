@@ -39,6 +39,10 @@ public class UnitSkinUtil
         }
         else
         {
+            if (logError)
+            {
+                Debug.LogError("Unknown unit skin: " + data);
+            }
             return UnitSkin.Normal;
         }
     }
