@@ -221,7 +221,7 @@ public class WizardsTowerMenu : Menu {
 	}
 	
 	bool IsBossLevel() {
-		return (int)currentGameEvent.claimedMilestoneCount >= maxFloors;
+		return currentGameEvent != null && (int)currentGameEvent.claimedMilestoneCount >= maxFloors;
 	}
 	
 	public bool RefreshGameEvent ()
