@@ -182,10 +182,10 @@ public class BUnitView : MonoBehaviour, IUnitView
 		if (command is BSoulPointsDamageCommand)
 		{
 			BSoulPointsDamageCommand bSoulPointsDamageCommand = command as BSoulPointsDamageCommand;
-			int num = (!bSoulPointsDamageCommand.appliedUnitDamage.ContainsKey(unitModel)) ? 0 : bSoulPointsDamageCommand.appliedUnitDamage[unitModel];
-			if (num > 0)
+			int soulPointsDamage = (!bSoulPointsDamageCommand.appliedUnitDamage.ContainsKey(unitModel)) ? 0 : bSoulPointsDamageCommand.appliedUnitDamage[unitModel];
+			if (soulPointsDamage > 0)
 			{
-				gameControllerView.uiController.hitTextManager.DisplayAttacked(this, DamageType.TrueDamage, num, false, false, false);
+				gameControllerView.uiController.hitTextManager.DisplayAttacked(this, DamageType.TrueDamage, soulPointsDamage, false, false, false);
 			}
 		}
 		if (!CanDisplayCommandEffects(command))
@@ -232,13 +232,13 @@ public class BUnitView : MonoBehaviour, IUnitView
 			{
 				gameControllerView.uiController.hitTextManager.DisplayText(HitTextFloatType.StandardHit, this, false, Localization.Instance.GetText("Combat.Info.Immune"));
 			}
-			foreach (BDealDamageReflect item in bDealDamageCommand.reflectDamageToAttacker)
+			foreach (BDealDamageReflect reflect in bDealDamageCommand.reflectDamageToAttacker)
 			{
-				gameControllerView.uiController.hitTextManager.DisplayAttacked(unitView, item.damageType, item.damageAmount, false, false, false);
+				gameControllerView.uiController.hitTextManager.DisplayAttacked(unitView, reflect.damageType, reflect.damageAmount, false, false, false);
 			}
-			foreach (BDealDamageBonus item2 in bDealDamageCommand.bonusDamage)
+			foreach (BDealDamageBonus bonus in bDealDamageCommand.bonusDamage)
 			{
-				gameControllerView.uiController.hitTextManager.DisplayAttacked(this, item2.damageType, item2.damageAmount, bDealDamageCommand.isCrit, false, true);
+				gameControllerView.uiController.hitTextManager.DisplayAttacked(this, bonus.damageType, bonus.damageAmount, bDealDamageCommand.isCrit, false, true);
 			}
 			if (bDealDamageCommand.vampireHealToAttacker > 0)
 			{
@@ -368,10 +368,10 @@ public class BUnitView : MonoBehaviour, IUnitView
 			}
 			else
 			{
-				string text2 = command.FormatDebuff();
-				if (!string.IsNullOrEmpty(text2))
+				string debuffText = command.FormatDebuff();
+				if (!string.IsNullOrEmpty(debuffText))
 				{
-					gameControllerView.uiController.hitTextManager.DisplayDebuff(this, text2);
+					gameControllerView.uiController.hitTextManager.DisplayDebuff(this, debuffText);
 				}
 			}
 		}
@@ -894,9 +894,9 @@ public class BUnitView : MonoBehaviour, IUnitView
 		armatureTransform = new BUnitViewArmatureTransform();
 		armatureTransform.Init(this);
 		unitAnimator = unitAsset.LoadAnimatorController();
-		float num = unitAsset.view.GetArmatureScale();
-		num *= GetUnitScale();
-		armature.transform.localScale = new Vector3(num, num, 1f);
+		float armatureScale = unitAsset.view.GetArmatureScale();
+		armatureScale *= GetUnitScale();
+		armature.transform.localScale = new Vector3(armatureScale, armatureScale, 1f);
 		if (unitAsset.unitType != UnitType.Hero && unitAsset.unitType != UnitType.Monster && unitAsset.soulSkillDef.skillAsset != null)
 		{
 			Debug.LogError("Only heroes and monsters can have soul skills");
@@ -1013,17 +1013,17 @@ public class BUnitView : MonoBehaviour, IUnitView
 	{
 		float x = boxCollider.size.x;
 		float y = boxCollider.size.y;
-		float num = boxCollider.transform.position.x + boxCollider.center.x;
-		float num2 = boxCollider.transform.position.y + boxCollider.center.y;
-		Vector2 vector = new Vector2(num, num2);
-		Vector2 vector2 = new Vector2(num + x, num2);
-		Vector2 vector3 = new Vector2(num, num2 + y);
-		Vector2 vector4 = new Vector2(num + x, num2 + y);
+		float left = boxCollider.transform.position.x + boxCollider.center.x;
+		float bottom = boxCollider.transform.position.y + boxCollider.center.y;
+		Vector2 bottomLeft = new Vector2(left, bottom);
+		Vector2 bottomRight = new Vector2(left + x, bottom);
+		Vector2 topLeft = new Vector2(left, bottom + y);
+		Vector2 topRight = new Vector2(left + x, bottom + y);
 		Color color = Color.green;
-		Debug.DrawLine(vector, vector2, color);
-		Debug.DrawLine(vector3, vector4, color);
-		Debug.DrawLine(vector, vector3, color);
-		Debug.DrawLine(vector2, vector4, color);
+		Debug.DrawLine(bottomLeft, bottomRight, color);
+		Debug.DrawLine(topLeft, topRight, color);
+		Debug.DrawLine(bottomLeft, topLeft, color);
+		Debug.DrawLine(bottomRight, topRight, color);
 	}
 	
 	private void UnitModel_OnDestroy()
@@ -1243,16 +1243,16 @@ public class BUnitView : MonoBehaviour, IUnitView
 	
 	private void CombatModel_OnStartTurn(BApplySkillModel turn)
 	{
-		float num = 2f;
+		float coverOffset = 2f;
 		if (!IsFacingRight())
 		{
-			num *= -1f;
+			coverOffset *= -1f;
 		}
 		if (unitModel.stats.guardTarget != null)
 		{
 			coverTarget = gameControllerView.GetUnitView(unitModel.stats.guardTarget);
 			Vector3 position = coverTarget.GetTransform().position;
-			position.x += num;
+			position.x += coverOffset;
 			position.z -= 0.1f;
 			Vector2 from = base.transform.position;
 			base.transform.position = position;
@@ -1262,10 +1262,10 @@ public class BUnitView : MonoBehaviour, IUnitView
 		}
 		else if (coverTarget != null)
 		{
-			Vector2 from2 = base.transform.position;
+			Vector2 from = base.transform.position;
 			base.transform.position = defaultPosition;
 			targetPos.position = defaultPosition;
-			targetJump.FakeStartJump(from2, defaultPosition, 0.3f);
+			targetJump.FakeStartJump(from, defaultPosition, 0.3f);
 			coverTarget = null;
 		}
 	}
@@ -1283,8 +1283,8 @@ public class BUnitView : MonoBehaviour, IUnitView
 	public void MultiplayerWinnerJumpOffScreen()
 	{
 		state = BUnitState.MultiplayerWinnerJumpOffscreen;
-		float num = 20f;
-		Vector3 vector = new Vector3((!isPlayer) ? num : (0f - num), 0f, 0f);
+		float jumpDistance = 20f;
+		Vector3 jumpOffset = new Vector3((!isPlayer) ? jumpDistance : (0f - jumpDistance), 0f, 0f);
 		if (IsFacingRight())
 		{
 			BProjectileUtil.SpawnAutoDestroyPrefab(DataAsset.Instance.def.globalAssets.combat.moveRightPrefab, GetTransform().position, Quaternion.identity);
@@ -1294,7 +1294,7 @@ public class BUnitView : MonoBehaviour, IUnitView
 			BProjectileUtil.SpawnAutoDestroyPrefab(DataAsset.Instance.def.globalAssets.combat.moveLeftPrefab, GetTransform().position, Quaternion.identity);
 		}
 		targetJump.jumpDuration = 1f;
-		targetJump.StartJump(base.transform.position + vector);
+		targetJump.StartJump(base.transform.position + jumpOffset);
 		StartCoroutine(DistroyCountdown());
 	}
 	
@@ -1316,8 +1316,8 @@ public class BUnitView : MonoBehaviour, IUnitView
 	public void RunIn()
 	{
 		state = BUnitState.MultiplayerNewTeamRunIn;
-		float num = 10f;
-		Vector3 vector = new Vector3((!isPlayer) ? num : (0f - num), 0f, 0f);
-		StartCoroutine(NewTeamRunIn(base.transform.position + vector, base.transform.position));
+		float runDistance = 10f;
+		Vector3 runOffset = new Vector3((!isPlayer) ? runDistance : (0f - runDistance), 0f, 0f);
+		StartCoroutine(NewTeamRunIn(base.transform.position + runOffset, base.transform.position));
 	}
 }

@@ -44,13 +44,13 @@ public class CraftingRecipeDef
 	public int GetCraftingGoldCost(float itemLevel, int minLevel, CraftingType craftingType)
 	{
 		int goldValueForBaseComponents = DataAsset.Instance.def.formulas.GetGoldValueForBaseComponents(this.GetComponentQuantities(itemLevel, minLevel));
-		float num = DataAsset.Instance.def.formulas.gameConstants.craftGoldCostPerc;
-		float num2 = (float)goldValueForBaseComponents * num;
+		float costPerc = DataAsset.Instance.def.formulas.gameConstants.craftGoldCostPerc;
+		float goldCost = (float)goldValueForBaseComponents * costPerc;
 		if (craftingType == CraftingType.Defence)
 		{
-			num2 += itemLevel * 50f;
+			goldCost += itemLevel * 50f;
 		}
-		return Mathf.CeilToInt(num2);
+		return Mathf.CeilToInt(goldCost);
 	}
 
 	public int GetItemSellValue(int itemLevel, Rarity itemRarity)

@@ -183,26 +183,24 @@ public class GiftMessageModel
 
 	public static List<Dictionary<string, string>> ParseMapList(string data)
 	{
-		List<Dictionary<string, string>> list = new List<Dictionary<string, string>>();
-		string[] array = data.Split(";".ToCharArray());
-		string[] array2 = array;
-		foreach (string text in array2)
+		List<Dictionary<string, string>> maps = new List<Dictionary<string, string>>();
+		string[] entries = data.Split(";".ToCharArray());
+		foreach (string entry in entries)
 		{
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			string[] array3 = text.Split(",".ToCharArray());
-			string[] array4 = array3;
-			foreach (string text2 in array4)
+			Dictionary<string, string> map = new Dictionary<string, string>();
+			string[] pairs = entry.Split(",".ToCharArray());
+			foreach (string pair in pairs)
 			{
-				string[] keyValue = text2.Split(":".ToCharArray());
+				string[] keyValue = pair.Split(":".ToCharArray());
 				if (keyValue.Length != 2)
 				{
 					break;
 				}
-				dictionary[keyValue[0].ToLower().Trim()] = keyValue[1].Trim();
+				map[keyValue[0].ToLower().Trim()] = keyValue[1].Trim();
 			}
-			list.Add(dictionary);
+			maps.Add(map);
 		}
-		return list;
+		return maps;
 	}
 
 	public bool parse(string response)
@@ -214,158 +212,158 @@ public class GiftMessageModel
 		}
 		if (dictionary.ContainsKey("currencies") && dictionary["currencies"] != null)
 		{
-			List<object> list = dictionary["currencies"] as List<object>;
-			foreach (object item in list)
+			List<object> currencies = dictionary["currencies"] as List<object>;
+			foreach (object item in currencies)
 			{
-				Dictionary<string, object> dictionary2 = item as Dictionary<string, object>;
-				if (dictionary2["name"].ToString() == "gold")
+				Dictionary<string, object> currency = item as Dictionary<string, object>;
+				if (currency["name"].ToString() == "gold")
 				{
-					gold = Json.getInt(dictionary2, "value");
+					gold = Json.getInt(currency, "value");
 				}
-				else if (dictionary2["name"].ToString() == "gems")
+				else if (currency["name"].ToString() == "gems")
 				{
-					gems = Json.getInt(dictionary2, "value");
+					gems = Json.getInt(currency, "value");
 				}
-				else if (dictionary2["name"].ToString() == "scrolls")
+				else if (currency["name"].ToString() == "scrolls")
 				{
-					scrolls = Json.getInt(dictionary2, "value");
+					scrolls = Json.getInt(currency, "value");
 				}
-				else if (dictionary2["name"].ToString() == "portals")
+				else if (currency["name"].ToString() == "portals")
 				{
-					portals = Json.getInt(dictionary2, "value");
+					portals = Json.getInt(currency, "value");
 				}
-				else if (dictionary2["name"].ToString() == "goldPortals")
+				else if (currency["name"].ToString() == "goldPortals")
 				{
-					goldPortals = Json.getInt(dictionary2, "value");
+					goldPortals = Json.getInt(currency, "value");
 				}
-				else if (dictionary2["name"].ToString() == "trainingPoints")
+				else if (currency["name"].ToString() == "trainingPoints")
 				{
-					trainingPoints = Json.getInt(dictionary2, "value");
+					trainingPoints = Json.getInt(currency, "value");
 				}
-				else if (dictionary2["name"].ToString() == "artisanPoints")
+				else if (currency["name"].ToString() == "artisanPoints")
 				{
-					artisanPoints = Json.getInt(dictionary2, "value");
+					artisanPoints = Json.getInt(currency, "value");
 				}
-				else if (dictionary2["name"].ToString() == "food")
+				else if (currency["name"].ToString() == "food")
 				{
-					food = Json.getInt(dictionary2, "value");
+					food = Json.getInt(currency, "value");
 				}
-				else if (dictionary2["name"].ToString() == "ancientScrolls")
+				else if (currency["name"].ToString() == "ancientScrolls")
 				{
-					ancientScrolls = Json.getInt(dictionary2, "value");
+					ancientScrolls = Json.getInt(currency, "value");
 				}
-				else if (dictionary2["name"].ToString() == "dummyPurchase")
+				else if (currency["name"].ToString() == "dummyPurchase")
 				{
-					dummyPurchase = Json.getFloat(dictionary2, "value");
+					dummyPurchase = Json.getFloat(currency, "value");
 				}
-				else if (dictionary2["name"].ToString() == "guildMarks")
+				else if (currency["name"].ToString() == "guildMarks")
 				{
-					guildMarks = Json.getInt(dictionary2, "value");
+					guildMarks = Json.getInt(currency, "value");
 				}
-				else if (dictionary2["name"].ToString() == "hardwood")
+				else if (currency["name"].ToString() == "hardwood")
 				{
-					hardwood = Json.getInt(dictionary2, "value");
+					hardwood = Json.getInt(currency, "value");
 				}
-				else if (dictionary2["name"].ToString() == "steelBar")
+				else if (currency["name"].ToString() == "steelBar")
 				{
-					steelBar = Json.getInt(dictionary2, "value");
+					steelBar = Json.getInt(currency, "value");
 				}
-				else if (dictionary2["name"].ToString() == "mysticalEssence")
+				else if (currency["name"].ToString() == "mysticalEssence")
 				{
-					mysticalEssence = Json.getInt(dictionary2, "value");
+					mysticalEssence = Json.getInt(currency, "value");
 				}
-				else if (dictionary2["name"].ToString() == "adamantineBar")
+				else if (currency["name"].ToString() == "adamantineBar")
 				{
-					adamantineBar = Json.getInt(dictionary2, "value");
+					adamantineBar = Json.getInt(currency, "value");
 				}
-				else if (dictionary2["name"].ToString() == "arcaneShard")
+				else if (currency["name"].ToString() == "arcaneShard")
 				{
-					arcaneShard = Json.getInt(dictionary2, "value");
+					arcaneShard = Json.getInt(currency, "value");
 				}
-				else if (dictionary2["name"].ToString() == "celestialOrb")
+				else if (currency["name"].ToString() == "celestialOrb")
 				{
-					celestialOrb = Json.getInt(dictionary2, "value");
+					celestialOrb = Json.getInt(currency, "value");
 				}
-				else if (dictionary2["name"].ToString() == "voidCore")
+				else if (currency["name"].ToString() == "voidCore")
 				{
-					voidCore = Json.getInt(dictionary2, "value");
+					voidCore = Json.getInt(currency, "value");
 				}
-				switch (dictionary2["name"].ToString())
+				switch (currency["name"].ToString())
 				{
 				case "soulStones":
-					soulStones = GiftUnitQtyModel.Parse(Json.getString(dictionary2, "value"));
+					soulStones = GiftUnitQtyModel.Parse(Json.getString(currency, "value"));
 					break;
 				case "heroScrolls":
-					heroScrolls = GiftUnitQtyModel.Parse(Json.getString(dictionary2, "value"));
+					heroScrolls = GiftUnitQtyModel.Parse(Json.getString(currency, "value"));
 					break;
 				case "heroAncientScrolls":
-					heroAncientScrolls = GiftUnitQtyModel.Parse(Json.getString(dictionary2, "value"));
+					heroAncientScrolls = GiftUnitQtyModel.Parse(Json.getString(currency, "value"));
 					break;
 				case "weapons":
-					weapons = GiftWeaponModel.Parse(Json.getString(dictionary2, "value"));
+					weapons = GiftWeaponModel.Parse(Json.getString(currency, "value"));
 					break;
 				case "armorSets":
-					armorSets = GiftArmorSetModel.Parse(Json.getString(dictionary2, "value"));
+					armorSets = GiftArmorSetModel.Parse(Json.getString(currency, "value"));
 					break;
 				case "monsters":
-					monsters = GiftUnitLevelModel.Parse(Json.getString(dictionary2, "value"));
+					monsters = GiftUnitLevelModel.Parse(Json.getString(currency, "value"));
 					break;
 				case "machines":
-					machines = GiftUnitLevelModel.Parse(Json.getString(dictionary2, "value"));
+					machines = GiftUnitLevelModel.Parse(Json.getString(currency, "value"));
 					break;
 				case "enableChat":
 				{
-					string text = Json.getString(dictionary2, "value").ToUpper().Trim();
+					string text = Json.getString(currency, "value").ToUpper().Trim();
 					enableChat = text == "TRUE" || text == "1";
 					break;
 				}
 				case "jsonRewards":
-					jsonRewards = "{" + Json.getString(dictionary2, "value") + "}";
+					jsonRewards = "{" + Json.getString(currency, "value") + "}";
 					break;
 				case "skins":
-					skins = GiftUnitSkinModel.Parse(Json.getString(dictionary2, "value"));
+					skins = GiftUnitSkinModel.Parse(Json.getString(currency, "value"));
 					break;
 				case "skillPoints":
-					skillPoints = Json.getInt(dictionary2, "value");
+					skillPoints = Json.getInt(currency, "value");
 					break;
 				case "battleKeys":
-					battleKeys = Json.getInt(dictionary2, "value");
+					battleKeys = Json.getInt(currency, "value");
 					break;
 				case "towerTickets":
-					towerTickets = Json.getInt(dictionary2, "value");
+					towerTickets = Json.getInt(currency, "value");
 					break;
 				case "battleChestCommon":
-					battleChestCommon = Json.getInt(dictionary2, "value");
+					battleChestCommon = Json.getInt(currency, "value");
 					break;
 				case "battleChestRare":
-					battleChestRare = Json.getInt(dictionary2, "value");
+					battleChestRare = Json.getInt(currency, "value");
 					break;
 				case "battleChestEpic":
-					battleChestEpic = Json.getInt(dictionary2, "value");
+					battleChestEpic = Json.getInt(currency, "value");
 					break;
 				case "catacombMaps":
-					catacombMaps = Json.getInt(dictionary2, "value");
+					catacombMaps = Json.getInt(currency, "value");
 					break;
 				case "weaponBoosters":
-					boosters.AddRange(GiftBoosterModel.Parse(CombineMenuType.Weapons, Json.getString(dictionary2, "value")));
+					boosters.AddRange(GiftBoosterModel.Parse(CombineMenuType.Weapons, Json.getString(currency, "value")));
 					break;
 				case "armorBoosters":
-					boosters.AddRange(GiftBoosterModel.Parse(CombineMenuType.Armor, Json.getString(dictionary2, "value")));
+					boosters.AddRange(GiftBoosterModel.Parse(CombineMenuType.Armor, Json.getString(currency, "value")));
 					break;
 				case "monsterBoosters":
-					boosters.AddRange(GiftBoosterModel.Parse(CombineMenuType.Monsters, Json.getString(dictionary2, "value")));
+					boosters.AddRange(GiftBoosterModel.Parse(CombineMenuType.Monsters, Json.getString(currency, "value")));
 					break;
 				case "machineBoosters":
-					boosters.AddRange(GiftBoosterModel.Parse(CombineMenuType.Defenses, Json.getString(dictionary2, "value")));
+					boosters.AddRange(GiftBoosterModel.Parse(CombineMenuType.Defenses, Json.getString(currency, "value")));
 					break;
 				case "dailyGemsPack":
 				{
-					string text = Json.getString(dictionary2, "value").ToUpper().Trim();
+					string text = Json.getString(currency, "value").ToUpper().Trim();
 					dailyGemsPack = text == "TRUE" || text == "1";
 					break;
 				}
 				case "potions":
-					potions.AddRange(GiftPotionModel.Parse(Json.getString(dictionary2, "value")));
+					potions.AddRange(GiftPotionModel.Parse(Json.getString(currency, "value")));
 					break;
 				}
 			}

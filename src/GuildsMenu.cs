@@ -175,26 +175,26 @@ public class GuildsMenu : Menu
 			noGuildsTxt.text = Localization.Instance.GetText("GuildsDlg.NoGuildFound");
 			return;
 		}
-		int num = 0;
+		int index = 0;
 		foreach (Guild guild in guilds)
 		{
 			if (currSortOption == GuildSortOption.ApplyToJoin && guild.numMembersPending >= Guild.maxPendingMembers)
 			{
-				num++;
+				index++;
 				continue;
 			}
 			GuildPane guildPane;
-			if (num < content.transform.childCount)
+			if (index < content.transform.childCount)
 			{
-				guildPane = content.transform.GetChild(num).gameObject.GetComponent<GuildPane>();
+				guildPane = content.transform.GetChild(index).gameObject.GetComponent<GuildPane>();
 				guildPane.gameObject.SetActive(value: true);
 			}
 			else
 			{
 				guildPane = CreatePane();
 			}
-			guildPane.Init(guild, (currSortOption == GuildSortOption.TopRanking) ? (num + 1) : 0);
-			num++;
+			guildPane.Init(guild, (currSortOption == GuildSortOption.TopRanking) ? (index + 1) : 0);
+			index++;
 		}
 		noGuildsObj.SetActive(value: false);
 	}
@@ -237,18 +237,17 @@ public class GuildsMenu : Menu
 		{
 			return;
 		}
-		string[] array = text.Split();
-		string text2 = string.Empty;
-		string[] array2 = array;
-		foreach (string text3 in array2)
+		string[] words = text.Split();
+		string query = string.Empty;
+		foreach (string word in words)
 		{
-			text2 = text2 + "name:" + text3 + "~ ";
+			query = query + "name:" + word + "~ ";
 		}
 		if (guildListSpinner != null)
 		{
 			guildListSpinner.SetActive(value: true);
 		}
-		GuildController.guildSystem.SearchGuilds(text2, delegate(List<Guild> guilds)
+		GuildController.guildSystem.SearchGuilds(query, delegate(List<Guild> guilds)
 		{
 			guildListSpinner.SetActive(value: false);
 			ListGuilds(guilds);

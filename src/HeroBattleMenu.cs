@@ -120,12 +120,11 @@ public class HeroBattleMenu : Menu
 		// gameMode++ adds one to the enum's underlying value, so the panel at index i gets
 		// HeroBattleParty1 plus i, and array order decides which party each panel edits.
 		GameMode gameMode = GameMode.HeroBattleParty1;
-		HeroBattlePartyPanel[] array = this.partyPanels;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < this.partyPanels.Length; i++)
 		{
 			// The panel is declared inside the loop, so each listener captures its own panel
 			// rather than a shared loop variable that would end on the last element.
-			HeroBattlePartyPanel partyPanel = array[i];
+			HeroBattlePartyPanel partyPanel = this.partyPanels[i];
 			partyPanel.gameMode = gameMode;
 			partyPanel.button.onClick.AddListener(delegate
 			{
@@ -162,10 +161,9 @@ public class HeroBattleMenu : Menu
 		{
 			Menus.Instance.pvpTierUpDialog.Open();
 		}
-		HeroBattlePartyPanel[] array = this.partyPanels;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < this.partyPanels.Length; i++)
 		{
-			HeroBattlePartyPanel heroBattlePartyPanel = array[i];
+			HeroBattlePartyPanel heroBattlePartyPanel = this.partyPanels[i];
 			Party partyForMode = Secure.PlayerProfile.Instance.GetPartyForMode(heroBattlePartyPanel.gameMode);
 			// Every party is validated before the panels display it.
 			partyForMode.ValidateParty();
@@ -252,21 +250,20 @@ public class HeroBattleMenu : Menu
 	private void ValidateBattleParties(GameMode modeJustConfirmed)
 	{
 		Party partyForMode = Secure.PlayerProfile.Instance.GetPartyForMode(modeJustConfirmed);
-		HeroBattlePartyPanel[] array = this.partyPanels;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < this.partyPanels.Length; i++)
 		{
-			HeroBattlePartyPanel heroBattlePartyPanel = array[i];
+			HeroBattlePartyPanel heroBattlePartyPanel = this.partyPanels[i];
 			if (heroBattlePartyPanel.gameMode != modeJustConfirmed)
 			{
-				Party partyForMode2 = Secure.PlayerProfile.Instance.GetPartyForMode(heroBattlePartyPanel.gameMode);
-				for (int j = 0; j < partyForMode2.dudes.Count; j++)
+				Party otherParty = Secure.PlayerProfile.Instance.GetPartyForMode(heroBattlePartyPanel.gameMode);
+				for (int j = 0; j < otherParty.dudes.Count; j++)
 				{
-					int num = partyForMode2.dudes[j];
-					foreach (int num2 in partyForMode.dudes)
+					int dude = otherParty.dudes[j];
+					foreach (int confirmedDude in partyForMode.dudes)
 					{
-						if (num == num2)
+						if (dude == confirmedDude)
 						{
-							partyForMode2.dudes[j] = 0;
+							otherParty.dudes[j] = 0;
 							// The profile is saved after each slot that gets cleared, and the
 							// break moves on to the next slot.
 							Secure.PlayerProfile.Instance.Save(false);
@@ -274,7 +271,7 @@ public class HeroBattleMenu : Menu
 						}
 					}
 				}
-				heroBattlePartyPanel.SetParty(partyForMode2);
+				heroBattlePartyPanel.SetParty(otherParty);
 			}
 			else
 			{
@@ -395,10 +392,9 @@ public class HeroBattleMenu : Menu
 	/// </summary>
 	private bool HasAllFullParties()
 	{
-		HeroBattlePartyPanel[] array = this.partyPanels;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < this.partyPanels.Length; i++)
 		{
-			HeroBattlePartyPanel heroBattlePartyPanel = array[i];
+			HeroBattlePartyPanel heroBattlePartyPanel = this.partyPanels[i];
 			if (heroBattlePartyPanel.IsUnlocked() && !heroBattlePartyPanel.HasFullParty())
 			{
 				return false;
@@ -485,13 +481,13 @@ public class HeroBattleMenu : Menu
 	/// </summary>
 	private int CalcBestTeamLevels(List<StageDef> stages)
 	{
-		int num = (int)Secure.PlayerProfile.Instance.lordLevel * 4;
-		int num2 = num;
+		int stageLevel = (int)Secure.PlayerProfile.Instance.lordLevel * 4;
+		int teamLevels = stageLevel;
 		if (stages.Count == 3)
 		{
-			num2 += num;
+			teamLevels += stageLevel;
 		}
-		return num2;
+		return teamLevels;
 	}
 
 	private void UpdateRewardsVis()
@@ -500,34 +496,34 @@ public class HeroBattleMenu : Menu
 		int playerTeamLevel = this.CalcBestTeamLevels(stages);
 		PvpDef pvp = DataAsset.Instance.def.formulas.pvp;
 		CombatEnemyRewards combatEnemyRewards = new CombatEnemyRewards(stages, 1f, 1f);
-		bool flag = false;
+		bool eventActive = false;
 		// The event multiplier applies only when an event exists and IsActive returns true;
 		// otherwise the factor is 1.
 		SKUHeroBattleRewardEvent skuheroBattleRewardEvent = (SKUHeroBattleRewardEvent)SKUSettings.Instance.GetNextActiveEvent(SKUEventType.HeroBattlesRewardEvent);
 		if (skuheroBattleRewardEvent != null && skuheroBattleRewardEvent.IsActive())
 		{
-			flag = true;
+			eventActive = true;
 		}
 		// Displayed rewards are rounded to the nearest integer. For example, valor 25 with an
 		// event multiplier of 1.5 gives 37.5, which rounds to 38. Keeper XP gets no event
 		// multiplier.
-		int num = Mathf.RoundToInt((float)pvp.CalcValor(playerTeamLevel, true) * ((!flag) ? 1f : skuheroBattleRewardEvent.rewardMultiplier));
-		int num2 = Mathf.RoundToInt((float)pvp.CalcPrestige(playerTeamLevel, true) * ((!flag) ? 1f : skuheroBattleRewardEvent.rewardMultiplier));
-		int num3 = Mathf.RoundToInt((float)pvp.CalcGuildMarks(playerTeamLevel, true) * ((!flag) ? 1f : skuheroBattleRewardEvent.rewardMultiplier));
+		int valor = Mathf.RoundToInt((float)pvp.CalcValor(playerTeamLevel, true) * ((!eventActive) ? 1f : skuheroBattleRewardEvent.rewardMultiplier));
+		int prestige = Mathf.RoundToInt((float)pvp.CalcPrestige(playerTeamLevel, true) * ((!eventActive) ? 1f : skuheroBattleRewardEvent.rewardMultiplier));
+		int guildMarks = Mathf.RoundToInt((float)pvp.CalcGuildMarks(playerTeamLevel, true) * ((!eventActive) ? 1f : skuheroBattleRewardEvent.rewardMultiplier));
 		int playerLevel = (int)Secure.PlayerProfile.Instance.lordLevel;
-		int num4 = Mathf.RoundToInt((float)pvp.CalcMultiplayerKeeperXP(playerLevel, playerLevel, true));
-		float num5 = (float)SKUSettings.Instance.pvpConfig.WizardsChosenRewardsMultiplier;
+		int keeperXP = Mathf.RoundToInt((float)pvp.CalcMultiplayerKeeperXP(playerLevel, playerLevel, true));
+		float wizardsChosenMultiplier = (float)SKUSettings.Instance.pvpConfig.WizardsChosenRewardsMultiplier;
 		// These rewards use WizardsChosenRewardsMultiplier and round up, ignoring the event. For
 		// example, 21 × 1.5 = 31.5 becomes 32. They are not shown on the labels; they are cached
 		// for the confirm dialog.
-		this.wizValorGained = Mathf.CeilToInt((float)pvp.CalcValor(playerTeamLevel, true) * num5);
-		this.wizPrestige = Mathf.CeilToInt((float)pvp.CalcPrestige(playerTeamLevel, true) * num5);
-		this.wizGuildMarks = Mathf.CeilToInt((float)pvp.CalcGuildMarks(playerTeamLevel, true) * num5);
-		this.wizKeeperXP = Mathf.CeilToInt((float)pvp.CalcMultiplayerKeeperXP(playerLevel, playerLevel, true) * num5);
-		this.valorTxt.text = num.ToString();
-		this.prestigeTxt.text = num2.ToString();
-		this.guildMarksTxt.text = num3.ToString();
-		this.keeperXPTxt.text = num4.ToString();
+		this.wizValorGained = Mathf.CeilToInt((float)pvp.CalcValor(playerTeamLevel, true) * wizardsChosenMultiplier);
+		this.wizPrestige = Mathf.CeilToInt((float)pvp.CalcPrestige(playerTeamLevel, true) * wizardsChosenMultiplier);
+		this.wizGuildMarks = Mathf.CeilToInt((float)pvp.CalcGuildMarks(playerTeamLevel, true) * wizardsChosenMultiplier);
+		this.wizKeeperXP = Mathf.CeilToInt((float)pvp.CalcMultiplayerKeeperXP(playerLevel, playerLevel, true) * wizardsChosenMultiplier);
+		this.valorTxt.text = valor.ToString();
+		this.prestigeTxt.text = prestige.ToString();
+		this.guildMarksTxt.text = guildMarks.ToString();
+		this.keeperXPTxt.text = keeperXP.ToString();
 	}
 
 	/// <summary>

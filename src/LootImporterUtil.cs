@@ -11,30 +11,30 @@ public class LootImporterUtil
 
 	public static void ParseLootSKU(Dictionary<string, string> rewards, LootSet ls)
 	{
-		foreach (string text in rewards.Keys)
+		foreach (string rewardName in rewards.Keys)
 		{
-			string key = text.ToLower();
+			string key = rewardName.ToLower();
 			if (key == "guildmarksrequired" || key == "icon" || key == "description")
 			{
 				continue;
 			}
-			string text2 = rewards[text];
-			text2 = text2.Trim();
-			string[] array = text2.Split(" ".ToCharArray());
-			for (int i = 0; i < array.Length; i++)
+			string rewardValue = rewards[rewardName];
+			rewardValue = rewardValue.Trim();
+			string[] parts = rewardValue.Split(" ".ToCharArray());
+			for (int i = 0; i < parts.Length; i++)
 			{
-				array[i] = array[i].Trim();
+				parts[i] = parts[i].Trim();
 			}
 			if (key.Contains("booster"))
 			{
-				for (int j = 0; j < array.Length; j++)
+				for (int j = 0; j < parts.Length; j++)
 				{
-					array[j] = array[j].Split(":".ToCharArray())[1];
+					parts[j] = parts[j].Split(":".ToCharArray())[1];
 				}
 			}
-			if (!(array[0] == string.Empty) && !(array[0] == "0") && !(array[0] == "name") && !(array[0] == "none"))
+			if (!(parts[0] == string.Empty) && !(parts[0] == "0") && !(parts[0] == "name") && !(parts[0] == "none"))
 			{
-				LootImporterUtil.AddLoot(key, array, ls);
+				LootImporterUtil.AddLoot(key, parts, ls);
 			}
 		}
 		ls.SortLoot();
@@ -43,30 +43,30 @@ public class LootImporterUtil
 	public static void ParseLootJSON(SimpleJSON.JSONNode rewards, LootSet ls)
 	{
 		SimpleJSON.JSONClass jsonclass = (SimpleJSON.JSONClass)rewards;
-		foreach (string text in jsonclass.ChildNames)
+		foreach (string rewardName in jsonclass.ChildNames)
 		{
-			string key = text.ToLower();
+			string key = rewardName.ToLower();
 			if (key == "guildmarksrequired" || key == "icon" || key == "description")
 			{
 				continue;
 			}
-			string text2 = (string)jsonclass[text];
-			text2 = text2.Trim();
-			string[] array = text2.Split(" ".ToCharArray());
-			for (int i = 0; i < array.Length; i++)
+			string rewardValue = (string)jsonclass[rewardName];
+			rewardValue = rewardValue.Trim();
+			string[] parts = rewardValue.Split(" ".ToCharArray());
+			for (int i = 0; i < parts.Length; i++)
 			{
-				array[i] = array[i].Trim();
+				parts[i] = parts[i].Trim();
 			}
 			if (key.Contains("booster"))
 			{
-				for (int j = 0; j < array.Length; j++)
+				for (int j = 0; j < parts.Length; j++)
 				{
-					array[j] = array[j].Split(":".ToCharArray())[1];
+					parts[j] = parts[j].Split(":".ToCharArray())[1];
 				}
 			}
-			if (!(array[0] == string.Empty) && !(array[0] == "0") && !(array[0] == "name") && !(array[0] == "none"))
+			if (!(parts[0] == string.Empty) && !(parts[0] == "0") && !(parts[0] == "name") && !(parts[0] == "none"))
 			{
-				LootImporterUtil.AddLoot(key, array, ls);
+				LootImporterUtil.AddLoot(key, parts, ls);
 			}
 		}
 		ls.SortLoot();
@@ -79,21 +79,21 @@ public class LootImporterUtil
 		{
 			return;
 		}
-		string[] array = loot.Split(",".ToCharArray());
-		for (int i = 0; i < array.Length; i++)
+		string[] entries = loot.Split(",".ToCharArray());
+		for (int i = 0; i < entries.Length; i++)
 		{
-			string text = array[i].Trim();
-			string[] array2 = text.Split(":".ToCharArray());
-			string fieldName = array2[0];
+			string entry = entries[i].Trim();
+			string[] fieldParts = entry.Split(":".ToCharArray());
+			string fieldName = fieldParts[0];
 			fieldName = fieldName.ToLower();
 			fieldName = fieldName.Replace(" ", string.Empty);
-			if (array2.Length < 2)
+			if (fieldParts.Length < 2)
 			{
-				UnityEngine.Debug.LogError("No second part after colon for " + text);
+				UnityEngine.Debug.LogError("No second part after colon for " + entry);
 				continue;
 			}
-			array2[1] = array2[1].Trim();
-			string[] param = array2[1].Split(" ".ToCharArray());
+			fieldParts[1] = fieldParts[1].Trim();
+			string[] param = fieldParts[1].Split(" ".ToCharArray());
 			for (int j = 0; j < param.Length; j++)
 			{
 				param[j] = param[j].Trim();
@@ -362,13 +362,13 @@ public class LootImporterUtil
 			break;
 		case "mysterypotions":
 		{
-			int num = int.Parse(param[0]);
-			int num2 = int.Parse(param[1]);
-			int num3 = int.Parse(param[2]);
-			int num4 = int.Parse(param[3]);
-			int num5 = int.Parse(param[4]);
-			int num6 = int.Parse(param[5]);
-			ls.AddMysteryPotion(num, num2, num3, num4, num5, num6);
+			int productID = int.Parse(param[0]);
+			int qty = int.Parse(param[1]);
+			int minUncommonQty = int.Parse(param[2]);
+			int minRareQty = int.Parse(param[3]);
+			int minSuperRareQty = int.Parse(param[4]);
+			int minEpicQty = int.Parse(param[5]);
+			ls.AddMysteryPotion(productID, qty, minUncommonQty, minRareQty, minSuperRareQty, minEpicQty);
 			break;
 		}
 		case "randomweapon":
@@ -379,21 +379,21 @@ public class LootImporterUtil
 		}
 		case "randomarmor":
 		{
-			Rarity rarityFixed2 = (Rarity)Enum.Parse(typeof(Rarity), param[0], true);
-			ls.AddRandomArmor(rarityFixed2, int.Parse(param[1]));
+			Rarity rarityFixed = (Rarity)Enum.Parse(typeof(Rarity), param[0], true);
+			ls.AddRandomArmor(rarityFixed, int.Parse(param[1]));
 			break;
 		}
 		case "randomdefense":
 		case "randomdefence":
 		{
-			Rarity rarityFixed3 = (Rarity)Enum.Parse(typeof(Rarity), param[0], true);
-			ls.AddRandomDefense(rarityFixed3, int.Parse(param[1]));
+			Rarity rarityFixed = (Rarity)Enum.Parse(typeof(Rarity), param[0], true);
+			ls.AddRandomDefense(rarityFixed, int.Parse(param[1]));
 			break;
 		}
 		case "randommonster":
 		{
-			Rarity rarityFixed4 = (Rarity)Enum.Parse(typeof(Rarity), param[0], true);
-			ls.AddRandomMonster(rarityFixed4, int.Parse(param[1]));
+			Rarity rarityFixed = (Rarity)Enum.Parse(typeof(Rarity), param[0], true);
+			ls.AddRandomMonster(rarityFixed, int.Parse(param[1]));
 			break;
 		}
 		default:
@@ -410,17 +410,17 @@ public class LootImporterUtil
 
 	private static void AddBoosters(CombineMenuType type, string[] param, LootSet ls)
 	{
-		Rarity qty = RarityParser.Parse(param[0], true);
-		int num = int.Parse(param[1]);
-		int num2 = int.Parse(param[2]);
-		ls.AddItemBooster(type, qty, num, num2);
+		Rarity rarity = RarityParser.Parse(param[0], true);
+		int level = int.Parse(param[1]);
+		int qty = int.Parse(param[2]);
+		ls.AddItemBooster(type, rarity, level, qty);
 	}
 
 	private static void AddRewardSetComponents(LootSet rs, string chestReward)
 	{
-		string[] array = chestReward.Split(" ".ToCharArray());
-		ComponentType type = ComponentTypeParser.Parse(array[1]);
-		int quantity = int.Parse(array[0]);
+		string[] parts = chestReward.Split(" ".ToCharArray());
+		ComponentType type = ComponentTypeParser.Parse(parts[1]);
+		int quantity = int.Parse(parts[0]);
 		rs.AddComponent(type, quantity);
 	}
 }

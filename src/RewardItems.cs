@@ -179,28 +179,28 @@ public class RewardItems
 	// Hero Portals - count portals of one type
 	public int NumStandardPortals()
 	{
-		int num = 0;
+		int count = 0;
 		foreach(HeroPortal heroPortal in heroPortals)
 		{
 			if (heroPortal.portalType == HeroRewardType.HeroPrison)
 			{
-				++num;
+				++count;
 			}
 		}
-        return num;
+        return count;
 	}
 
 	public int NumGoldenPortals()
 	{
-		int num = 0;
+		int count = 0;
 		foreach(HeroPortal heroPortal in heroPortals)
 		{
 			if (heroPortal.portalType == HeroRewardType.GoldHeroPrison)
 			{
-				++num;
+				++count;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	// Hero Portals - remove the first portal.  Call this after opening a single portal.
