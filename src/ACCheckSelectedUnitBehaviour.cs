@@ -10,7 +10,7 @@ public class ACCheckSelectedUnitBehaviour : StateMachineBehaviour
     private bool waitUntilKilled = false;
     
     override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
-        BGameControllerView gcv = GameObject.FindObjectOfType<BGameControllerView>() as BGameControllerView;
+        BGameControllerView gcv = GameObject.FindObjectOfType<BGameControllerView>();
         team = enemyTeam ? gcv.enemyTeam : gcv.playerTeam;
         targetUnit = team.GetUnit(row, column);
     }

@@ -6,7 +6,7 @@ public class ACForceRewardBehaviour : StateMachineBehaviour {
     public bool disableStandardRewards = true;
 
     override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
-        BGameControllerView gcv = GameObject.FindObjectOfType<BGameControllerView>() as BGameControllerView;
+        BGameControllerView gcv = GameObject.FindObjectOfType<BGameControllerView>();
         gcv.combatLoot.combatLS.loot.Clear();
         foreach(SkillCode skillCode in skillScrollCodes) {
             gcv.combatLoot.combatLS.AddFixedSkillScroll(SkillScrollType.Standard, skillCode);

@@ -27,7 +27,7 @@ using UnityEngine.UI;
             
                 var cameras = new Camera[Camera.allCamerasCount];
 		        Camera.GetAllCameras(cameras);    
-                var finalCamera = cameras[1] as Camera;
+                var finalCamera = cameras[1];
 
                 var viewPointBox = finalCamera.WorldToViewportPoint(selectLoc);
                 var parentRect = BNewTutorialManager.Instance.canvas.GetComponent<RectTransform>();

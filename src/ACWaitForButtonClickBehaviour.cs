@@ -52,7 +52,7 @@ public class ACWaitForButtonClickBehaviour : StateMachineBehaviour
                 {
                     return;
                 }
-                instance = (Transform)GameObject.Instantiate (clickHerePrefab);
+                instance = GameObject.Instantiate (clickHerePrefab);
                 instance.transform.SetParent (btn.transform, false);
                 instance.transform.localPosition += clickHereOffset;
 

@@ -16,7 +16,7 @@ public class ACWaitForCraftBtnClickBehaviour : StateMachineBehaviour
 
 		btn = Menus.Instance.recipeDialog.craftRecipeDisplay.craftBtn;
 		btn.onClick.AddListener (OnClick);
-        instance = (Transform)GameObject.Instantiate (clickHerePrefab);
+        instance = GameObject.Instantiate (clickHerePrefab);
 
         instance.transform.SetParent (btn.transform, false);
         instance.transform.localPosition = new Vector3(0,50,0);

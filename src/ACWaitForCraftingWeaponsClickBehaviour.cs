@@ -23,7 +23,7 @@ public class ACWaitForCraftingWeaponsClickBehaviour : StateMachineBehaviour
 
         btn = Menus.Instance.craftingMenu.craftWeaponsBtn.regularBtn;
 		btn.onClick.AddListener (OnClick);
-        instance = (Transform)GameObject.Instantiate (clickHerePrefab);
+        instance = GameObject.Instantiate (clickHerePrefab);
         instance.transform.SetParent (btn.transform, false);
         instance.transform.localPosition = new Vector3(0,0,0);
         BNewTutorialManager.Instance.clickBlocker.Block(btn, btn.transform, true);

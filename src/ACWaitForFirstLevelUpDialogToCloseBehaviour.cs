@@ -14,7 +14,7 @@ public class ACWaitForFirstLevelUpDialogToCloseBehaviour : StateMachineBehaviour
 
         if( clickHerePrefab != null )
         {
-            instance = (Transform)GameObject.Instantiate (clickHerePrefab);
+            instance = GameObject.Instantiate (clickHerePrefab);
 
             instance.transform.SetParent (Menus.Instance.lordLevelUpDialog.transform, false);
             instance.transform.localPosition = new Vector3(posX,posY,0);

@@ -17,7 +17,7 @@ public class ACWaitForHeroEquipSelectBtnClickBehaviour : StateMachineBehaviour
 
 		btn = Menus.Instance.chooseUnitDialog.GetSpecificHeroPane(unitCode).GetComponent<UnityEngine.UI.Button> ();
 		btn.onClick.AddListener (OnClick);
-        instance = (Transform)GameObject.Instantiate (clickHerePrefab);
+        instance = GameObject.Instantiate (clickHerePrefab);
         instance.transform.SetParent (btn.transform, false);
         instance.transform.localPosition = new Vector3(0,-50,0);
         BNewTutorialManager.Instance.clickBlocker.Block(btn, btn.transform, true);

@@ -22,7 +22,7 @@ public class ACWaitForHeroLootClickedBehaviour : StateMachineBehaviour
 
 		btn = Menus.Instance.characterMenu.findLootBtn;
 		btn.onClick.AddListener (OnClick);
-        instance = (Transform)GameObject.Instantiate (clickHerePrefab);
+        instance = GameObject.Instantiate (clickHerePrefab);
         instance.transform.SetParent (btn.transform, false);
         instance.transform.localPosition = new Vector3(0,-50,0);
         BNewTutorialManager.Instance.clickBlocker.Block(btn, btn.transform, true);

@@ -38,7 +38,7 @@ public class ACWaitForLevelUpDialogClosedBehaviour : StateMachineBehaviour {
                 if (clickHerePrefab != null)
                 {
                     BNewTutorialManager.Instance.btnBlockClicks.gameObject.SetActive(false);
-                    instance = (Transform)GameObject.Instantiate(clickHerePrefab);
+                    instance = GameObject.Instantiate(clickHerePrefab);
                     instance.transform.SetParent(Menus.Instance.lordLevelUpDialog.transform, false);
                     instance.transform.localPosition = new Vector3(675, -305, 0);
                     instance.gameObject.SetActive(true);

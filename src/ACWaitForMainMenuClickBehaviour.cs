@@ -43,7 +43,7 @@ public class ACWaitForMainMenuClickBehaviour : StateMachineBehaviour
 
 
         btnParent.onClick.AddListener (shopBtnClicked);
-        instance = (Transform)GameObject.Instantiate (clickHerePrefab);
+        instance = GameObject.Instantiate (clickHerePrefab);
         instance.transform.SetParent (btnParent.transform, false);
         instance.transform.localPosition = new Vector3(0,100,0);
     }

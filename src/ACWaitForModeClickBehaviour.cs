@@ -32,7 +32,7 @@ public class ACWaitForModeClickBehaviour : StateMachineBehaviour
 			{
 				return;
 			}
-			instance = (Transform)GameObject.Instantiate (clickHerePrefab);
+			instance = GameObject.Instantiate (clickHerePrefab);
 			instance.transform.SetParent (btn.transform, false);
 			instance.transform.localPosition = new Vector3(100,0,0);
 			

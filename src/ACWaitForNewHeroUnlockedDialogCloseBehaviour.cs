@@ -16,7 +16,7 @@ public class ACWaitForNewHeroUnlockedDialogCloseBehaviour : StateMachineBehaviou
 
 		if( clickHerePrefab != null )
 		{
-			instance = (Transform)GameObject.Instantiate (clickHerePrefab);
+			instance = GameObject.Instantiate (clickHerePrefab);
 			instance.transform.SetParent (Menus.Instance.newHeroUnlockedDialog.transform, false);
 			instance.transform.localPosition = new Vector3(675,-305,0);
 			instance.gameObject.SetActive(false);

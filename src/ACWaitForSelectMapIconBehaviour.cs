@@ -36,7 +36,7 @@ public class ACWaitForSelectMapIconBehaviour : StateMachineBehaviour
 			{
 				return;
 			}
-			instance = (Transform)GameObject.Instantiate (clickHerePrefab);
+			instance = GameObject.Instantiate (clickHerePrefab);
 			instance.transform.SetParent (btn.transform, false);
 			instance.transform.localPosition = new Vector3(0,100,0);
 			

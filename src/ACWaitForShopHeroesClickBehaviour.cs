@@ -23,7 +23,7 @@ public class ACWaitForShopHeroesClickBehaviour : StateMachineBehaviour
 
 		UnityEngine.UI.Button btnParent = Menus.Instance.shopMenu.heroesBtn;
 		btnParent.onClick.AddListener (shopBtnClicked);
-		instance = (Transform)GameObject.Instantiate (clickHerePrefab);
+		instance = GameObject.Instantiate (clickHerePrefab);
 		instance.transform.SetParent (btnParent.transform, false);
 		instance.transform.localPosition = new Vector3(0,0,0);
         BNewTutorialManager.Instance.clickBlocker.Block(btnParent, btnParent.transform, true);

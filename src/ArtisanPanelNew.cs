@@ -187,8 +187,8 @@ public class ArtisanPanelNew : MonoBehaviour
             {
                 if (tp > 0)
                 {
-                    artisan.AddExperience((int)tp);
-                    PlayerProfile.Instance.SubtractArtisanPoints((int)tp);
+                    artisan.AddExperience(tp);
+                    PlayerProfile.Instance.SubtractArtisanPoints(tp);
                 }
                 StopTraining();
                 return;
@@ -210,8 +210,8 @@ public class ArtisanPanelNew : MonoBehaviour
             {
                 tpToAddThisFrame -= intToAdd;
 
-                artisan.AddExperience((int)intToAdd);
-                PlayerProfile.Instance.SubtractArtisanPoints((int)intToAdd);
+                artisan.AddExperience(intToAdd);
+                PlayerProfile.Instance.SubtractArtisanPoints(intToAdd);
             }
         }
 

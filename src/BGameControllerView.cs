@@ -567,12 +567,12 @@ public class BGameControllerView : MonoBehaviour
 
 	public BUnitView SpawnUnit ( BTeamView team, BUnitModel unitModel, bool isPlayer )
 	{
-		Transform unitTrans = (Transform)GameObject.Instantiate(unitPrefab);
+		Transform unitTrans = GameObject.Instantiate(unitPrefab);
 
 		UnitAsset data = unitModel.unitAsset;
 
 		//create a new view
-		BUnitView unit = (BUnitView)unitTrans.GetComponent<BUnitView>();
+		BUnitView unit = unitTrans.GetComponent<BUnitView>();
 		unit.unitAsset = data; //link to data
 		var anim = unit.GetComponent<Animator>();
 
@@ -2667,7 +2667,7 @@ public class BGameControllerView : MonoBehaviour
 
 		if (!IsTower)
 		{
-            GameObject bg = (GameObject)Instantiate(backgroundPrefab);
+            GameObject bg = Instantiate(backgroundPrefab);
 			bossBackgroundAnimator = bg.GetComponent<Animator>();
 
 			Vector3 desiredPosition = bg.transform.position;
@@ -2680,7 +2680,7 @@ public class BGameControllerView : MonoBehaviour
 		}
 		else
 		{
-            GameObject bg = (GameObject)Instantiate(backgroundPrefab);
+            GameObject bg = Instantiate(backgroundPrefab);
 			bossBackgroundAnimator = bg.GetComponent<Animator>();
         	bg.gameObject.SetActive(true);
 

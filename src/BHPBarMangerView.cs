@@ -18,7 +18,7 @@ public class BHPBarManagerView : MonoBehaviour {
 		if (!gameController.controlLeftSide) {
 			xscale *= -1f;
 		}
-		Transform bar = (Transform)GameObject.Instantiate(hpBarPrefab);
+		Transform bar = GameObject.Instantiate(hpBarPrefab);
 		bar.parent = hpBarContainer;
 		BHPBarView barView = bar.GetComponent<BHPBarView>();
 		barView.unit = unit;

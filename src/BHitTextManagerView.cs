@@ -23,7 +23,7 @@ public class BHitTextManagerView : MonoBehaviour {
 	void ResizePool(int newSize) {
 		poolSize = newSize;
 		while (pool.Count < newSize) {
-			Transform inst = (Transform)GameObject.Instantiate(hitTextPrefab);
+			Transform inst = GameObject.Instantiate(hitTextPrefab);
 			inst.SetParent(transform);
 			inst.localScale = Vector3.one / 100f;
 			BHitText hit = inst.gameObject.GetComponent<BHitText>();

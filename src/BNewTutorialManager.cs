@@ -60,7 +60,7 @@ public class BNewTutorialManager : MonoBehaviour
             {
                 var newTutorialCanvas = Resources.Load<GameObject>("Tutorial/NewTutorialCanvasPrefab");
 
-                var newTutorialCanvasInstance = (GameObject)Instantiate(newTutorialCanvas);
+                var newTutorialCanvasInstance = Instantiate(newTutorialCanvas);
 
                 _instance = newTutorialCanvasInstance.GetComponent<BNewTutorialManager>();
                 _instance.canvas.renderMode = RenderMode.ScreenSpaceCamera;

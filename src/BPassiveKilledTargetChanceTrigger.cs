@@ -33,7 +33,7 @@ public class BPassiveKilledTargetChanceTrigger
 	{
 		BPassiveKilledTargetChanceTrigger ret = new BPassiveKilledTargetChanceTrigger();
 		ret.owner = cloneCombat.GetConvertUnit(owner);
-		ret.cmd = (BBaseCommand)cmd.Clone(cloneCombat);
+		ret.cmd = cmd.Clone(cloneCombat);
 		ret.triggerChance = triggerChance;
 		ret.isOn = isOn;
 		ret.firstCooldown = firstCooldown;

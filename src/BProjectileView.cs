@@ -81,7 +81,7 @@ public class BProjectileView : MonoBehaviour {
 
 public class BProjectileViewUtil {
 	public static Transform SpawnAutoDestroyPrefab(Transform prefab, Vector3 location, Quaternion rotation) {
-		Transform inst = (Transform)GameObject.Instantiate(prefab, location, rotation);
+		Transform inst = GameObject.Instantiate(prefab, location, rotation);
 		BParticleSystemAutoDestroy autoDestroy = inst.gameObject.GetComponent<BParticleSystemAutoDestroy>();
 		if (autoDestroy == null) {
 			autoDestroy = inst.gameObject.AddComponent<BParticleSystemAutoDestroy>();
@@ -95,7 +95,7 @@ public class BProjectileViewUtil {
 		Quaternion rotation = Quaternion.identity;
 
 	
-		Transform inst = (Transform)GameObject.Instantiate(projectilePrefab, location, rotation);
+		Transform inst = GameObject.Instantiate(projectilePrefab, location, rotation);
 		inst.SetParent(unit.gameControllerView.particleContainer, true);
 
 		BProjectileView projectile = null;

@@ -105,7 +105,7 @@ public class BSkillStackUI : MonoBehaviour
 		bool isPlayer = skill.owner.team.IsPlayerTeam;
 		bool useHeroType = (gameController.controlLeftSide && isPlayer) || (!gameController.controlLeftSide && !isPlayer);
 
-		var go = Instantiate(useHeroType ? heroItemPrefab : monsterItemPrefab) as BSkillStackItemUI;
+		var go = Instantiate(useHeroType ? heroItemPrefab : monsterItemPrefab);
 		go.DisplaySkill(applySkill, skill);
 		go.transform.SetParent(container, false);
 

@@ -92,7 +92,7 @@ public class BUIBossHUD : MonoBehaviour
 
 	int GetBracketCount()
 	{
-		int count = (int)boss.hp/hpBracket;
+		int count = boss.hp/hpBracket;
 		if (boss.hp % hpBracket == 0)
 			count--;
 		return count+1;

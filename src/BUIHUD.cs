@@ -340,7 +340,7 @@ public class BUIHUD : MonoBehaviour
             totalTimeSinceStart = 0;
         }
 
-        countdownTimer = (float) countdownDuration;
+        countdownTimer = countdownDuration;
         playCountdownEffect = false;
 
         // Countdown timer
@@ -703,7 +703,7 @@ public class BUIHUD : MonoBehaviour
                     totalTimeSinceStart += (realTimeDelta * Time.timeScale);
                 }
 
-                countdownTimer = (float)(countdownDuration - totalTimeSinceStart);
+                countdownTimer = countdownDuration - totalTimeSinceStart;
             }
 
             // PVP Double Damage Trigger

@@ -19,7 +19,7 @@ public class BUnitModelGearStatsBuff {
 		stats.maxHP = stats.maxHP + Mathf.CeilToInt(effects.health);
 		if(effects.fortified)
 		{
-			stats.immuneToCritsCount = (int)999999;
+			stats.immuneToCritsCount = 999999;
 		}
 		foreach(DamageTypeBonus bonus in effects.resistances)
 		{

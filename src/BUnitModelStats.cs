@@ -602,7 +602,7 @@ public class BUnitModelStats {
 		ret.incDamageIfTargetHpLessThan=new List<BUnitModelStatsIncreaseDamageIfTargetHpLessThan>();
 		foreach (var item in incDamageIfTargetHpLessThan)
 		{
-			ret.incDamageIfTargetHpLessThan.Add((BUnitModelStatsIncreaseDamageIfTargetHpLessThan)item.Clone());
+			ret.incDamageIfTargetHpLessThan.Add(item.Clone());
 		}
 
 		ret.coverDamagePercent = coverDamagePercent;
@@ -615,8 +615,8 @@ public class BUnitModelStats {
 		ret.untargetableCount = untargetableCount;
 		ret.attack = attack;
 		ret.defense = defense;
-		ret.resistance = (BUnitModelStatsRes)resistance.Clone();
-		ret.penetration = (BUnitModelStatsRes)penetration.Clone();
+		ret.resistance = resistance.Clone();
+		ret.penetration = penetration.Clone();
 		ret.critChance = critChance;
         ret.initialSoulEnergy = initialSoulEnergy;
 		ret.wallBlocked = wallBlocked;

@@ -123,7 +123,7 @@ public class BarracksMenuMob : Menu
 			{
 				if (barracksPanes.Find(pane => pane.hero == hero) == null)
 				{
-					BarracksPaneMob pane = Instantiate(barracksPanePrefab) as BarracksPaneMob;
+					BarracksPaneMob pane = Instantiate(barracksPanePrefab);
 					pane.transform.SetParent(heroContent.transform, false);
 					pane.SetHero(hero);
 					pane.PaneClickedEvent += BarracksPaneClicked;

@@ -40,7 +40,7 @@ public class CampaignAsset : ScriptableObject
     public virtual string PreReq { get { return Localization.Instance.GetText(PreReqLoc); } }
 
     public virtual Sprite GetIconSprite() {
-        return (Sprite) ResourcesHelper.Load<Sprite>("Campaigns/Campaign" + locCode);
+        return ResourcesHelper.Load<Sprite>("Campaigns/Campaign" + locCode);
     }
 
     /// <summary>
@@ -48,7 +48,7 @@ public class CampaignAsset : ScriptableObject
     /// "Campaigns/CampaignALocked".
     /// </summary>
     public virtual Sprite GetLockedIconSprite() {
-        return (Sprite) ResourcesHelper.Load<Sprite>("Campaigns/Campaign" + locCode + "Locked");
+        return ResourcesHelper.Load<Sprite>("Campaigns/Campaign" + locCode + "Locked");
     }
 
     /// <summary>

@@ -232,7 +232,7 @@ public class CampaignPane : MonoBehaviour
             silverChest.SetActive(campaign.IsChestAvailable(Difficulty.Hard));
             goldChest.SetActive(campaign.IsChestAvailable(Difficulty.Extreme));
 			
-			DailyChest ruby = Secure.PlayerProfile.Instance.dailyChests.GetChestForCampaign((int)campaign.campaignID);
+			DailyChest ruby = Secure.PlayerProfile.Instance.dailyChests.GetChestForCampaign(campaign.campaignID);
 			if(ruby == null){
 				rubyChest.SetActive(false);
             } else {

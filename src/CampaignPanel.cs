@@ -38,9 +38,9 @@ public class CampaignPanel : Menu
         {
             foreach(CampaignPane cp in campaigns)
             {
-                if((int)cp.CampaignData.campaignID == openCampaignID && cp.CampaignData.IsCampaignUnlocked())
+                if(cp.CampaignData.campaignID == openCampaignID && cp.CampaignData.IsCampaignUnlocked())
                 {
-                    Menus.Instance.mapMenu.Open((int)cp.CampaignData.campaignID);
+                    Menus.Instance.mapMenu.Open(cp.CampaignData.campaignID);
                 }
             }
         }
@@ -106,6 +106,6 @@ public class CampaignPanel : Menu
 	
 	private void CampPaneClicked(CampaignPane cp){
         //Open the paths menu
-        Menus.Instance.mapMenu.Open((int)cp.CampaignData.campaignID);
+        Menus.Instance.mapMenu.Open(cp.CampaignData.campaignID);
     }
 }

@@ -35,7 +35,7 @@ public class CatacombRuleset
                 // Tough scales max and current HP by the same factor, each rounded. For example,
                 // maxHP 100 and hp 80 with value 1.5 give 150 and 120, so the health ratio is
                 // kept.
-                unit.stats.maxHP = (int) Mathf.RoundToInt((int)unit.stats.maxHP * value);
+                unit.stats.maxHP = Mathf.RoundToInt((int)unit.stats.maxHP * value);
                 unit.hp = Mathf.RoundToInt(unit.hp * value);
                 break;
             case CatacombRulesetType.Savage:

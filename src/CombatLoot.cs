@@ -152,7 +152,7 @@ public class CombatLoot
 				if (!hasDifficultyRewards)
 				{
 					CampaignData campaign = Secure.PlayerProfile.Instance.GetCampaignDataForAdvID(adventure.advId);
-					int c = (int)campaign.campaignID;
+					int c = campaign.campaignID;
 					// Campaign IDs of 1 or lower keep full rewards; 2 halves them and higher IDs
 					// divide them by three.
 					if (c == 2)

@@ -30,7 +30,7 @@ public class CombinerPane : MonoBehaviour
 		
 		myBtn.onClick.AddListener(PaneClicked);
 
-		GameObject go = (GameObject) Instantiate(objectPanePrefab);
+		GameObject go = Instantiate(objectPanePrefab);
 		go.transform.SetParent(this.transform, false);
 		objectPaneVis = go.GetComponent<ObjectPaneVis>();
 		objectPaneVis.scale = objectPaneScale;

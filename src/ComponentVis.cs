@@ -28,7 +28,7 @@ public class ComponentVis : MonoBehaviour
     public void Init(ComponentType type)
     {
         this.type = type;
-        image.sprite = (Sprite)DataAsset.Instance.def.globalAssets.GetComponentSprite(type);
+        image.sprite = DataAsset.Instance.def.globalAssets.GetComponentSprite(type);
 
         if (msgPopup != null)
         {

@@ -98,7 +98,7 @@ public class DailyChests
             Difficulty chosenMode = validModes[(int)(UnityEngine.Random.value * validModes.Count)];
 
             DailyChest chest = new DailyChest();
-            chest.campaignId = (int)campaignData.campaignID;
+            chest.campaignId = campaignData.campaignID;
             chest.adventureId = randomAd.adventureID;
             chest.mode = chosenMode;
             chest.unitCode = profile.heroes[UnityEngine.Random.Range(0, profile.heroes.Count)].unitCode;

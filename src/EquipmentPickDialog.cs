@@ -160,7 +160,7 @@ public class EquipmentPickDialog : Menu
 		// Add new panes
 		foreach(EquippableItem item in itemOrder)
 		{			
-			GameObject itemObj = Instantiate(equipmentPickPanePrefab) as GameObject;
+			GameObject itemObj = Instantiate(equipmentPickPanePrefab);
 			itemObj.transform.SetParent(equipmentContent.transform, false);
 			itemObj.gameObject.SetActive(true);
 			

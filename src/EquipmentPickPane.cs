@@ -31,7 +31,7 @@ public class EquipmentPickPane : MonoBehaviour
 	{
 		equipBtn.onClick.AddListener(Clicked);
 		
-		GameObject equipDisplayObj = Instantiate(equipDisplayPrefab) as GameObject;
+		GameObject equipDisplayObj = Instantiate(equipDisplayPrefab);
 		equipDisplayObj.transform.SetParent(equipDisplayParent.transform, false);
 		float displayScale = GetComponent<RectTransform>().rect.width / equipDisplayObj.GetComponent<RectTransform>().rect.width;
 		equipDisplayObj.GetComponent<RectTransform>().localScale = new Vector3(displayScale, displayScale, displayScale);

@@ -29,7 +29,7 @@ public class EquipmentSlot : MonoBehaviour
 		infoBtn.onClick.AddListener(InfoClicked);
 		swapBtn.onClick.AddListener(SwapClicked);
 		
-		GameObject equipDisplayObj = Instantiate(equipDisplayPrefab) as GameObject;
+		GameObject equipDisplayObj = Instantiate(equipDisplayPrefab);
 		equipDisplayObj.transform.SetParent(transform, false);
 		float scale = GetComponent<RectTransform>().rect.width / equipDisplayObj.GetComponent<RectTransform>().rect.width;
 		equipDisplayObj.GetComponent<RectTransform>().localScale = new Vector3(scale, scale, scale);

@@ -234,7 +234,7 @@ public class GuildShopMenu : Menu {
 	{
 		// DisplayRewards picks the prefab. The rewards pane derives from GuildShopPane, so both
 		// kinds subscribe and initialise the same way.
-		GameObject tempClone = (item.DisplayRewards()) ? (GameObject)Instantiate(shopRewardsPanePrefab) : (GameObject)Instantiate(shopPanePrefab);
+		GameObject tempClone = (item.DisplayRewards()) ? Instantiate(shopRewardsPanePrefab) : Instantiate(shopPanePrefab);
 		tempClone.transform.SetParent(content.transform, false);
 		tempClone.SetActive(true);
 		GuildShopPane tempPane = (item.DisplayRewards()) ? tempClone.GetComponent<GuildShopRewardsPane>() : tempClone.GetComponent<GuildShopPane>();

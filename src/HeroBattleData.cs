@@ -208,7 +208,7 @@ public class HeroBattleData
 
         // deduct battle chest + cost
         SubtractBattleChest(rarity);
-        SubtractBattleKeys((int)battleChestData.keyCost);
+        SubtractBattleKeys(battleChestData.keyCost);
 
         profile.Save();
 

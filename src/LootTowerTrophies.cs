@@ -20,7 +20,7 @@ public class LootTowerTrophies : ILoot {
 
     public LootDef ToRewardDef() {
         var rd = new LootDef();
-        rd.Init(GetLootType(), new int[] { (int)trophies });
+        rd.Init(GetLootType(), new int[] { trophies });
         return rd;
     }
 

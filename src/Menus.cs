@@ -72,7 +72,7 @@ public class Menus : MonoBehaviour
         if (!_cachedMenu.ContainsKey (menuName) || _cachedMenu[menuName] == null) {
             T menu = Resources.Load<T>(location);
             if (menu != null) {
-                T menuInstance = Instantiate(menu) as T;
+                T menuInstance = Instantiate(menu);
                 menuInstance.name = menuName;
                 menuInstance.transform.SetParent(tempLayer.transform, false);
                 _cachedMenu[menuName] = menuInstance;

@@ -38,7 +38,7 @@ public class MultiOptionDialog : Menu {
 
 		foreach(MultiOption opt in options)
 		{
-			GameObject newBtn = (GameObject)GameObject.Instantiate (btnPrefab);
+			GameObject newBtn = GameObject.Instantiate (btnPrefab);
 			newBtn.transform.SetParent(btnParent.transform, false);
 
 

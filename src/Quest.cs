@@ -291,7 +291,7 @@ public class Quest : Collectable, ISerializationCallbackReceiver
         // for it.
         if (TKProfileService.onNK && (QuestDef.nkID > 0))
         {
-            TKProfileService.getSingleton().Player.LiNK.MyNK_SetAchievement.Call(TKProfileService.nkUserID, (int)QuestDef.nkID, "Tower Keepers", 100, (HttpError error, MyNK_SetAchievementResponse response) =>
+            TKProfileService.getSingleton().Player.LiNK.MyNK_SetAchievement.Call(TKProfileService.nkUserID, QuestDef.nkID, "Tower Keepers", 100, (HttpError error, MyNK_SetAchievementResponse response) =>
             {
                 if (error != null)
                 {

@@ -172,7 +172,7 @@ public class QuestsListDialog : Menu
 		foreach (Quest quest in normalQuests)
 		{
 			//undo slot locked
-			Quest2RecordPanel record = Instantiate(questRecordPanelPrefab) as Quest2RecordPanel;
+			Quest2RecordPanel record = Instantiate(questRecordPanelPrefab);
 			record.recordIndex = i++;
 			record.Init(quest, false);
 			record.transform.SetParent(recordContent[(int)currentList], false);
@@ -185,7 +185,7 @@ public class QuestsListDialog : Menu
 		//display locked slots
 		foreach (QuestSlot slot in timeLockedSlots)
 		{
-			QuestTimeLockedSlotPanel panel = Instantiate(timeLockedSlotPanelPrefab) as QuestTimeLockedSlotPanel;
+			QuestTimeLockedSlotPanel panel = Instantiate(timeLockedSlotPanelPrefab);
 			panel.Init(slot);
 			panel.transform.SetParent(recordContent[(int)currentList], false);
 			panel.gameObject.SetActive(true);
@@ -194,7 +194,7 @@ public class QuestsListDialog : Menu
 		//display ;ocked ones
 		foreach (QuestSlot slot in levelLockedSlots)
 		{
-			QuestLevelLockedSlotPanel panel = Instantiate(levelLockedSlotPanelPrefab) as QuestLevelLockedSlotPanel;
+			QuestLevelLockedSlotPanel panel = Instantiate(levelLockedSlotPanelPrefab);
 			panel.Init(slot);
 			panel.transform.SetParent(recordContent[(int)currentList], false);
 			panel.gameObject.SetActive(true);

@@ -149,7 +149,7 @@ public class RecipeDialog : Menu
         {
             foreach ( UnitAsset asset in usedBy )
             {
-                GameObject anObj = Instantiate(usedByPrefab) as GameObject;
+                GameObject anObj = Instantiate(usedByPrefab);
                 anObj.transform.SetParent(usedByParent.transform, false);
                 anObj.transform.Find("Image").gameObject.GetComponent<Image>().sprite = asset.icon;
             }

@@ -84,7 +84,7 @@ public class RecordScroller<RecordData, RecordPanel>
 			{
 				return;
 			}
-			RecordData data = (RecordData)records[recordIndex];
+			RecordData data = records[recordIndex];
 			OnDisplayRecord.Invoke(this, recordIndex, data, recordPanelPool[i]);
 
 			RectTransform tran = recordPanelTransformPool[i];

@@ -240,7 +240,7 @@ public class ShopItemMenu : Menu
 				continue;
 			}
 
-			GameObject heroPackItem = Instantiate(heroPackItemPrefab) as GameObject;
+			GameObject heroPackItem = Instantiate(heroPackItemPrefab);
 			heroPackItem.transform.SetParent(itemParent.transform, false);
 			ShopHeroPackPane shopHeroPackPane = heroPackItem.GetComponent<ShopHeroPackPane>();
 			shopHeroPackPane.SetHeroPack(heroPack);

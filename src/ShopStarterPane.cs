@@ -36,7 +36,7 @@ public class ShopStarterPane : ShopBasicPane {
     /// then destroys the placeholder, so unitPaneLocation must still exist when this runs.
     /// </summary>
     private void Init() {
-        heroPaneVis = Instantiate(unitPaneVisPrefab) as UnitPaneVis;
+        heroPaneVis = Instantiate(unitPaneVisPrefab);
         heroPaneVis.transform.SetParent(unitPaneLocation.transform.parent, false);
         heroPaneVis.transform.position = unitPaneLocation.transform.position;
         heroPaneVis.transform.localScale = unitPaneLocation.transform.localScale;

@@ -62,7 +62,7 @@ public class SkillSlot : MonoBehaviour
         swapBtn.onClick.AddListener(SwapClicked);
 
         //create the skill display image
-        GameObject displayObj = Instantiate(skillDisplayPrefab) as GameObject;
+        GameObject displayObj = Instantiate(skillDisplayPrefab);
         displayObj.transform.SetParent(transform, false);
         displayObj.SetActive(true);
         skillDisplay = displayObj.GetComponent<SkillDisplay>();

@@ -44,7 +44,7 @@ public class SkillSlotManager : MonoBehaviour
     void Awake()
     {
         //populate prefabs
-        GameObject skillObj = Instantiate(skillSlotPrefab) as GameObject;
+        GameObject skillObj = Instantiate(skillSlotPrefab);
         skillObj.transform.SetParent(activeSkillSlot1Position.transform.parent, false);
         skillObj.transform.localPosition = activeSkillSlot1Position.transform.localPosition;
         skillObj.SetActive(true);
@@ -54,7 +54,7 @@ public class SkillSlotManager : MonoBehaviour
         Destroy(activeSkillSlot1Position);
 
         //populate prefabs
-        skillObj = Instantiate(skillSlotPrefab) as GameObject;
+        skillObj = Instantiate(skillSlotPrefab);
         skillObj.transform.SetParent(activeSkillSlot2Position.transform.parent, false);
         skillObj.transform.localPosition = activeSkillSlot2Position.transform.localPosition;
         skillObj.SetActive(true);
@@ -64,7 +64,7 @@ public class SkillSlotManager : MonoBehaviour
         Destroy(activeSkillSlot2Position);
 
         //populate prefabs
-        skillObj = Instantiate(skillSlotPrefab) as GameObject;
+        skillObj = Instantiate(skillSlotPrefab);
         skillObj.transform.SetParent(activeSkillSlot3Position.transform.parent, false);
         skillObj.transform.localPosition = activeSkillSlot3Position.transform.localPosition;
         skillObj.SetActive(true);
@@ -75,7 +75,7 @@ public class SkillSlotManager : MonoBehaviour
 
 
         //populate prefabs
-        skillObj = Instantiate(skillSlotPrefab) as GameObject;
+        skillObj = Instantiate(skillSlotPrefab);
         skillObj.transform.SetParent(passiveSkillSlot1Position.transform.parent, false);
         skillObj.transform.localPosition = passiveSkillSlot1Position.transform.localPosition;
         skillObj.SetActive(true);
@@ -85,7 +85,7 @@ public class SkillSlotManager : MonoBehaviour
         Destroy(passiveSkillSlot1Position);
 
         //populate prefabs
-        skillObj = Instantiate(skillSlotPrefab) as GameObject;
+        skillObj = Instantiate(skillSlotPrefab);
         skillObj.transform.SetParent(passiveSkillSlot2Position.transform.parent, false);
         skillObj.transform.localPosition = passiveSkillSlot2Position.transform.localPosition;
         skillObj.SetActive(true);

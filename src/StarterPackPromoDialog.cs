@@ -66,7 +66,7 @@ public class StarterPackPromoDialog : Menu
 
         // The copy takes the placeholder's parent, position and scale, and the placeholder is then
         // destroyed, so only the new pane stays in the layout.
-        heroPaneVis = (UnitPaneVis)Instantiate(unitPaneVisPrefab);
+        heroPaneVis = Instantiate(unitPaneVisPrefab);
         heroPaneVis.transform.SetParent(unitPaneLocation.transform.parent, false);
         heroPaneVis.transform.position = unitPaneLocation.transform.position;
         heroPaneVis.transform.localScale = unitPaneLocation.transform.localScale;

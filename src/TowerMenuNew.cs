@@ -96,7 +96,7 @@ public class TowerMenuNew : Menu
         defencePanes = new List<TowerDefencePane>();
         foreach( GameObject go in defencePanesPositions )
         {
-            GameObject inst = GameObject.Instantiate(defencePanePrefab) as GameObject;
+            GameObject inst = GameObject.Instantiate(defencePanePrefab);
             inst.transform.SetParent(go.transform.parent, false);
             inst.transform.position = go.transform.position;
             inst.SetActive(true);
@@ -119,7 +119,7 @@ public class TowerMenuNew : Menu
             i++;
         }
 
-        dragPane = GameObject.Instantiate( dragPanePrefab ) as UnitPaneVis;
+        dragPane = GameObject.Instantiate( dragPanePrefab );
         dragPane.gameObject.SetActive(false);
         dragPane.transform.SetParent(transform, false);
         dragPane.Init(false);

@@ -308,10 +308,10 @@ public class Unit : Collectable, CombineItem
 			int max = DataAsset.Instance.def.formulas.gameConstants.GetMaxSellPrice(Rarity);
 			if(unitType == UnitType.Monster) {
 				int val = (int)(level * level * unitAsset.goldMult);
-				return val > max ? max : (int)val;
+				return val > max ? max : val;
 			} else if(unitType == UnitType.Defense) {
 				int val = unitAsset.craftingRecipe.GetItemSellValue(level, Rarity);
-				return val > max ? max : (int)val;
+				return val > max ? max : val;
 			}
 			return 0;
 		}

@@ -569,7 +569,7 @@ namespace Secure
 			if (clawBack && (int)lordLevel>=50)
 			{
 				pendingLordXP = 0;
-				lordXP = data.def.formulas.GetLordLevelDef((int)50).totalFoodConsumed;
+				lordXP = data.def.formulas.GetLordLevelDef(50).totalFoodConsumed;
 			}
 			// The level is always derived again from total XP and replaces the stored value. For
 			// example, if the table reports level 5 for a total of 1200 while lordLevel says 7,
