@@ -330,7 +330,7 @@ namespace UnityEngine
         /// the inspector, the other inspector fields get blank placeholders; then it wakes.</summary>
         public static T Create<T>(string name, Transform parent = null, Action<T> setup = null) where T : Component
         {
-            return (T)Create(typeof(T), name, parent, setup == null ? null : (Action<Component>)(c => setup((T)c)));
+            return (T)Create(typeof(T), name, parent, setup == null ? null : c => setup((T)c));
         }
         public static Component Create(Type type, string name, Transform parent = null, Action<Component> setup = null)
         {
