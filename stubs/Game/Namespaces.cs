@@ -1,5 +1,5 @@
 // Stand-in for the namespaces the game's files import but take nothing from (third-party plugins' and the maker's
-// libraries alike; listed as "IMPORTED BUT NO TYPE ATTRIBUTED" in the gap inventory). Only declared, so each using
+// libraries alike). Only declared, so each using
 // directive resolves; compiled with the game, as an empty namespace from another assembly does not resolve.
 
 namespace Beebyte.Obfuscator { }
