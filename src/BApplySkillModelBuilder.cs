@@ -694,8 +694,8 @@ public class BApplySkillModelBuilder
         {
 			case EffectModelOp.DealDamage:
 			{
-                var foo = AddDamage(applyGroup, skill, target, effect);
-                if (foo == null)
+                var dealDamageCommand = AddDamage(applyGroup, skill, target, effect);
+                if (dealDamageCommand == null)
                 {
                     return false;
                 }

@@ -154,9 +154,9 @@ public class ShopHeroPane : MonoBehaviour
         {
             int xpNeeded = hero.GetSoulExperienceForNextLevel();
             experienceTxt.text = ((int)hero.soulExperience + hero.soulStones) + "/" + xpNeeded;
-            float i = (float)((int)hero.soulExperience + hero.soulStones) / (float)xpNeeded;
+            float fill = (float)((int)hero.soulExperience + hero.soulStones) / (float)xpNeeded;
 
-            xpBar.fillAmount = i;
+            xpBar.fillAmount = fill;
         }
     }
 
@@ -169,8 +169,8 @@ public class ShopHeroPane : MonoBehaviour
             return;
 
         int xpNeeded = hero.GetSoulExperienceForNextLevel();
-        float foo = (float)((int)hero.soulExperience + hero.soulStones) / (float)xpNeeded;
-        xpBar.fillAmount = Mathf.MoveTowards(xpBar.fillAmount, foo, barTweenDelta * Time.deltaTime);
+        float targetFill = (float)((int)hero.soulExperience + hero.soulStones) / (float)xpNeeded;
+        xpBar.fillAmount = Mathf.MoveTowards(xpBar.fillAmount, targetFill, barTweenDelta * Time.deltaTime);
     }
 
     bool NeedsUpdate()
