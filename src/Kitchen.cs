@@ -50,7 +50,7 @@ public class Kitchen
 		level = 1;
 
 		dailyChickensResetTime = TimeUtils.ServerTimeUTC;
-		this.dailyChickens = 3;
+		this.dailyChickens = MaxChickens;
 
 		food = (ObscuredInt)data.def.formulas.gameConstants.startingFood;
 		lastMealTime = TimeUtils.ServerTimeUTC;
