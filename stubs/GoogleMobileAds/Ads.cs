@@ -1,6 +1,6 @@
 // Stand-in for the Google Mobile Ads SDK's ad types (GoogleMobileAds.Api: AdRequest, InterstitialAd,
 // RewardBasedVideoAd, Reward, AdFailedToLoadEventArgs; GoogleMobileAds.Common.CustomNativeEventArgs); the SDK's
-// enums and interfaces are first-commit files in src/GoogleMobileAds. As a test ad unit does, an ad loads at once
+// enums and interfaces are in src/GoogleMobileAds. As a test ad unit does, an ad loads at once
 // and a shown ad is watched to the end: a rewarded video reports its reward, then closes. The events come on the
 // next engine frame, as the SDK's come after the call.
 using System;

@@ -1,5 +1,5 @@
 // Stands in for BestHTTP's core (HTTPManager, HTTPUpdateDelegator, and the HTTPRequest, HTTPResponse and
-// ConnectionBase types the first-commit delegates name). No game file sends a BestHTTP request, so the request
+// ConnectionBase types the delegates in src/BestHTTP name). No game file sends a BestHTTP request, so the request
 // types are bare; the manager's update object drives the heartbeats of open socket.io connections each frame.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stands in for BestHTTP's SignalR and Server-Sent Events types that the first-commit delegates and interfaces
+// Stands in for BestHTTP's SignalR and Server-Sent Events types that the delegates and interfaces
 // under src/BestHTTP name. No game file opens a SignalR connection or an event source, so they are bare.
 namespace BestHTTP.SignalR
 {

@@ -1,5 +1,5 @@
 // Stands in for BestHTTP's WebSocket (BestHTTP.WebSocket.WebSocket, WebSocketResponse, and the Frames types
-// the first-commit delegates name): the connection goes through System.Net.WebSockets.ClientWebSocket; whole
+// the delegates in src/BestHTTP name): the connection goes through System.Net.WebSockets.ClientWebSocket; whole
 // messages and errors are handed to the callbacks on the main loop (EngineLoop.Post).
 using System;
 using System.IO;

@@ -1,7 +1,7 @@
 // Stand-in for UniWebView (UniWebView, UniWebViewEdgeInsets, UniWebViewMessage): a web view with nothing drawn.
 // Load fetches the page over HTTP and reports OnLoadComplete with the outcome on the engine loop; Show and Hide only
 // change whether it would be seen; pages send no messages. Compiled with the game: its enums (UniWebViewOrientation)
-// are first-commit files in src/UniWebView.cs.
+// are in src/UniWebView.cs.
 using System;
 using System.Net.Http;
 using System.Threading;
