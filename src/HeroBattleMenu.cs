@@ -575,23 +575,22 @@ public class HeroBattleMenu : Menu
 		// The stages come from CreatePvpStages, not from the parties shown in this menu.
 		List<StageDef> stages = DataAsset.Instance.def.formulas.CreatePvpStages();
 		bmultiplayerController.gameData = new BMultiplayerGameData(debugName, NKDontDestroySingleton<TKProfileService>.getSingleton().Player.LiNKAccount.ID, (int)Secure.PlayerProfile.Instance.lordLevel, stages);
-		BMultiplayerController bmultiplayerController2 = bmultiplayerController;
-		bmultiplayerController2.aiMode = true;
-		bmultiplayerController2.clickedWizardsChosenButton = true;
-		bmultiplayerController2.wizardsChosenTeams = new List<WizardsChosenTeam>();
+		bmultiplayerController.aiMode = true;
+		bmultiplayerController.clickedWizardsChosenButton = true;
+		bmultiplayerController.wizardsChosenTeams = new List<WizardsChosenTeam>();
 		BattleTierData battleTierData = DataAsset.Instance.def.formulas.GetBattleTierData((int)Secure.PlayerProfile.Instance.lordLevel);
 		int numOfBattleTeams = battleTierData.numOfBattleTeams;
-		bmultiplayerController2.gameData.p1Data = bmultiplayerController2.gameData.setupData;
+		bmultiplayerController.gameData.p1Data = bmultiplayerController.gameData.setupData;
 		// The opponent is a random team built for the player's lordLevel and team count, and
 		// wizardsChosenTeams is filled through the ref argument.
-		bmultiplayerController2.gameData.p2Data = DataAsset.Instance.def.wizardsChosen.CreateRandomTeam((int)Secure.PlayerProfile.Instance.lordLevel, numOfBattleTeams, ref bmultiplayerController2.wizardsChosenTeams);
-		bmultiplayerController2.gameData.isPlayer1 = true;
+		bmultiplayerController.gameData.p2Data = DataAsset.Instance.def.wizardsChosen.CreateRandomTeam((int)Secure.PlayerProfile.Instance.lordLevel, numOfBattleTeams, ref bmultiplayerController.wizardsChosenTeams);
+		bmultiplayerController.gameData.isPlayer1 = true;
 		// Gold and one ticket are charged and the profile is saved before the controller is handed
 		// over and the "NewBattle" scene loads.
 		Secure.PlayerProfile.Instance.SubtractGold(battleTierData.goldCost);
 		Secure.PlayerProfile.Instance.heroBattleData.UseBattleTicket();
 		Secure.PlayerProfile.Instance.Save(false);
-		SessionData.Instance.SetMultiplayerController(bmultiplayerController2);
+		SessionData.Instance.SetMultiplayerController(bmultiplayerController);
 		NKDontDestroySingleton<SceneLoadHelper>.getSingleton().LoadLevel("NewBattle", true, false);
 	}
 }
