@@ -108,8 +108,8 @@ public class BUnitView : MonoBehaviour, IUnitView
 	{
 		if (boneParticles.ContainsKey(op))
 		{
-			BParticleSystemAutoDestroy component = boneParticles[op].GetComponent<BParticleSystemAutoDestroy>();
-			component.EndEmission();
+			BParticleSystemAutoDestroy particles = boneParticles[op].GetComponent<BParticleSystemAutoDestroy>();
+			particles.EndEmission();
 			boneParticles.Remove(op);
 		}
 	}
@@ -348,10 +348,10 @@ public class BUnitView : MonoBehaviour, IUnitView
 		if (command.IsBuff && !(command is BAgroCommand) && !(command is BHealthRegenCommand) && !(command is BFixedHealthRegenCommand) && !(command is BUntargetableCommand) && !IgnoreBuff(command))
 		{
 			hpBar.IncBuff(command.BuffType);
-			string text = command.FormatBuff();
-			if (!string.IsNullOrEmpty(text))
+			string buffText = command.FormatBuff();
+			if (!string.IsNullOrEmpty(buffText))
 			{
-				gameControllerView.uiController.hitTextManager.DisplayBuff(this, text);
+				gameControllerView.uiController.hitTextManager.DisplayBuff(this, buffText);
 			}
 		}
 		if (command is BIncreaseAttackDamageForTurnsCommand)

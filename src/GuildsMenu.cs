@@ -49,13 +49,13 @@ public class GuildsMenu : Menu
 
 	private void Awake()
 	{
-		Localization instance = Localization.Instance;
-		lblTitle.text = instance.GetText("GuildsDlg.Title");
-		lblSearchGuilds.text = instance.GetText("GuildsDlg.SearchGuilds");
-		lblGoBtn.text = instance.GetText("GuildsDlg.GoBtn");
-		lblCreateGuildBtn.text = instance.GetText("GuildsDlg.CreateGuildBtn");
-		lblEnterSearchPlaceholder.text = instance.GetText("GuildsDlg.EnterSearch");
-		noGuildsTxt.text = instance.GetText("GuildShop.Loading");
+		Localization localization = Localization.Instance;
+		lblTitle.text = localization.GetText("GuildsDlg.Title");
+		lblSearchGuilds.text = localization.GetText("GuildsDlg.SearchGuilds");
+		lblGoBtn.text = localization.GetText("GuildsDlg.GoBtn");
+		lblCreateGuildBtn.text = localization.GetText("GuildsDlg.CreateGuildBtn");
+		lblEnterSearchPlaceholder.text = localization.GetText("GuildsDlg.EnterSearch");
+		noGuildsTxt.text = localization.GetText("GuildShop.Loading");
 		backBtn.onClick.AddListener(BackClicked);
 		closeBtn.onClick.AddListener(BackClicked);
 		sortBtn.onClick.AddListener(SortClicked);
@@ -157,13 +157,13 @@ public class GuildsMenu : Menu
 
 	private string getSortDescription()
 	{
-		string text = Localization.Instance.GetText("GuildsDlg.SortBy");
+		string sortBy = Localization.Instance.GetText("GuildsDlg.SortBy");
 		return currSortOption switch
 		{
-			GuildSortOption.TopRanking => text + "\n" + Localization.Instance.GetText("GuildsDlg.SortByTopRanking"), 
-			GuildSortOption.OpenToJoin => text + "\n" + Localization.Instance.GetText("GuildsDlg.SortByOpenToJoin"), 
-			GuildSortOption.ApplyToJoin => text + "\n" + Localization.Instance.GetText("GuildsDlg.SortByApplyToJoin"), 
-			_ => text + "\nundefined method", 
+			GuildSortOption.TopRanking => sortBy + "\n" + Localization.Instance.GetText("GuildsDlg.SortByTopRanking"), 
+			GuildSortOption.OpenToJoin => sortBy + "\n" + Localization.Instance.GetText("GuildsDlg.SortByOpenToJoin"), 
+			GuildSortOption.ApplyToJoin => sortBy + "\n" + Localization.Instance.GetText("GuildsDlg.SortByApplyToJoin"), 
+			_ => sortBy + "\nundefined method", 
 		};
 	}
 
@@ -201,11 +201,11 @@ public class GuildsMenu : Menu
 
 	private GuildPane CreatePane()
 	{
-		GameObject obj = UnityEngine.Object.Instantiate(guildPanePrefab);
-		obj.transform.SetParent(content.transform, worldPositionStays: false);
-		GuildPane component = obj.GetComponent<GuildPane>();
-		component.GuildPaneClickedEvent += GuildPaneClicked;
-		return component;
+		GameObject paneObject = UnityEngine.Object.Instantiate(guildPanePrefab);
+		paneObject.transform.SetParent(content.transform, worldPositionStays: false);
+		GuildPane guildPane = paneObject.GetComponent<GuildPane>();
+		guildPane.GuildPaneClickedEvent += GuildPaneClicked;
+		return guildPane;
 	}
 
 	public void ClearGuildList()
@@ -232,12 +232,12 @@ public class GuildsMenu : Menu
 
 	private void SearchClicked()
 	{
-		string text = searchInput.text.Trim();
-		if (text.Length == 0)
+		string searchText = searchInput.text.Trim();
+		if (searchText.Length == 0)
 		{
 			return;
 		}
-		string[] words = text.Split();
+		string[] words = searchText.Split();
 		string query = string.Empty;
 		foreach (string word in words)
 		{

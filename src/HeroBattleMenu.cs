@@ -100,16 +100,16 @@ public class HeroBattleMenu : Menu
 
 	private void Awake()
 	{
-		Localization instance = Localization.Instance;
-		this.lblTitle.text = instance.GetText("HeroBattlesDlg.Title", null);
-		this.lblBattlesLeft.text = instance.GetText("HeroBattlesDlg.BattlesLeft", null);
-		this.lblEstimatedRewards.text = instance.GetText("HeroBattlesDlg.EstimatedRewards", null);
-		this.lblChanceOfBattleChest.text = instance.GetText("HeroBattlesDlg.ChanceOfBattleChest", null);
-		this.lblRefreshBattlesBtn.text = instance.GetText("HeroBattlesDlg.RefreshBattlesBtn", null);
-		this.lblToBattleBtn.text = instance.GetText("HeroBattlesDlg.ToBattleBtn", null);
-		this.lblGuildShopBtn.text = instance.GetText("HeroBattlesDlg.GuildShopBtn", null);
-		this.lblBattleChests.text = instance.GetText("HeroBattlesDlg.BattleChests", null);
-		this.lblKeysAvailable.text = instance.GetText("HeroBattlesDlg.KeysAvailable", null);
+		Localization localization = Localization.Instance;
+		this.lblTitle.text = localization.GetText("HeroBattlesDlg.Title", null);
+		this.lblBattlesLeft.text = localization.GetText("HeroBattlesDlg.BattlesLeft", null);
+		this.lblEstimatedRewards.text = localization.GetText("HeroBattlesDlg.EstimatedRewards", null);
+		this.lblChanceOfBattleChest.text = localization.GetText("HeroBattlesDlg.ChanceOfBattleChest", null);
+		this.lblRefreshBattlesBtn.text = localization.GetText("HeroBattlesDlg.RefreshBattlesBtn", null);
+		this.lblToBattleBtn.text = localization.GetText("HeroBattlesDlg.ToBattleBtn", null);
+		this.lblGuildShopBtn.text = localization.GetText("HeroBattlesDlg.GuildShopBtn", null);
+		this.lblBattleChests.text = localization.GetText("HeroBattlesDlg.BattleChests", null);
+		this.lblKeysAvailable.text = localization.GetText("HeroBattlesDlg.KeysAvailable", null);
 		// This label takes its text from the FindMatchMenu key group, not from HeroBattlesDlg.
 		this.lblWizardsChosenBtn.text = Localization.Instance.GetText("FindMatchMenu.WizardsChosenBtn", null);
 		this.backBtn.onClick.AddListener(new UnityAction(this.BackClicked));
@@ -327,17 +327,17 @@ public class HeroBattleMenu : Menu
 		// Only unlocked panels have to be full.
 		if (!this.HasAllFullParties())
 		{
-			string text = string.Empty;
+			string message = string.Empty;
 			if (this.tierData.numOfBattleTeams == 1)
 			{
-				text = Localization.Instance.GetText("HeroBattlesDlg.FullPartyRequired", null);
+				message = Localization.Instance.GetText("HeroBattlesDlg.FullPartyRequired", null);
 			}
 			else
 			{
 				// The tier's team count is filled into the message as PartySize.
-				text = Localization.Instance.GetFormatedText("HeroBattlesDlg.PartySizeRequired", "PartySize", this.tierData.numOfBattleTeams.ToString());
+				message = Localization.Instance.GetFormatedText("HeroBattlesDlg.PartySizeRequired", "PartySize", this.tierData.numOfBattleTeams.ToString());
 			}
-			Menus.Instance.confirmDialog.ShowOk(text, null);
+			Menus.Instance.confirmDialog.ShowOk(message, null);
 			return false;
 		}
 		return true;
@@ -462,17 +462,17 @@ public class HeroBattleMenu : Menu
 
 	private List<StageDef> CreateTeamStages()
 	{
-		List<StageDef> list = new List<StageDef>();
-		list.Add(this.CreateStage(GameMode.HeroBattleParty1));
+		List<StageDef> stages = new List<StageDef>();
+		stages.Add(this.CreateStage(GameMode.HeroBattleParty1));
 		// Reads the tier data again instead of using tierData. More than one team gives three
 		// stages; otherwise there is one.
 		BattleTierData battleTierData = DataAsset.Instance.def.formulas.GetBattleTierData((int)Secure.PlayerProfile.Instance.lordLevel);
 		if (battleTierData.numOfBattleTeams > 1)
 		{
-			list.Add(this.CreateStage(GameMode.HeroBattleParty2));
-			list.Add(this.CreateStage(GameMode.HeroBattleParty3));
+			stages.Add(this.CreateStage(GameMode.HeroBattleParty2));
+			stages.Add(this.CreateStage(GameMode.HeroBattleParty3));
 		}
-		return list;
+		return stages;
 	}
 
 	/// <summary>
