@@ -210,8 +210,8 @@ public class BMultiplayerRelay
                     }
                     this.receivedMessageTimer += Time.deltaTime;
                 }
-                Message[] array = this.nkGI.Update(Time.deltaTime);
-                foreach (Message message in array)
+                Message[] messages = this.nkGI.Update(Time.deltaTime);
+                foreach (Message message in messages)
                 {
                     this.OnReceiveByteArray(message.Code, message.GetBytes());
                 }
@@ -221,8 +221,8 @@ public class BMultiplayerRelay
             {
                 if (ex is IOException)
                 {
-                    IOException ex2 = ex as IOException;
-                    if (ex2.InnerException != null && ex2.InnerException.Message.Contains("closed by the remote host") && this.OnDisconnected != null)
+                    IOException ioException = ex as IOException;
+                    if (ioException.InnerException != null && ioException.InnerException.Message.Contains("closed by the remote host") && this.OnDisconnected != null)
                     {
                         this.OnDisconnected(true);
                     }
@@ -327,14 +327,14 @@ public class BMultiplayerRelay
         {
             // Data from the opponent goes into the opponent's slot. Player 1 stores it as p2 data,
             // and player 2 stores it as p1 data.
-            BMultiplayerValidationData data2 = BMultiplayerValidationData.FromBinary(data);
+            BMultiplayerValidationData validationData = BMultiplayerValidationData.FromBinary(data);
             if (this.gameData.isPlayer1)
             {
-                this.gameData.p2EndStageValidationData = data2;
+                this.gameData.p2EndStageValidationData = validationData;
             }
             else
             {
-                this.gameData.p1EndStageValidationData = data2;
+                this.gameData.p1EndStageValidationData = validationData;
             }
         }
         else if (msgCode == "DC")
