@@ -499,17 +499,17 @@ public class HeroBattleMenu : Menu
 		bool eventActive = false;
 		// The event multiplier applies only when an event exists and IsActive returns true;
 		// otherwise the factor is 1.
-		SKUHeroBattleRewardEvent skuheroBattleRewardEvent = (SKUHeroBattleRewardEvent)SKUSettings.Instance.GetNextActiveEvent(SKUEventType.HeroBattlesRewardEvent);
-		if (skuheroBattleRewardEvent != null && skuheroBattleRewardEvent.IsActive())
+		SKUHeroBattleRewardEvent rewardEvent = (SKUHeroBattleRewardEvent)SKUSettings.Instance.GetNextActiveEvent(SKUEventType.HeroBattlesRewardEvent);
+		if (rewardEvent != null && rewardEvent.IsActive())
 		{
 			eventActive = true;
 		}
 		// Displayed rewards are rounded to the nearest integer. For example, valor 25 with an
 		// event multiplier of 1.5 gives 37.5, which rounds to 38. Keeper XP gets no event
 		// multiplier.
-		int valor = Mathf.RoundToInt((float)pvp.CalcValor(playerTeamLevel, true) * ((!eventActive) ? 1f : skuheroBattleRewardEvent.rewardMultiplier));
-		int prestige = Mathf.RoundToInt((float)pvp.CalcPrestige(playerTeamLevel, true) * ((!eventActive) ? 1f : skuheroBattleRewardEvent.rewardMultiplier));
-		int guildMarks = Mathf.RoundToInt((float)pvp.CalcGuildMarks(playerTeamLevel, true) * ((!eventActive) ? 1f : skuheroBattleRewardEvent.rewardMultiplier));
+		int valor = Mathf.RoundToInt((float)pvp.CalcValor(playerTeamLevel, true) * ((!eventActive) ? 1f : rewardEvent.rewardMultiplier));
+		int prestige = Mathf.RoundToInt((float)pvp.CalcPrestige(playerTeamLevel, true) * ((!eventActive) ? 1f : rewardEvent.rewardMultiplier));
+		int guildMarks = Mathf.RoundToInt((float)pvp.CalcGuildMarks(playerTeamLevel, true) * ((!eventActive) ? 1f : rewardEvent.rewardMultiplier));
 		int playerLevel = (int)Secure.PlayerProfile.Instance.lordLevel;
 		int keeperXP = Mathf.RoundToInt((float)pvp.CalcMultiplayerKeeperXP(playerLevel, playerLevel, true));
 		float wizardsChosenMultiplier = (float)SKUSettings.Instance.pvpConfig.WizardsChosenRewardsMultiplier;
@@ -564,33 +564,33 @@ public class HeroBattleMenu : Menu
 	{
 		// Has no checks of its own. In this menu it runs only after CanStartBattle has passed and
 		// the player has clicked Yes.
-		BMultiplayerController bmultiplayerController = new BMultiplayerController();
+		BMultiplayerController multiplayerController = new BMultiplayerController();
 		string debugName = string.Empty;
 		// If there is no account or no display name, the debug name stays empty.
 		if (GameController.Instance.profile.LiNKAccount != null && GameController.Instance.profile.LiNKAccount.DisplayName != null)
 		{
 			debugName = GameController.Instance.profile.LiNKAccount.DisplayName;
 		}
-		bmultiplayerController.debugName = debugName;
+		multiplayerController.debugName = debugName;
 		// The stages come from CreatePvpStages, not from the parties shown in this menu.
 		List<StageDef> stages = DataAsset.Instance.def.formulas.CreatePvpStages();
-		bmultiplayerController.gameData = new BMultiplayerGameData(debugName, NKDontDestroySingleton<TKProfileService>.getSingleton().Player.LiNKAccount.ID, (int)Secure.PlayerProfile.Instance.lordLevel, stages);
-		bmultiplayerController.aiMode = true;
-		bmultiplayerController.clickedWizardsChosenButton = true;
-		bmultiplayerController.wizardsChosenTeams = new List<WizardsChosenTeam>();
+		multiplayerController.gameData = new BMultiplayerGameData(debugName, NKDontDestroySingleton<TKProfileService>.getSingleton().Player.LiNKAccount.ID, (int)Secure.PlayerProfile.Instance.lordLevel, stages);
+		multiplayerController.aiMode = true;
+		multiplayerController.clickedWizardsChosenButton = true;
+		multiplayerController.wizardsChosenTeams = new List<WizardsChosenTeam>();
 		BattleTierData battleTierData = DataAsset.Instance.def.formulas.GetBattleTierData((int)Secure.PlayerProfile.Instance.lordLevel);
 		int numOfBattleTeams = battleTierData.numOfBattleTeams;
-		bmultiplayerController.gameData.p1Data = bmultiplayerController.gameData.setupData;
+		multiplayerController.gameData.p1Data = multiplayerController.gameData.setupData;
 		// The opponent is a random team built for the player's lordLevel and team count, and
 		// wizardsChosenTeams is filled through the ref argument.
-		bmultiplayerController.gameData.p2Data = DataAsset.Instance.def.wizardsChosen.CreateRandomTeam((int)Secure.PlayerProfile.Instance.lordLevel, numOfBattleTeams, ref bmultiplayerController.wizardsChosenTeams);
-		bmultiplayerController.gameData.isPlayer1 = true;
+		multiplayerController.gameData.p2Data = DataAsset.Instance.def.wizardsChosen.CreateRandomTeam((int)Secure.PlayerProfile.Instance.lordLevel, numOfBattleTeams, ref multiplayerController.wizardsChosenTeams);
+		multiplayerController.gameData.isPlayer1 = true;
 		// Gold and one ticket are charged and the profile is saved before the controller is handed
 		// over and the "NewBattle" scene loads.
 		Secure.PlayerProfile.Instance.SubtractGold(battleTierData.goldCost);
 		Secure.PlayerProfile.Instance.heroBattleData.UseBattleTicket();
 		Secure.PlayerProfile.Instance.Save(false);
-		SessionData.Instance.SetMultiplayerController(bmultiplayerController);
+		SessionData.Instance.SetMultiplayerController(multiplayerController);
 		NKDontDestroySingleton<SceneLoadHelper>.getSingleton().LoadLevel("NewBattle", true, false);
 	}
 }
