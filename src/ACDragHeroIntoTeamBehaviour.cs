@@ -51,6 +51,9 @@ public class ACDragHeroIntoTeamBehaviour : StateMachineBehaviour
         targetButtons = GameObject.FindObjectsOfType<PartyPane>();
         heroBtn = null;
         foreach(UnitPaneVis panevis in tempHeroBtns) {
+            if (panevis.unit != null && panevis.unit.unitCode == heroCode) {
+                heroBtn = panevis;
+            }
             Button paneButton = panevis.GetComponent<Button>();
             if (paneButton == null) {
                 paneButton = panevis.transform.parent.GetComponent<Button>();

@@ -13,6 +13,7 @@ using Secure;
             PlayerProfile.Instance.shopData.heroesForSale[0] = UnitCode.Cleric;
             PlayerProfile.Instance.shopData.heroesForSale[1] = UnitCode.Pirate;
             PlayerProfile.Instance.shopData.dailyHeroPurchaseCounts[1] = 0;
+            animator.SetTrigger(BUnitAnimationHashID.nextStateTrigger);
         }
 
     

@@ -1,6 +1,8 @@
+using System.Linq;
 using Renromex.Framework.Utils;
 using Secure;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 /// <summary>The tutorial manager picks a sequence by setting its animator's trigger; the sequence's steps are the AC*
@@ -31,6 +33,8 @@ public class TutorialTests
         Assert.True(tutorial.animator.ConsumeTrigger("NextState"));
 
         Step<ACCompleteTutorialStateBehaviour>(s => s.state = TutorialState.CombatTutorial);
+        Assert.True(tutorial.animator.ConsumeTrigger("NextState"));
+        Step<ACSetDefaultShopHeroesBehaviour>();
         Assert.True(tutorial.animator.ConsumeTrigger("NextState"));
         Assert.True(tutorial.processingTutorial);
         GameStart.Run(30);
@@ -72,6 +76,28 @@ public class TutorialTests
         Assert.True(profile.IsTutorialStateCompleted(TutorialState.PostRoadsideAmbush));
         Assert.False(animator.IsTriggerSet("StartPostRoadsideAmbushStory"));
         Assert.True(animator.ConsumeTrigger("StartCraftingTutorial"));
+    }
+
+    [Fact]
+    public void TheDragHeroStepWaitsUntilItsHeroIsDroppedIntoAnEmptySlotOfTheParty()
+    {
+        GameStart.ToMainMenu();
+        GameStart.PastTutorial();
+        Animator animator = BNewTutorialManager.Instance.animator;
+        PlayerProfile.Instance.AddHero(UnitCode.Pirate, true);
+        PlayerProfile.Instance.GetPartyForMode(GameMode.Adventure).dudes[2] = Party.UnitCodeNone; // a slot to fill
+        Menus.Instance.partyMenu.Open(GameMode.Adventure, 1, Difficulty.Normal);
+        GameStart.Run(1);
+        var step = Step<ACDragHeroIntoTeamBehaviour>(s => s.heroCode = UnitCode.Pirate);
+        step.OnStateUpdate(animator, new AnimatorStateInfo(), 0);
+        Assert.False(animator.IsTriggerSet("NextState"));
+
+        UnitPane pirate = Menus.Instance.partyMenu.inventoryPanel.GetComponentsInChildren<UnitPane>().Single(pane => pane.unit.unitCode == UnitCode.Pirate);
+        var drag = new PointerEventData(EventSystem.current) { pointerDrag = pirate.gameObject };
+        pirate.OnBeginDrag(drag);
+        Menus.Instance.partyMenu.partyPanel.partyPanes.First(pane => pane.Unit == null).OnDrop(drag);
+        step.OnStateUpdate(animator, new AnimatorStateInfo(), 0);
+        Assert.True(animator.ConsumeTrigger("NextState"));
     }
 
     [Fact]
