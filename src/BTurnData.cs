@@ -258,15 +258,18 @@ public class BTurnData
         BTurnDataByteList selectedAllyIndices = new BTurnDataByteList();
         BTurnDataByteList selectedEnemyIndices = new BTurnDataByteList();
         BTurnDataByteList requestedSoulSkillIndices = new BTurnDataByteList();
+        BTurnDataByteList turnEvents = new BTurnDataByteList();
         List<BTurnDataByteList> turnLists = new List<BTurnDataByteList>();
-        turnLists.AddRange(new BTurnDataByteList[] { debugDatas, stageIndices, selectedAllyIndices, selectedEnemyIndices, requestedSoulSkillIndices });
+        turnLists.AddRange(new BTurnDataByteList[] { debugDatas, stageIndices, selectedAllyIndices, selectedEnemyIndices, requestedSoulSkillIndices, turnEvents });
 
         foreach (var turn in turns)
         {
             debugDatas.Add(turn.debugData);
+            stageIndices.Add(turn.stageIndex);
             selectedAllyIndices.Add(turn.selectedAllyIndex);
             selectedEnemyIndices.Add(turn.selectedEnemyIndex);
             requestedSoulSkillIndices.Add(turn.requestedSoulSkillIndex);
+            turnEvents.Add((byte)turn.turnEvent);
         }
 
         foreach (var tl in turnLists)
@@ -292,17 +295,20 @@ public class BTurnData
         BTurnDataByteList selectedAllyIndices = BTurnDataByteList.Read(reader);
         BTurnDataByteList selectedEnemyIndices = BTurnDataByteList.Read(reader);
         BTurnDataByteList requestedSoulSkillIndices = BTurnDataByteList.Read(reader);
+        BTurnDataByteList turnEvents = BTurnDataByteList.Read(reader);
         List<BTurnDataByteList> turnLists = new List<BTurnDataByteList>();
-        turnLists.AddRange(new BTurnDataByteList[] { debugDatas, stageIndices, selectedAllyIndices, selectedEnemyIndices, requestedSoulSkillIndices });
+        turnLists.AddRange(new BTurnDataByteList[] { debugDatas, stageIndices, selectedAllyIndices, selectedEnemyIndices, requestedSoulSkillIndices, turnEvents });
 
         Debug.Log("OptimizedRead()" + turnCount );
         for (int i = 0; i < turnCount; ++i)
         {
             BTurnData turnData = new BTurnData();
             turnData.debugData = debugDatas.ReadData();
+            turnData.stageIndex = stageIndices.ReadData();
             turnData.selectedAllyIndex = selectedAllyIndices.ReadData();
             turnData.selectedEnemyIndex = selectedEnemyIndices.ReadData();
             turnData.requestedSoulSkillIndex = requestedSoulSkillIndices.ReadData();
+            turnData.turnEvent = (BTurnDataEvent)turnEvents.ReadData();
             ret.Add(turnData);
         }
 
