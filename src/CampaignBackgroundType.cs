@@ -6,4 +6,5 @@ public enum CampaignBackgroundType
     Mutatedlands,
     Themaw,
     DarkWoods,
+    NightHills,
 }

@@ -18,7 +18,7 @@ public class CampaignBackgroundTypeParser
         else if (type == "darkwoods")
             return CampaignBackgroundType.DarkWoods;
         else if (type == "nighthills")
-            return CampaignBackgroundType.DarkWoods;
+            return CampaignBackgroundType.NightHills;
 		else
 		{
 			Debug.LogError("Unknown ParseCampaignBackgroundType: " + type);
