@@ -511,7 +511,7 @@ public class Quests
 			int expectedLevel = quest.QuestDef.conditionParams[0];
 			int targetStat = quest.QuestDef.conditionParams.Count >= 2 ? quest.QuestDef.conditionParams[1] : 0;
 
-			if(itemLevel >= targetStat)
+			if(itemLevel >= expectedLevel)
 			{
 				quest.IncProgress(progressCount);
 			}
