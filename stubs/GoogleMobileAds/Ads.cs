@@ -29,6 +29,7 @@ namespace GoogleMobileAds.Api
         bool loaded, destroyed;
 
         public event EventHandler<EventArgs> OnAdClosed;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 
         public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
 

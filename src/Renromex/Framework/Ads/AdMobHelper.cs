@@ -3,8 +3,8 @@
  * RewardBasedVideoAd instance and tracks its life cycle in _rewardedStatus. Init subscribes to its
  * events and starts loading, the ad's events move the status, and Update delivers the result once
  * the ad has closed and then reloads. Interstitials are one-shot objects, destroyed and replaced
- * after closing or whenever one is not loaded when asked for. Init must run before the other
- * public methods.
+ * after closing or failing to load; one still loading is left to finish. Init must run before the
+ * other public methods.
  */
 using System;
 using GoogleMobileAds.Api;
@@ -140,22 +140,24 @@ public class AdMobHelper : MonoBehaviour, IAdHelper {
     #region Interstitial
 
     /// <summary>
-    /// A missing or unloaded interstitial is destroyed and a new load is started, so a false result
-    /// here always comes with a fresh request in flight.
+    /// With no interstitial (none yet, or the last failed to load) a new load is started, so a false
+    /// result here always comes with a request in flight.
     /// </summary>
     public bool IsInterstitialReady() {
         if (_interstitial != null && _interstitial.IsLoaded()) {
             return true;
         }
 
-        TidyUpInterstitial();
-        LoadInterstitial();
+        if (_interstitial == null) {
+            LoadInterstitial();
+        }
         return false;
     }
 
     void LoadInterstitial() {
         _interstitial = new InterstitialAd(adUnitId);
         _interstitial.OnAdClosed += HandleOnInterstitialClosed;
+        _interstitial.OnAdFailedToLoad += HandleOnInterstitialFailedToLoad;
         _interstitial.LoadAd(_request);
     }
 
@@ -167,8 +169,9 @@ public class AdMobHelper : MonoBehaviour, IAdHelper {
             _interstitial.Show ();
 
         } else {
-            TidyUpInterstitial();
-            LoadInterstitial();
+            if (_interstitial == null) {
+                LoadInterstitial();
+            }
             _interstitialCallback (false);
             _interstitialCallback = null;
         }
@@ -177,6 +180,7 @@ public class AdMobHelper : MonoBehaviour, IAdHelper {
     void TidyUpInterstitial() {
         if (_interstitial != null) {
             _interstitial.OnAdClosed -= HandleOnInterstitialClosed;
+            _interstitial.OnAdFailedToLoad -= HandleOnInterstitialFailedToLoad;
             _interstitial.Destroy();
             _interstitial = null;
         }
@@ -195,6 +199,11 @@ public class AdMobHelper : MonoBehaviour, IAdHelper {
         LoadInterstitial();
         _interstitialCallback (true);
         _interstitialCallback = null;
+    }
+
+    void HandleOnInterstitialFailedToLoad(object sender, AdFailedToLoadEventArgs e) {
+        Debug.Log(string.Format("Interstitial Failed {0}", e.Message));
+        TidyUpInterstitial();
     }
 
     #endregion
