@@ -13,7 +13,7 @@ using Secure.CommonAssets;
 [System.Serializable]
 public class DECampaign
 {
-	public static int currentVersion = 6;
+	public static int currentVersion = 7;
 
 	// Campaign ID is calculated by combining daystamp and uniqueID, for current campaingns stored in playerpref
 	public int uniqueID;

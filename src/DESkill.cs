@@ -221,6 +221,15 @@ public class DESkill
 		}
 
 		settings.WriteOverride(writer, skillAsset.settings);
+
+		writer.Write((byte)clipOverrides.Count);
+		foreach(var clipOverride in clipOverrides)
+		{
+			clipOverride.Write(writer);
+		}
+
+		initialCooldown.Write(writer);
+		recovery.Write(writer);
 	}
 	public void ReadOverride(BinaryReader reader, int version)
 	{
@@ -244,5 +253,22 @@ public class DESkill
 		}
 		settings = new SkillSettingSet();
 		settings.ReadOverride(reader, version, skillAsset.settings);
+
+		clipOverrides = new List<DESkillClipOverride>();
+		initialCooldown = skillAsset.initialCooldown.Clone();
+		recovery = skillAsset.recovery.Clone();
+		// version 7 - clip overrides, initial cooldown and recovery
+		if(version >= 7)
+		{
+			int numClipOverrides = (int)reader.ReadByte();
+			for(int i = 0;i<numClipOverrides;++i)
+			{
+				DESkillClipOverride clipOverride = new DESkillClipOverride();
+				clipOverride.Read(reader, version);
+				clipOverrides.Add(clipOverride);
+			}
+			initialCooldown.Read(reader, version);
+			recovery.Read(reader, version);
+		}
 	}
 }

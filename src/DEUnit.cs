@@ -366,6 +366,7 @@ public class DEUnit
 		}
 		
 		settingsWriter.WriteBool((int)DEUnitKey.isBoss, baseUnitAsset.isBoss, isBoss);
+		settingsWriter.WriteByte((int)DEUnitKey.starLevel, 0, (byte)starLevel);
 		
 		writer.Write((byte)0);
 	}
@@ -440,6 +441,9 @@ public class DEUnit
 			break;		
 		case DEUnitKey.isBoss:
 			isBoss = reader.ReadBoolean();			
+			break;
+		case DEUnitKey.starLevel:
+			starLevel = (int)reader.ReadByte();
 			break;
 		default:
 			Debug.LogError("Invalid key " + key);

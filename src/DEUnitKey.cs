@@ -19,4 +19,5 @@ public enum DEUnitKey
     weaponCode,
     armorCode,
     isBoss,
+    starLevel,
 }

@@ -241,6 +241,7 @@ public class EffectModelDef
 		}
 
 		writer.Write((short)damageType);
+		WriteConditionDamageTypes(writer);
 	}
 	
 	public void Read(BinaryReader reader, int version)
@@ -267,6 +268,31 @@ public class EffectModelDef
 			conditionParams.Add(p);
 		}
 		damageType = (DamageType)reader.ReadInt16();
+		ReadConditionDamageTypes(reader, version, null);
+	}
+
+	void WriteConditionDamageTypes(BinaryWriter writer)
+	{
+		writer.Write((byte)(conditionDamageTypes == null ? 0 : conditionDamageTypes.Count));
+		if(conditionDamageTypes == null)
+			return;
+		foreach(DamageType conditionDamageType in conditionDamageTypes)
+			writer.Write((short)conditionDamageType);
+	}
+
+	// version 7 - condition damage types; older data keeps the given ones
+	void ReadConditionDamageTypes(BinaryReader reader, int version, List<DamageType> orig)
+	{
+		conditionDamageTypes = new List<DamageType>();
+		if(version < 7)
+		{
+			if(orig != null)
+				conditionDamageTypes.AddRange(orig);
+			return;
+		}
+		int numConditionDamageTypes = reader.ReadByte();
+		for(int i=0; i<numConditionDamageTypes; i++)
+			conditionDamageTypes.Add((DamageType)reader.ReadInt16());
 	}
 
 	public void WriteOverride(BinaryWriter writer, EffectModelDef baseEffect)
@@ -320,6 +346,7 @@ public class EffectModelDef
 		}
 
 		writer.Write((short)damageType);
+		WriteConditionDamageTypes(writer);
 	}
 
 	public void ReadOverride(BinaryReader reader, int version, EffectModelDef baseEffect)
@@ -359,5 +386,6 @@ public class EffectModelDef
 			param.ReadOverride(reader, version, baseEffect.conditionParams[index]);
 		}
 		damageType = (DamageType)reader.ReadInt16();
+		ReadConditionDamageTypes(reader, version, baseEffect.conditionDamageTypes);
 	}
 }
