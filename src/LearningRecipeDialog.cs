@@ -145,6 +145,7 @@ public class LearningRecipeDialog : Menu
         watchVideoBtnTxt.text = Localization.Instance.GetFormatedText("LearningRecipeDlg.WatchVideo", "Time", NKDontDestroySingleton<SKUSettingsManager>.getSingleton().AdsSettings.reduceMinsPerVideo.ToString());
         watchVideoBtnLabel.text = Localization.Instance.GetText("LearningRecipeDlg.WatchVideoCaption");
 
+        watchVideoBtn.interactable = PlayerProfile.Instance.crafting.learningRecipeVideosWatchedToday < NKDontDestroySingleton<SKUSettingsManager>.getSingleton().AdsSettings.rewardedLimitPerDay;
         watchVideoBtnLabel.color = watchVideoBtn.interactable ? Color.white : Color.grey;
         watchVideoBtnTxt.color= watchVideoBtn.interactable ? Color.white : Color.grey;
     }

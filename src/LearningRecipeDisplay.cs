@@ -128,6 +128,7 @@ public class LearningRecipeDisplay : MonoBehaviour
     void UpdateWatchVideoVis()
     {
         watchVideoBtnTxt.text = Localization.Instance.GetFormatedText("LearningRecipeDlg.WatchVideo", "Time", NKDontDestroySingleton<SKUSettingsManager>.getSingleton().AdsSettings.reduceMinsPerVideo.ToString()); 
+        watchVideoBtn.interactable = Secure.PlayerProfile.Instance.crafting.learningRecipeVideosWatchedToday < NKDontDestroySingleton<SKUSettingsManager>.getSingleton().AdsSettings.rewardedLimitPerDay;
         watchVideoBtnLabel.color = watchVideoBtn.interactable ? Color.white : Color.grey;
         watchVideoBtnTxt.color = watchVideoBtn.interactable ? Color.white : Color.grey;
     }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Renromex.Framework.LiNK.SKU;
 using Secure;
 using UnityEngine;
 using UnityEngine.UI;
@@ -41,12 +42,14 @@ public class CraftingTests
         RecipePaneNew pane = OpenWeaponRecipes("Falchion");
         Recipe falchion = pane.GetRecipe();
         Assert.Equal(RecipeStatus.CanLearn, Crafting.GetRecipeStatus(falchion));
+        Crafting.learningRecipeVideosWatchedToday = SKUSettingsManager.getSingleton().AdsSettings.rewardedLimitPerDay;
         pane.GetComponent<Button>().onClick.Invoke();
         int gold = Profile.gold, gems = Profile.metal;
         Menus.Instance.recipeDialog.learnRecipeDisplay.learnBtn.onClick.Invoke();
         Menus.Instance.buyConfirmDialog.buyBtn.onClick.Invoke();
         Assert.Equal(RecipeStatus.LearningInProgress, Crafting.GetRecipeStatus(falchion));
         Assert.Equal(gold - falchion.GetLearnCost(), (int)Profile.gold);
+        Assert.False(Menus.Instance.recipeDialog.learningRecipeDisplay.watchVideoBtn.interactable); // the day's videos are watched
         int finishCost = Crafting.GetGemCostToFinishLearningRecipe(falchion);
         Menus.Instance.recipeDialog.learningRecipeDisplay.finishNowBtn.onClick.Invoke();
         Menus.Instance.buyConfirmDialog.buyBtn.onClick.Invoke();
