@@ -185,6 +185,16 @@ public class EffectModelDef
 				return false;
 		}
 		
+		List<DamageType> types = conditionDamageTypes ?? new List<DamageType>();
+		List<DamageType> cTypes = c.conditionDamageTypes ?? new List<DamageType>();
+		if(cTypes.Count != types.Count)
+			return false;
+		for(int i=0; i<types.Count; i++)
+		{
+			if(cTypes[i] != types[i])
+				return false;
+		}
+
 		if(c.damageType != damageType)
 			return false;
 		return true;
